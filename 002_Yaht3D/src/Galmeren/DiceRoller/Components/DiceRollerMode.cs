@@ -1,0 +1,8 @@
+namespace Galmeren.DiceRoller.Components
+{
+    public enum DiceRollerMode
+    {
+        Realtime = 0,
+        RecordAndReplay = 1,
+    }
+}

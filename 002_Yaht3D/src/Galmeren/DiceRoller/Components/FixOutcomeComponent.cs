@@ -1,0 +1,10 @@
+using Galmeren.EntityComponentSystem;
+using Microsoft.Xna.Framework;
+
+namespace Galmeren.DiceRoller.Components;
+
+public class FixOutcomeComponent : Component
+{
+    public string Outcome { get; set; }
+    public Quaternion Quaternion = Quaternion.Identity;
+}

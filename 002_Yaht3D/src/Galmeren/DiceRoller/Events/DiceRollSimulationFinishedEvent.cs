@@ -1,0 +1,7 @@
+using Microsoft.Xna.Framework;
+using Prism.Events;
+
+namespace Galmeren.DiceRoller.Events
+{
+    public class DiceRollSimulationFinishedEvent : PubSubEvent<int> { }
+}

@@ -1,0 +1,7 @@
+using Galmeren.EntityComponentSystem;
+using Prism.Events;
+
+namespace Galmeren.DiceRoller.Events
+{
+    public class DieRemovedEvent : PubSubEvent<Entity> { }
+}

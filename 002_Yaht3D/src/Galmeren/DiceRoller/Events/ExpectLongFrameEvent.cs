@@ -1,0 +1,6 @@
+using Prism.Events;
+
+namespace Galmeren.DiceRoller.Events
+{
+    public class ExpectLongFrameEvent : PubSubEvent<int> { }
+}

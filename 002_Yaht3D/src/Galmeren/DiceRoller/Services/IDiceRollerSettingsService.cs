@@ -1,0 +1,9 @@
+namespace Galmeren.DiceRoller.Services
+{
+    public interface IDiceRollerSettingsService
+    {
+        bool IsFastDiceRollsOn { get; set; }
+
+        bool IsSoundEffectsOn { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace MonoGame.Extended.Gui
+{
+    public enum Orientation
+    {
+        Horizontal = 0,
+        Vertical = 1,
+    }
+}

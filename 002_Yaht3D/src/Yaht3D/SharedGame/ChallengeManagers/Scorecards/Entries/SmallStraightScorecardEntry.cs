@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using Yaht3D.SharedGame.ChallengeManagers.Scorecards.JokerRules;
+using Yaht3D.SharedGame.Models.InGame;
+using Yaht3D.SharedGame.Services;
+
+namespace Yaht3D.SharedGame.ChallengeManagers.Scorecards.Entries;
+
+public class SmallStraightScorecardEntry : ScorecardEntryBase
+{
+  private readonly int _score;
+
+  public SmallStraightScorecardEntry(string name, int score, IJokerRules jokerRules)
+    : base(name, true, jokerRules)
+  {
+    this._score = score;
+  }
+
+  protected override int OnCalculateScore(
+    ScorecardSpec scorecardSpec,
+    string selectedEntry,
+    Dictionary<string, Die> dice,
+    Scorecard scorecard)
+  {
+    int[] sortedDiceValues = ScoringUtilities.GetSortedDiceValues(dice);
+    return sortedDiceValues.Length < 4 || ScoringUtilities.CountConsecutiveDice(sortedDiceValues) < 4 ? 0 : this._score;
+  }
+
+  protected override int CalculateJokerScore(
+    ScorecardSpec scorecardSpec,
+    string selectedEntry,
+    Dictionary<string, Die> dice,
+    Scorecard scorecard)
+  {
+    return this._score;
+  }
+
+  public override int GetScore(Scorecard scorecard) => scorecard[this.Name];
+}

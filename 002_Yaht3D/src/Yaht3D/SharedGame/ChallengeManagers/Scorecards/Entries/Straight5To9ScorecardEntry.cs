@@ -1,0 +1,35 @@
+using System.Collections.Generic;
+using Yaht3D.SharedGame.ChallengeManagers.Scorecards.JokerRules;
+using Yaht3D.SharedGame.Models.InGame;
+using Yaht3D.SharedGame.Services;
+
+namespace Yaht3D.SharedGame.ChallengeManagers.Scorecards.Entries
+{
+    public class Straight5To9ScorecardEntry : ScorecardEntryBase
+    {
+        private readonly int _score;
+
+        public Straight5To9ScorecardEntry(string name, int score, IJokerRules jokerRules) : base(name, true, jokerRules)
+        {
+            _score = score;
+        }
+
+        public override int GetScore(Scorecard scorecard)
+        {
+            return scorecard[Name];
+        }
+
+        protected override int OnCalculateScore(ScorecardSpec scorecardSpec, string selectedEntry, Dictionary<string, Die> dice, Scorecard scorecard)
+        {
+            var sortedDice = ScoringUtilities.GetSortedDiceValues(dice);
+            var maxDieValue = sortedDice[sortedDice.Length - 1];
+
+            if (sortedDice.Length != 5 || !ScoringUtilities.CheckConsecutiveDice(sortedDice) || maxDieValue != 9)
+            {
+                return 0;
+            }
+
+            return _score;
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using Yaht3D.SharedGame.ChallengeManagers.Scorecards.JokerRules;
+using Yaht3D.SharedGame.Models.InGame;
+using Yaht3D.SharedGame.Services;
+
+namespace Yaht3D.SharedGame.ChallengeManagers.Scorecards.Entries;
+
+public class YachtFullHouseScorecardEntry : ScorecardEntryBase
+{
+  public YachtFullHouseScorecardEntry(string name, IJokerRules jokerRules)
+    : base(name, true, jokerRules)
+  {
+  }
+
+  protected override int OnCalculateScore(
+    ScorecardSpec scorecardSpec,
+    string selectedEntry,
+    Dictionary<string, Die> dice,
+    Scorecard scorecard)
+  {
+    int[] tallies = ScoringUtilities.GetTallies(dice);
+    int[] sortedDiceValues = ScoringUtilities.GetSortedDiceValues(dice);
+    int num1 = sortedDiceValues[0];
+    int num2 = sortedDiceValues[sortedDiceValues.Length - 1];
+    return sortedDiceValues.Length != 5 || (tallies[num1] != 3 || tallies[num2] != 2) && (tallies[num1] != 2 || tallies[num2] != 3) ? 0 : ScoringUtilities.Sum(sortedDiceValues);
+  }
+
+  public override int GetScore(Scorecard scorecard) => scorecard[this.Name];
+}

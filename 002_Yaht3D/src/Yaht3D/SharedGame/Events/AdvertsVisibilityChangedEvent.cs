@@ -1,0 +1,8 @@
+using Prism.Events;
+
+namespace Yaht3D.SharedGame.Events
+{
+    public class AdvertsVisibilityChangedEvent : PubSubEvent<int>
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using Prism.Events;
+
+namespace Yaht3D.SharedGame.Events;
+
+/// <summary>
+/// When a die is tapped this is fired to Hold a die.
+/// </summary>
+public class HoldDiceRequestEvent : PubSubEvent<string>
+{
+}

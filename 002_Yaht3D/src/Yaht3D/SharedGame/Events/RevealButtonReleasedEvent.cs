@@ -1,0 +1,7 @@
+using Prism.Events;
+
+namespace Yaht3D.SharedGame.Events;
+
+public class RevealButtonReleasedEvent : PubSubEvent<int>
+{
+}

@@ -1,0 +1,12 @@
+using Prism.Events;
+
+namespace Yaht3D.SharedGame.Events;
+
+public class ScorecardEntryTappedEvent : PubSubEvent<ScorecardEntryTappedEventArgs>
+{
+}
+
+public class ScorecardEntryTappedEventArgs
+{
+    public string ScorecardEntry { get; set; }
+}
