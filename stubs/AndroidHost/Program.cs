@@ -1,0 +1,5 @@
+// Stand-in for the Android host: what Android does when the app's icon is tapped.
+using Yaht3D.SharedGame;
+
+using var game = new Game1();
+game.Run();
