@@ -5,7 +5,7 @@ namespace Yaht3D.Droid
 {
     public class MyFilter2 : Java.Lang.Object, IInputFilter
     {
-        public ICharSequence FilterFormatted(ICharSequence source, int start, int end, Android.Text.ISpanned dest, int dstart, int dend)
+        public ICharSequence FilterFormatted(ICharSequence source, int start, int end, global::Android.Text.ISpanned dest, int dstart, int dend)
         {
             bool keepOriginal = true;
             var sb = new StringBuilder(end - start);

@@ -2,6 +2,7 @@ using System;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Android.App;
+using Android.Content;
 using Android.Content.Res;
 using Android.Graphics;
 using Android.Graphics.Drawables;
@@ -150,7 +151,7 @@ namespace Yaht3D.Droid
         }
 
         // check _editText entries for valid value
-        private void _editText_TextChanged(object sender, Android.Text.TextChangedEventArgs e)
+        private void _editText_TextChanged(object sender, global::Android.Text.TextChangedEventArgs e)
         {
             // show an error if invalid entry
             if (string.IsNullOrEmpty(e.Text.ToString()) || IsValid(e.Text.ToString()))

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
 using Android.Net;
+using Uri = Android.Net.Uri;
 using Java.Lang;
 
 namespace Yaht3D.Android.Platform

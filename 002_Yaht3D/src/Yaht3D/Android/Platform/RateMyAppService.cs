@@ -1,6 +1,7 @@
 using Android.App;
 using Android.Content;
 using Android.Net;
+using Uri = Android.Net.Uri;
 using Yaht3D.SharedGame.Services;
 
 namespace Yaht3D.Android.Platform;

@@ -9,9 +9,9 @@ namespace Yaht3D.Droid.Platform
     {
         private Activity _activity;
         private View _parentView;
-        private Android.Content.Context _context;
+        private global::Android.Content.Context _context;
 
-        public TextEntryPromptService(Activity activity, View parentView, Android.Content.Context context)
+        public TextEntryPromptService(Activity activity, View parentView, global::Android.Content.Context context)
         {
             this._activity = activity;
             this._parentView = parentView;
