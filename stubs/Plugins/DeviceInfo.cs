@@ -1,7 +1,7 @@
 // Stands in for Plugin.DeviceInfo (CrossDeviceInfo) and Plugin.DeviceInfo.Abstractions: only the
 // members the game calls, with the real values of the machine the program runs on: the platform and
-// version of the OS, the hardware model where the OS tells it (Linux DMI), and the version of the
-// entry (app) assembly.
+// version of the OS, the hardware model where the OS tells it (Linux DMI; else the processor
+// architecture), and the version of the entry (app) assembly.
 using System.Reflection;
 using Plugin.DeviceInfo.Abstractions;
 
