@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Prism.Events;
 using Yaht3D.SharedGame.Framework;
 using Yaht3D.SharedGame.PlatformAbstractions;
+using Yaht3D.SharedGame.ResolutionIndependence;
 
 namespace Yaht3D.SharedGame
 {
@@ -31,6 +32,8 @@ namespace Yaht3D.SharedGame
 
         protected override void Initialize()
         {
+            ResolutionHelper.UpdateResolution(GraphicsDevice);
+
             var screenManager = new ScreenManager(this);
             Components.Add(screenManager);
 
