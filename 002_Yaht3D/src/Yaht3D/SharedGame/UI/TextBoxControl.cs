@@ -71,7 +71,7 @@ namespace Yaht3D.SharedGame.UI
 
         private async void OnTextChanged()
         {
-            var resultingTexture = await _textToTextureService.GetTexture(_graphicsDevice, size:12, text:Text);
+            var resultingTexture = await _textToTextureService.GetTexture(_graphicsDevice, fontSize:12, text:Text);
         }
 
         private async void OnClick()

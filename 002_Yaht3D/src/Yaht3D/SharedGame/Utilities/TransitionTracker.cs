@@ -41,7 +41,7 @@ public class TransitionTracker
         CurrentValue = _func(StartValue, EndValue, Progress);
     }
         
-    public bool UpdateTransition(float elapsedSeconds, int direction)
+    public bool UpdateTransition(float elapsedSeconds, int direction = 1)
     {
         var stillTransitioning = true;
 
