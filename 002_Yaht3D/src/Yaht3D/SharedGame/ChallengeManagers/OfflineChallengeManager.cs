@@ -138,6 +138,7 @@ namespace Yaht3D.SharedGame.ChallengeManagers
 
             if (hasFinished)
             {
+                _taskConsumer.AddTask(async () => await _offlineGamePersistenceService.DeleteGame(_offlineGameType, GameData.ChallengeId));
                 RaiseChallengeFinishedEvent();
             }
         }

@@ -68,7 +68,7 @@ namespace Yaht3D.SharedGame.Screens
         IRateMyAppService _rateMyAppService;
 
         private LayoutPanel _rootLayoutPanel;
-        FullScreenBackgroundTextureRenderer _fullScreenBackgroundRenderer;
+        FullScreenBackgroundRenderer _fullScreenBackgroundRenderer;
 
         private bool _hasDoneRateMePrompt;
         private bool _updatingList;
@@ -87,7 +87,7 @@ namespace Yaht3D.SharedGame.Screens
             base.LoadContent();
 
             Resolution.Init(ScreenManager.GraphicsDevice, 320, 480);
-            _fullScreenBackgroundRenderer = new FullScreenBackgroundTextureRenderer(Content, _textureRegionService, "Landing Page Texture");
+            _fullScreenBackgroundRenderer = new FullScreenBackgroundRenderer(Content, _textureRegionService, "Landing Page Texture");
 
             var titleLogo = new ImageControl
             {

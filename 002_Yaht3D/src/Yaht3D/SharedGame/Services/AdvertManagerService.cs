@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Prism.Events;
 using Yaht3D.SharedGame.Events;
 using Yaht3D.SharedGame.Models.InGame;
-using Yaht3D.SharedGame.Screens.NoInternet;
 using Yaht3D.SharedGame.UI;
 
 namespace Yaht3D.SharedGame.Services

@@ -18,7 +18,7 @@ namespace Yaht3D.SharedGame.Services
         private ContentManager _content;
         private TaskCompletionSource<bool> _fadeOutTcs;
         private TaskCompletionSource<bool> _fadeInTcs;
-        private readonly Timer _timer = new Timer();
+        private readonly System.Timers.Timer _timer = new System.Timers.Timer();
         private readonly BlockingCollection<string> _songQueue = new BlockingCollection<string>();
         private readonly ConcurrentDictionary<string, TimeSpan> _playPositionsBySong = new ConcurrentDictionary<string, TimeSpan>();
 

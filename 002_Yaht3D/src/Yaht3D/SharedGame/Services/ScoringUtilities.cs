@@ -70,7 +70,7 @@ namespace Yaht3D.SharedGame.Services
             return count == dice.Length - 1;
         }
         
-        public static int Sum(int[] dice, int? value)
+        public static int Sum(int[] dice, int? value = null)
         {
             var total = 0;
             for (var index = 0; index < dice.Length; index++)

@@ -13,9 +13,9 @@ public class TaskConsumer
 
     public TaskConsumer(bool processLastItemOnly, int millisecondTaskInterval)
     {
-        _processQueueTask = Task.Run(async () => { await ProcessQueue(); });
         _processLastItemOnly = processLastItemOnly;
         _millisecondTaskInterval = millisecondTaskInterval;
+        _processQueueTask = Task.Run(async () => { await ProcessQueue(); });
     }
 
     public void Finished()

@@ -9,13 +9,6 @@ using Yaht3D.SharedGame.UI.Core;
 
 namespace Yaht3D.SharedGame.Screens.ChallengeSelector;
 
-public class ChallengeSelectorModel
-{
-    public int ChallengeNumber { get; set; }
-    public int NumOfStars { get; set; }
-    public bool IsLocked { get; set; }
-}
-
 public class ChallengeSelectorScreen : BannerAdScreen
 {
     private static string ChallengeNumberProperty = "ChallengeNumber";

@@ -19,17 +19,17 @@ namespace Yaht3D.SharedGame.Screens.Game
             _entityManager = entityManager;
         }
 
-        public void AddSystems(ESystem[] systems)
+        public void AddSystems(params ESystem[] systems)
         {
             _systems.AddRange(systems);
         }
 
-        public void AddInputHandlers(IHandleInput[] inputHandlers)
+        public void AddInputHandlers(params IHandleInput[] inputHandlers)
         {
             _inputHandlers.AddRange(inputHandlers);
         }
 
-        public void AddRenderers(IDraw[] renderers)
+        public void AddRenderers(params IDraw[] renderers)
         {
             _renderers.AddRange(renderers);
         }

@@ -4,7 +4,6 @@ using System.Linq;
 using Galmeren.DiceRoller.DataModels;
 using Yaht3D.SharedGame.Models.GameSetup;
 using Yaht3D.SharedGame.Models.InGame;
-using Yaht3D.SharedGame.Services.ScoringService;
 
 namespace Yaht3D.SharedGame.Services.AI
 {
@@ -949,7 +948,7 @@ namespace Yaht3D.SharedGame.Services.AI
                        && tallyClone[i] >= tallyClone[ScoringConstants.FACEVALUE_12]
                     )
                     {
-                        if (scorecard[GetScorecardEntryNameForNumber(i)] == -1
+                        if ((scorecard.ContainsKey(GetScorecardEntryNameForNumber(i)) && scorecard[GetScorecardEntryNameForNumber(i)] == -1)
                             || scorecard[ScoringConstants.SCORECARD_4OFAKIND] == -1)
                         {
                             greatestMaxTallyNum = i;

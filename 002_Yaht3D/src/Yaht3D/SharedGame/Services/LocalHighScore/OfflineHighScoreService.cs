@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Yaht3D.SharedGame.Models.GameSetup;
 using Yaht3D.SharedGame.Models.Other;
-using Yaht3D.SharedGame.Services.Cache;
 
 namespace Yaht3D.SharedGame.Services.LocalHighScore;
 

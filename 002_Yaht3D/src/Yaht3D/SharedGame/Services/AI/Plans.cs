@@ -1,0 +1,58 @@
+namespace Yaht3D.SharedGame.Services.AI
+{
+    public enum Plan
+    {
+        HoldNone,
+        HoldAll,
+        HoldOpenEndedStraight,
+        HoldMaxTally,
+        HoldSmallStraight,
+        HoldLargeStraight,
+        HoldFullHouse,
+        HoldYacht,
+        HoldOnes,
+        HoldTwos,
+        HoldThrees,
+        HoldFours,
+        HoldFives,
+        HoldSixes,
+        HoldSevens,
+        HoldEights,
+        HoldNines,
+        HoldTens,
+        HoldElevens,
+        HoldTwelves,
+    }
+
+    public enum YachtPlan
+    {
+        HoldNone,
+        HoldAll,
+        HoldOpenEndedStraight,
+        HoldMaxTally,
+        HoldSmallStraight,
+        HoldLargeStraight,
+        HoldFullHouse,
+        HoldYacht,
+        HoldOnes,
+        HoldTwos,
+        HoldThrees,
+        HoldFours,
+        HoldFives,
+        HoldSixes,
+        HoldSevens,
+        HoldEights,
+        HoldNines,
+        HoldTens,
+        HoldElevens,
+        HoldTwelves,
+        HoldStraight1To5,
+        HoldStraight2To6,
+        HoldStraight3To7,
+        HoldStraight4To8,
+        HoldStraight5To9,
+        HoldStraight6To10,
+        HoldStraight7To11,
+        HoldStraight8To12,
+    }
+}

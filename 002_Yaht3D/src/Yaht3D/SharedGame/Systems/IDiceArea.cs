@@ -1,0 +1,8 @@
+using Microsoft.Xna.Framework;
+
+namespace Yaht3D.SharedGame.Systems;
+
+public interface IDiceArea
+{
+    Rectangle DiceArea { get; }
+}
