@@ -15,7 +15,7 @@ namespace Yaht3D.SharedGame.UI
         /// </summary>
         /// <param name="gridUnitType"></param>
         /// <param name="value"></param>
-        public ColumnDefinition(GridUnitType gridUnitType, double value)
+        public ColumnDefinition(GridUnitType gridUnitType, double value = 1)
         {
             // For example, (Pixel, 120) asks for 120 pixels before clamping, and (Star, 1) beside
             // (Star, 3) gets a quarter of the leftover width. For Auto columns the value is

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using MonoGame.Extended;
 using MonoGame.Extended.TextureAtlases;
-using Yaht3D.SharedGame.Assets.Json.Models;
 using Yaht3D.SharedGame.Models.GameSetup;
 using Yaht3D.SharedGame.PlatformAbstractions;
 using Yaht3D.SharedGame.ResolutionIndependence;

@@ -17,7 +17,7 @@ namespace Yaht3D.SharedGame.UI
         /// </summary>
         /// <param name="gridUnitType"></param>
         /// <param name="value"></param>
-        public RowDefinition(GridUnitType gridUnitType, double value)
+        public RowDefinition(GridUnitType gridUnitType, double value = 1)
         {
             // Both parts are stored together as one GridLength. For example, (Pixel, 40) asks for
             // 40 pixels before the Min/Max clamp, and (Star, 2) asks for twice the share of a

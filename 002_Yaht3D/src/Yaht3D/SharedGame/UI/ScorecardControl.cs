@@ -59,7 +59,7 @@ namespace Yaht3D.SharedGame.UI
 			}
 		}
 
-		public ScorecardEntryControl AddEntry(ScorecardEntry scorecardEntry, int row, int column, int numOfPlayers, bool isAnimated = false, IDeferredParticleRenderer deferredParticleRenderer = null)
+		public ScorecardEntryControl AddEntry(ScorecardEntry scorecardEntry, int row, int column, int numOfPlayers, bool isAnimated = false, IDeferredParticleRenderer deferredParticleRenderer = null, bool isTotalColumn = false)
 		{
 			var control = UiFactory.MakeScorecardEntryControl(scorecardEntry, Math.Max(2, numOfPlayers), isAnimated, deferredParticleRenderer);
 			control.ScorecardEntryIconClicked += (sender, args) =>

@@ -227,7 +227,7 @@ namespace Yaht3D.SharedGame.UI
 
 			var grid = new Grid();
 			grid.RowDefinitions.Add(new RowDefinition(GridUnitType.Star, 1.0));
-			grid.ColumnDefinitions.Add(new ColumnDefinition(GridUnitType.Star, proportionalWidth: 1));
+			grid.ColumnDefinitions.Add(new ColumnDefinition(GridUnitType.Star, value: 1));
 			grid.Items.Add(possibleScoreImage);
 			grid.Items.Add(selectedImage);
 			grid.Items.Add(label);
