@@ -1,8 +1,12 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Prism.Events;
+using Yaht3D.SharedGame.ChallengeManagers;
 using Yaht3D.SharedGame.Framework;
+using Yaht3D.SharedGame.OfflineChallengeMode;
 using Yaht3D.SharedGame.PlatformAbstractions;
+using Yaht3D.SharedGame.Services;
+using Yaht3D.SharedGame.Services.LocalHighScore;
 
 namespace Yaht3D.SharedGame
 {
@@ -36,6 +40,34 @@ namespace Yaht3D.SharedGame
 
             var eventAggregator = new EventAggregator();
             Services.AddService<IEventAggregator>(eventAggregator);
+
+            var storageService = new StorageService(new EncryptionService());
+            Services.AddService<IStorageService>(storageService);
+            var settingsService = new SettingsService();
+            Services.AddService<ISettingsService>(settingsService);
+
+            Services.AddService<ISoundEffectsService>(new SoundEffectsService(settingsService));
+            Services.AddService<IMusicService>(new MusicService(settingsService, eventAggregator));
+
+            var gameConfigurationService = new GameConfigurationService(storageService);
+            Services.AddService<IGameConfigurationService>(gameConfigurationService);
+            gameConfigurationService.LoadOfflineConfigurationAsync().GetAwaiter().GetResult();
+            gameConfigurationService.LoadOnlineConfigurationAsync().GetAwaiter().GetResult();
+
+            var persistenceService = new OfflineGamePersistenceService(storageService);
+            Services.AddService<IOfflineGamePersistenceService>(persistenceService);
+            Services.AddService<IOfflineGameFactory>(new OfflineGameFactory(persistenceService));
+            Services.AddService<IOfflineChallengeFactory>(new OfflineChallengeFactory(persistenceService));
+
+            var challengeSpecService = new OfflineChallengeSpecService(storageService);
+            var challengeResultsService = new OfflineChallengeResultsService(storageService);
+            Services.AddService<IOfflineChallengeSpecService>(challengeSpecService);
+            Services.AddService<IOfflineChallengeResultsService>(challengeResultsService);
+            Services.AddService<IOfflineChallengeStatusService>(new OfflineChallengeStatusService(challengeSpecService, challengeResultsService));
+
+            var highScoreService = new OfflineHighScoreService(storageService);
+            Services.AddService<IOfflineHighScoreService>(highScoreService);
+            highScoreService.Initialise().GetAwaiter().GetResult();
 
             base.Initialize();
         }
