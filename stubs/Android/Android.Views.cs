@@ -33,6 +33,8 @@ namespace Android.Views
 
         public int Height { get; private set; }
 
+        public ViewStates Visibility { get; set; }
+
         public event EventHandler<LayoutChangeEventArgs> LayoutChange;
 
         public event EventHandler Click;
@@ -158,6 +160,12 @@ namespace Android.Views
         public void SetSoftInputMode(SoftInput mode)
         {
         }
+    }
+
+    public enum ViewStates
+    {
+        Visible = 0,
+        Gone = 8
     }
 
     public enum WindowFeatures
