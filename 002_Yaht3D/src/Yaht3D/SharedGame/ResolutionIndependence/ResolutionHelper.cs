@@ -55,7 +55,7 @@ namespace Yaht3D.SharedGame.ResolutionIndependence
                 rectangle.Width * ScalingFactor, rectangle.Height * ScalingFactor);
         }
 
-        public static int GetScaledValue(int value)
+        public static int GetScaledValue(this int value)
         {
             return value * ScalingFactor;
         }

@@ -13,7 +13,6 @@ using Yaht3D.SharedGame.Services;
 using Yaht3D.SharedGame.Services.Themes;
 using Yaht3D.SharedGame.UI;
 using Yaht3D.SharedGame.Utilities;
-using Yaht3D.SharedGame.Utilities.Extensions;
 using MonoGame.Extended.ViewportAdapters;
 using Yaht3D.SharedGame.UI.Core;
 
@@ -129,7 +128,7 @@ namespace Yaht3D.SharedGame.Screens
         {
             base.HandleInput(input, gameTime);
 
-            _backButtonInputHandler.HandleInput(input);
+            _backButtonInputHandler.HandleInput(input, ControllingPlayer);
 
             UIManager?.HandleInput(input, gameTime);
             ScrollView?.HandleInput(input, gameTime);

@@ -9,14 +9,11 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Prism.Events;
 using Yaht3D.SharedGame.ChallengeManagers;
-using Yaht3D.SharedGame.Diceroller.Services;
 using Yaht3D.SharedGame.Events;
-using Yaht3D.SharedGame.ExtensionMethods;
 using Yaht3D.SharedGame.Interfaces;
 using Yaht3D.SharedGame.Models.GameSetup;
 using Yaht3D.SharedGame.OfflineChallengeMode;
 using Yaht3D.SharedGame.ResolutionIndependence;
-using Yaht3D.SharedGame.Screens.BaseClasses;
 using Yaht3D.SharedGame.Screens.Game;
 using Yaht3D.SharedGame.Screens.Popups;
 using Yaht3D.SharedGame.Screens.Rules;
@@ -25,7 +22,6 @@ using Yaht3D.SharedGame.Services.Themes;
 using Yaht3D.SharedGame.Systems;
 using Yaht3D.SharedGame.UI;
 using Yaht3D.SharedGame.UI.Core;
-using Yaht3D.SharedGame.UI.Ui.GamePlayUis.ChallengeGamePlayUi;
 using Yaht3D.SharedGame.Utilities;
 
 namespace Yaht3D.SharedGame.Screens.ChallengeGame

@@ -26,19 +26,19 @@ public class ChallengeScreenControl : ContentControl
         defaultButtonBar.ProfileButtonClicked += (sender, args) => ProfileButtonClicked?.Invoke(this, EventArgs.Empty);
         defaultButtonBar.SettingsButtonClicked += (sender, args) => SettingsButtonClicked?.Invoke(this, EventArgs.Empty);
         defaultButtonBar.FeedbackButtonClicked += (sender, args) => FeedbackButtonClicked?.Invoke(this, EventArgs.Empty);
-        defaultButtonBar.SetAttachedProperty(Row, 0);
+        defaultButtonBar.SetAttachedProperty(Grid.RowProperty, 0);
 
         var buttonBarBottomLine = UiFactory.MakeButtonBarBottomLine();
-        buttonBarBottomLine.SetAttachedProperty(Row, 0);
+        buttonBarBottomLine.SetAttachedProperty(Grid.RowProperty, 0);
 
         var title = UiFactory.MakePageTitle(content, "CHALLENGES");
         title.Margin = new(20, 14, 20, 16);
-        title.SetAttachedProperty(Row, 1);
+        title.SetAttachedProperty(Grid.RowProperty, 1);
 
         ScrollViewPlaceholder = new()
         {
         };
-        ScrollViewPlaceholder.SetAttachedProperty(Row, 2);
+        ScrollViewPlaceholder.SetAttachedProperty(Grid.RowProperty, 2);
 
         var grid = new Grid();
         var buttonBarRow = RowDefinition.CreateAutoRow();

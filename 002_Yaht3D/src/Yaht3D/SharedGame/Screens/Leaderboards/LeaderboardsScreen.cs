@@ -2,9 +2,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using MonoGame.Extended;
 using System.Collections.Generic;
-using Yaht3D.SharedGame.Input;
 using Yaht3D.SharedGame.Models.GameSetup;
-using Yaht3D.SharedGame.Models.Users;
 using Yaht3D.SharedGame.ResolutionIndependence;
 using Yaht3D.SharedGame.Services;
 using Yaht3D.SharedGame.Services.Themes;
@@ -35,7 +33,7 @@ namespace Yaht3D.SharedGame.Screens.Leaderboards
             base.LoadContent();
 
             _ui = new LeaderboardsScreenControl(Content);
-            themesManager.ApplyTheme(_ui, StyleType.LeaderboardScreen);
+            _themeService.ApplyTheme(_ui, StyleType.LeaderboardScreen);
             _ui.HomeButtonClicked += (sender, args) =>
             {
                 OnHomeButtonClicked();

@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using Yaht3D.SharedGame.Models.GameSetup;
 using Yaht3D.SharedGame.Models.InGame;
-using Yaht3D.SharedGame.Models.Users;
 using Yaht3D.SharedGame.ResolutionIndependence;
 using Yaht3D.SharedGame.Services;
 using Yaht3D.SharedGame.UI;

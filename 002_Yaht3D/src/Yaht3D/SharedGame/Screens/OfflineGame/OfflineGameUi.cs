@@ -80,7 +80,7 @@ namespace Yaht3D.SharedGame.Screens.OfflineGame
             {
                 FillColor = Color.Black,
                 HorizontalAlignment = HorizontalAlignment.Stretch,
-                VerticalAlignment = Core.VerticalAlignment.Stretch
+                VerticalAlignment = UI.Core.VerticalAlignment.Stretch
             };
 
             _buttonBar = UiFactory.MakeDefaultButtonBar(_content,
@@ -127,15 +127,15 @@ namespace Yaht3D.SharedGame.Screens.OfflineGame
 
             _diceTrayArea = new Box
             {
-                VerticalAlignment = Core.VerticalAlignment.Stretch,
+                VerticalAlignment = UI.Core.VerticalAlignment.Stretch,
                 HorizontalAlignment = HorizontalAlignment.Stretch
             };
             _diceTrayArea.SetAttachedProperty(Grid.RowProperty, 4);
 
             _revealButton = UiFactory.MakeLittleButton2(_content, "Icons/reveal");
             _revealButton.Margin = new MonoGame.Extended.Thickness(17, 0, -17, 0);
-            _revealButton.HorizontalAlignment = Core.HorizontalAlignment.Left;
-            _revealButton.VerticalAlignment = Core.VerticalAlignment.Centre;
+            _revealButton.HorizontalAlignment = UI.Core.HorizontalAlignment.Left;
+            _revealButton.VerticalAlignment = UI.Core.VerticalAlignment.Centre;
             _revealButton.SetAttachedProperty(Grid.ColumnProperty, 0);
             _revealButton.Pressed += (sender, args) =>
             {
@@ -149,8 +149,8 @@ namespace Yaht3D.SharedGame.Screens.OfflineGame
             _rollButton = UiFactory.MakeRollButton();
             _rollButton.SetAttachedProperty(Grid.ColumnProperty, 1);
             _rollButton.Width = 0;
-            _rollButton.HorizontalAlignment = Core.HorizontalAlignment.Stretch;
-            _rollButton.VerticalAlignment = Core.VerticalAlignment.Stretch;
+            _rollButton.HorizontalAlignment = UI.Core.HorizontalAlignment.Stretch;
+            _rollButton.VerticalAlignment = UI.Core.VerticalAlignment.Stretch;
             _rollButton.Clicked += (sender, args) =>
             {
                 RollButtonClicked?.Invoke(this, EventArgs.Empty);
@@ -159,8 +159,8 @@ namespace Yaht3D.SharedGame.Screens.OfflineGame
             _scoreButton = UiFactory.MakeMainButton(_content, "SCORE");
             _scoreButton.SetAttachedProperty(Grid.ColumnProperty, 2);
             _scoreButton.Margin = new MonoGame.Extended.Thickness(10, 0, 20, 0);
-            _scoreButton.HorizontalAlignment = Core.HorizontalAlignment.Stretch;
-            _scoreButton.VerticalAlignment = Core.VerticalAlignment.Stretch;
+            _scoreButton.HorizontalAlignment = UI.Core.HorizontalAlignment.Stretch;
+            _scoreButton.VerticalAlignment = UI.Core.VerticalAlignment.Stretch;
             _scoreButton.Clicked += (sender, args) =>
             {
                 ScoreButtonClicked?.Invoke(this, EventArgs.Empty);
@@ -368,7 +368,7 @@ namespace Yaht3D.SharedGame.Screens.OfflineGame
         public void AddPlayer(string id, string name)
         {
             var playerScoreControl = UiFactory.MakeOfflinePlayerScoreControl();
-            playerScoreControl.HorizontalAlignment = Core.HorizontalAlignment.Stretch;
+            playerScoreControl.HorizontalAlignment = UI.Core.HorizontalAlignment.Stretch;
             playerScoreControl.Height = 21;
             playerScoreControl.SetPlayerName(name);
             playerScoreControl.SetScore(0);

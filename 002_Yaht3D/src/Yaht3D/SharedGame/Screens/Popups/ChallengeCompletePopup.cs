@@ -3,8 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Yaht3D.SharedGame.Models.GameSetup;
 using Yaht3D.SharedGame.Services;
-using Yaht3D.SharedGame.Services.Fonts;
-using Yaht3D.SharedGame.Services.TextureAtlas;
 using Yaht3D.SharedGame.Services.Themes;
 
 namespace Yaht3D.SharedGame.Screens.Popups
@@ -62,7 +60,7 @@ namespace Yaht3D.SharedGame.Screens.Popups
                 RefreshClicked?.Invoke(this, EventArgs.Empty);
             };
 
-            control.ApplyTheme(StyleType.ChallengeCompletePopup);
+            _themeService.ApplyTheme(control, StyleType.ChallengeCompletePopup);
 
             Popup.Content = control;
 

@@ -38,7 +38,7 @@ public class ContinueGamePopup : PopupScreen
             Font = _resolutionAwareFonts.LoadFont(StyleGuide.PopupDescriptionFont)
         };
         // The theme is applied after the font is set, using the popup description style.
-        _themeManager.ApplyTheme(wantToQuitMessage, StyleType.PopupDescription);
+        _themeService.ApplyTheme(wantToQuitMessage, StyleType.PopupDescription);
         // The message sits in row 0 and spans both button columns.
         wantToQuitMessage.SetAttachedProperty("Row", 0);
         wantToQuitMessage.SetAttachedProperty("ColumnSpan", 2);

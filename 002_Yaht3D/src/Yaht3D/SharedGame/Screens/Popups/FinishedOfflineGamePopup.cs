@@ -11,7 +11,6 @@ using Yaht3D.SharedGame.UI;
 using Yaht3D.SharedGame.UI.Core;
 using Yaht3D.SharedGame.Utilities;
 using Color = Microsoft.Xna.Framework.Color;
-using Game = Yaht3D.SharedGame.Models.Game;
 using Orientation = MonoGame.Extended.Gui.Orientation;
 
 namespace Yaht3D.SharedGame.Screens.Popups
@@ -30,7 +29,7 @@ namespace Yaht3D.SharedGame.Screens.Popups
 	    private int playerCount;
 
 	    public FinishedOfflineGamePopup(List<PlayerFinalScore> finalScores, int currentHighScore)
-			: base(blocksUpdate: false, blocksDraw: false, buttonArea: new Thickness(24, 15, 24, 36))
+			: base(showCloseButton: false, contentPadding: new Thickness(24, 15, 24, 36))
 		{
 			_finalScores = finalScores;
 			_currentHighScore = currentHighScore;
@@ -64,7 +63,7 @@ namespace Yaht3D.SharedGame.Screens.Popups
 			};
 			if (humanMax <= _currentHighScore)
 				highScoreLabel.Content = $"CURRENT HIGH SCORE {_currentHighScore}";
-			mn.ApplyTheme(highScoreLabel, StyleType.FinishedGame_CurrentHighScoreLabel);
+			_themeService.ApplyTheme(highScoreLabel, StyleType.FinishedGame_CurrentHighScoreLabel);
 			highScoreLabel.SetAttachedProperty("Row", 2);
 
 			_resultsGrid = new Grid()

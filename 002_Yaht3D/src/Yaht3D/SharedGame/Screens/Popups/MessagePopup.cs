@@ -32,7 +32,7 @@ namespace Yaht3D.SharedGame.Screens.Popups
 			{
 				Font = _resolutionAwareFonts.LoadFont(Resources.StyleGuide.PopupDescriptionFont),
 			};
-			mn.ApplyTheme(message, Services.Themes.StyleType.PopupDescription);
+			_themeService.ApplyTheme(message, Services.Themes.StyleType.PopupDescription);
 
 			var stackPanel = new StackPanel();
 			stackPanel.Items.Add(message);

@@ -1,7 +1,5 @@
 using Yaht3D.SharedGame.UI;
 using System;
-using Yaht3D.SharedGame.Services.Fonts;
-using Yaht3D.SharedGame.Services.TextureAtlas;
 using Yaht3D.SharedGame.Utilities;
 
 namespace Yaht3D.SharedGame.Screens.Popups
@@ -22,7 +20,7 @@ namespace Yaht3D.SharedGame.Screens.Popups
             var resolutionAwareFonts = _resolutionAwareFonts;
             var textureRegionService = _textureRegionService;
 
-            Popup = new MultiTabPopupControl(resolutionAwareFonts, textureRegionService, Content, showCloseButton: true, showTabButtons: true);
+            Popup = new MultiTabPopupControl(resolutionAwareFonts, textureRegionService, Content, showCloseIcon: true, showTabs: true);
             Popup.CloseButtonClicked += OnPopupCloseButtonClicked;
         }
 

@@ -1,6 +1,5 @@
 using Yaht3D.SharedGame.Services.LocalHighScore;
 using Yaht3D.SharedGame.UI;
-using Yaht3D.SharedGame.UI.Controls;
 using System;
 using Yaht3D.SharedGame.Extensions;
 using Yaht3D.SharedGame.ResolutionIndependence;

@@ -43,7 +43,7 @@ namespace Yaht3D.SharedGame.Screens.Popups
             var contentManager = Content;
 
             Popup = new PopupControl(resolutionAwareFonts, textureRegionService, contentManager, _showCloseButton, _showTitle, _contentPadding);
-            Popup.ApplyTheme(StyleType.Popup);
+            _themeService.ApplyTheme(Popup, StyleType.Popup);
 
             Popup.CloseButtonClicked += OnPopupCloseButtonClicked;
         }

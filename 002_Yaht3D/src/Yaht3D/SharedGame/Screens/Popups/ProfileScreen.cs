@@ -1,7 +1,6 @@
 using Yaht3D.SharedGame.Resources;
 using Yaht3D.SharedGame.UI;
 using Yaht3D.SharedGame.UI.Core;
-using Game = Yaht3D.SharedGame.Models.Game;
 
 namespace Yaht3D.SharedGame.Screens.Popups
 {
@@ -30,7 +29,7 @@ namespace Yaht3D.SharedGame.Screens.Popups
 			_yourNameTextBoxControl.PlaceholderText = "INSERT NAME";
 			_yourNameTextBoxControl.Font = _resolutionAwareFonts.LoadFont(StyleGuide.TextBoxFont);
 			_yourNameTextBoxControl.Height = 36;
-			mn.ApplyTheme(_yourNameTextBoxControl, Services.Themes.StyleType.ProfilePopup_YourNameTextBox);
+			_themeService.ApplyTheme(_yourNameTextBoxControl, Services.Themes.StyleType.ProfilePopup_YourNameTextBox);
 			_yourNameTextBoxControl.Margin = new MonoGame.Extended.Thickness(0, 8, 0, -8);
 
 			var stackPanel = new StackPanel()

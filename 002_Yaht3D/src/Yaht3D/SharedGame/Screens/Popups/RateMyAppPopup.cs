@@ -30,14 +30,14 @@ namespace Yaht3D.SharedGame.Screens.Popups
 				LineHeightModifier = -2,
 				Font = Content.Load<MonoGame.Extended.BitmapFonts.BitmapFont>(StyleGuide.PopupDescriptionFont)
 			};
-			Theme.ApplyTheme(label, StyleType.PopupDescription);
+			_themeService.ApplyTheme(label, StyleType.PopupDescription);
 
 			var label2 = new MultilineLabel(181, _textLine2)
 			{
 				LineHeightModifier = -2,
 				Font = Content.Load<MonoGame.Extended.BitmapFonts.BitmapFont>(StyleGuide.PopupDescriptionFont)
 			};
-			Theme.ApplyTheme(label2, StyleType.PopupDescription);
+			_themeService.ApplyTheme(label2, StyleType.PopupDescription);
 			label2.Margin = new Thickness(0, 8, 0, 0);
 
 			var rateUsButton = UiFactory.MakeMainButton(Content, "RATE 5 STARS");

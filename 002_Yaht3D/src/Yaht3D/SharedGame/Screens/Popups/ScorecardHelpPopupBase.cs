@@ -232,7 +232,7 @@ namespace Yaht3D.SharedGame.Screens.Popups
 		private static string GetRegionNameForDiceNumber(int number, DiceDefinition diceDefinition)
 		{
 			// Determine if symbolic or not
-			if (diceDefinition.Max(x => x.NumOfSidesOnDice) == NumOfSidesOnDice.Default)
+			if (diceDefinition.Max(x => x.NumOfSidesOnDice) == NumOfSidesOnDice.Six)
 			{
 				switch (number)
 				{

@@ -57,7 +57,7 @@ namespace Yaht3D.SharedGame.Screens.Popups
 		{
 			_restorePurchasesInfoLabel.Content = "RESTORING PURCHASES...";
 			await _iapService.RefreshPurchaseStatesAsync();
-			EventAggregator.GetEvent<PurchasesRestoredEvent>().Publish(0);
+			_eventAggregator.GetEvent<PurchasesRestoredEvent>().Publish(0);
 			_restorePurchasesInfoLabel.Content = "PURCHASES RESTORED";
 		}
 
@@ -68,7 +68,7 @@ namespace Yaht3D.SharedGame.Screens.Popups
 			detailsLabel.HorizontalAlignment = HorizontalAlignment.Left;
 			detailsLabel.VerticalAlignment = VerticalAlignment.Centre;
 
-			var priceButton = UiFactory.MakeStoreItemButton(Content, string.Empty);
+			var priceButton = UiFactory.MakeStoreItemButton(Content, string.Empty, false);
 			priceButton.Content = "BUY";
 			priceButton.IsVisible = false;
 			priceButton.SetAttachedProperty(ProductIdKey, product.Id);

@@ -19,7 +19,7 @@ namespace Yaht3D.SharedGame.Screens.Rules
 
             var rulesScreenControl = new RulesScreenControl(Content);
             rulesScreenControl.BackButtonClicked += (sender, args) => { OnBackButton(); };
-            ThemeService.ApplyTheme(rulesScreenControl, StyleType.RulesScreen);
+            _themeService.ApplyTheme(rulesScreenControl, StyleType.RulesScreen);
 
             ScrollViewPlaceholder = rulesScreenControl.ScrollViewPlaceholder;
 
@@ -36,7 +36,7 @@ namespace Yaht3D.SharedGame.Screens.Rules
             var subtitle = new Label(_subTitle);
             subtitle.Margin = new MonoGame.Extended.Thickness(0, 10, 0, 0);
             subtitle.Font = _resolutionAwareFonts.LoadFont(GameFont18);
-            ThemeService.ApplyTheme(subtitle, StyleType.RulesScreen_Subtitle);
+            _themeService.ApplyTheme(subtitle, StyleType.RulesScreen_Subtitle);
             rulesStack.Items.Add(subtitle);
 
             var rulesPanel = new StackPanel();
@@ -49,7 +49,7 @@ namespace Yaht3D.SharedGame.Screens.Rules
                 ruleText.LineHeightModifier = -3;
                 ruleText.HorizontalTextAlignment = HorizontalAlignment.Left;
                 ruleText.Font = _resolutionAwareFonts.LoadFont(GameFont14);
-                ThemeService.ApplyTheme(ruleText, StyleType.RulesScreen_RulesText);
+                _themeService.ApplyTheme(ruleText, StyleType.RulesScreen_RulesText);
                 rulesPanel.Items.Add(ruleText);
             }
             

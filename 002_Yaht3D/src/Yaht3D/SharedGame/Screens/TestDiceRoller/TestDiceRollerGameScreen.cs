@@ -12,7 +12,6 @@ using Microsoft.Xna.Framework.Input.Touch;
 using MonoGame.Extended.BitmapFonts;
 using MonoGame.Extended.Gui;
 using Prism.Events;
-using Yaht3D.SharedGame.Models.DiceRoller;
 using Yaht3D.SharedGame.ResolutionIndependence;
 using Yaht3D.SharedGame.Resources;
 using Yaht3D.SharedGame.Services;

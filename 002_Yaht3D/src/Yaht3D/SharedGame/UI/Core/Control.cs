@@ -74,6 +74,12 @@ namespace Yaht3D.SharedGame.UI
         public bool IsEnabled { get; set; } = true;
         public bool ActualIsEnabled => IsEnabled && (Parent?.ActualIsEnabled ?? true);
 
+        /// <summary>Scaled placement written by ScrollStackPanel's own layout; nothing else reads it.</summary>
+        public Thickness ActualMargin;
+        public int ActualWidth, ActualHeight, ActualXPos, ActualYPos;
+        public Point ActualSizeIncludingMargins;
+        public Rectangle DrawingRectangle;
+
         /// <summary>Falls back to the parent's tracker.</summary>
         public virtual IUIStateTracker UIStateTracker
         {

@@ -20,6 +20,6 @@ public class HelpMissingHelpPopup : ScorecardHelpPopupBase
     {
         // The entry name is upper-cased to match the all-caps title, so "Chance" shows as
         // "CHANCE".
-        return MakePopupContent("HELP MISSING", "NO HELP AVAILABLE FOR " + ScorecardEntry.EntryName.ToUpper());
+        return MakePopupContent("HELP MISSING", "NO HELP AVAILABLE FOR " + ScorecardEntry.EntryName.ToUpper(), null, 0);
     }
 }

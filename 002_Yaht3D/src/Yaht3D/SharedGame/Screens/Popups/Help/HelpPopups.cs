@@ -3,8 +3,6 @@ using MonoGame.Extended;
 using MonoGame.Extended.Input;
 using MonoGame.Extended.ViewportAdapters;
 using Yaht3D.SharedGame.Components;
-using Yaht3D.SharedGame.Components.Common;
-using Yaht3D.SharedGame.Components.YahtzeeScores;
 using Yaht3D.SharedGame.Models.GameSetup;
 using Yaht3D.SharedGame.Services;
 using Yaht3D.SharedGame.Systems;
