@@ -2,12 +2,16 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Prism.Events;
 using Yaht3D.SharedGame.ChallengeManagers;
+using Yaht3D.SharedGame.Events;
+using Yaht3D.SharedGame.Extensions;
 using Yaht3D.SharedGame.Framework;
 using Yaht3D.SharedGame.OfflineChallengeMode;
 using Yaht3D.SharedGame.PlatformAbstractions;
 using Yaht3D.SharedGame.ResolutionIndependence;
+using Yaht3D.SharedGame.Screens;
 using Yaht3D.SharedGame.Services;
 using Yaht3D.SharedGame.Services.LocalHighScore;
+using Yaht3D.SharedGame.Services.Themes;
 
 namespace Yaht3D.SharedGame
 {
@@ -30,6 +34,7 @@ namespace Yaht3D.SharedGame
 
             Content.RootDirectory = "Content";
             IsMouseVisible = true;
+            Window.AllowUserResizing = true;
         }
 
         public IPlatformDependencies PlatformDependencies { get; set; }
@@ -49,7 +54,24 @@ namespace Yaht3D.SharedGame
             var settingsService = new SettingsService();
             Services.AddService<ISettingsService>(settingsService);
 
-            Services.AddService<ISoundEffectsService>(new SoundEffectsService(settingsService));
+            var textureRegionService = new TextureRegionService(Content);
+            Services.AddService<ITextureRegionService>(textureRegionService);
+            var themeService = new ThemeService(textureRegionService, textureRegionService, eventAggregator);
+            Services.AddService<IThemeService>(themeService);
+            eventAggregator.GetEvent<ThemeChangingEvent>().Publish(ThemeType.Standard);
+
+            var resolutionAwareFonts = new ResolutionAwareFonts(Content);
+            resolutionAwareFonts.UpdateFontCacheForCurrentScaling();
+            Services.AddService<IResolutionAwareFonts>(resolutionAwareFonts);
+            BitmapFontExtensions.ResolutionAwareFonts = resolutionAwareFonts;
+            Window.ClientSizeChanged += (_, _) =>
+            {
+                ResolutionHelper.UpdateResolution(GraphicsDevice);
+                resolutionAwareFonts.UpdateFontCacheForCurrentScaling();
+            };
+
+            var soundEffectsService = new SoundEffectsService(settingsService);
+            Services.AddService<ISoundEffectsService>(soundEffectsService);
             Services.AddService<IMusicService>(new MusicService(settingsService, eventAggregator));
 
             var gameConfigurationService = new GameConfigurationService(storageService);
@@ -71,6 +93,11 @@ namespace Yaht3D.SharedGame
             var highScoreService = new OfflineHighScoreService(storageService);
             Services.AddService<IOfflineHighScoreService>(highScoreService);
             highScoreService.Initialise().GetAwaiter().GetResult();
+
+            Services.AddService<IScorecardUiFactory>(new ScorecardUiFactory(themeService, textureRegionService));
+            UiFactory.Initialise(themeService, textureRegionService, resolutionAwareFonts, soundEffectsService);
+
+            screenManager.AddScreen(new BackgroundScreen(), null);
 
             base.Initialize();
         }
