@@ -179,16 +179,16 @@ namespace Yaht3D.SharedGame.Screens
             await QuitGame();
         }
 
-        protected static async Task<Galmeren.DiceRoller.DiceRollerManager> InitialiseDiceRollerManager(
+        protected static async Task<global::Galmeren.DiceRoller.DiceRollerManager> InitialiseDiceRollerManager(
             IStorageService storageService,
             Prism.Events.IEventAggregator eventAggregator, Microsoft.Xna.Framework.Content.ContentManager content, GraphicsDevice graphicsDevice)
         {
-            var diceRollerManager = new Galmeren.DiceRoller.DiceRollerManager(eventAggregator);
-            var diceRollerSpec = await storageService.LoadFromAppPackage<Galmeren.DiceRoller.Initialisation.DiceRollerSpec>(
+            var diceRollerManager = new global::Galmeren.DiceRoller.DiceRollerManager(eventAggregator);
+            var diceRollerSpec = await storageService.LoadFromAppPackage<global::Galmeren.DiceRoller.Initialisation.DiceRollerSpec>(
                 "Assets/DiceRollerSpecs/YachtDiceRollerSpec.json");
-            var diceSpecs = await storageService.LoadFromAppPackage<System.Collections.Generic.List<Galmeren.DiceRoller.Initialisation.DieSpec>>(
+            var diceSpecs = await storageService.LoadFromAppPackage<System.Collections.Generic.List<global::Galmeren.DiceRoller.Initialisation.DieSpec>>(
                 "Assets/DiceRollerSpecs/YachtDieSpecs.json");
-            var soundSpec = await storageService.LoadFromAppPackage<Galmeren.DiceRoller.Initialisation.SoundSpec>(
+            var soundSpec = await storageService.LoadFromAppPackage<global::Galmeren.DiceRoller.Initialisation.SoundSpec>(
                 "Assets/DiceRollerSpecs/YachtSoundSpec.json");
 
             diceRollerManager.Initialize(diceRollerSpec, diceSpecs, soundSpec, graphicsDevice, content);

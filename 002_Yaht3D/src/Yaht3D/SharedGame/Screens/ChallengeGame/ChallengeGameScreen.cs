@@ -30,6 +30,7 @@ namespace Yaht3D.SharedGame.Screens.ChallengeGame
 	{
 		private OfflineChallengeSpec _offlineChallengeSpec;
 		private ChallengeGameUi _ui;
+		private IEventAggregator _gameEventAggregator;
 
 		public ChallengeGameScreen(IChallengeManager challengeManager, OfflineChallengeSpec offlineChallengeSpec) : base(challengeManager)
 		{
@@ -43,12 +44,12 @@ namespace Yaht3D.SharedGame.Screens.ChallengeGame
 			_initialised = false;
 			_particleRenderer = new DeferredParticleRenderer();
 
-			_eventAggregator = new EventAggregator();
-			_eventAggregator.GetEvent<ExpectLongFrameEvent>()
+			_gameEventAggregator = new EventAggregator();
+			_gameEventAggregator.GetEvent<ExpectLongFrameEvent>()
 				.Subscribe(OnExpectLongFrame);
-			_eventAggregator.GetEvent<GameFinishedEvent>()
+			_gameEventAggregator.GetEvent<GameFinishedEvent>()
 							.Subscribe(OnGameFinished);
-			_eventAggregator.GetEvent<GameStartedEvent>()
+			_gameEventAggregator.GetEvent<GameStartedEvent>()
 							.Subscribe(OnGameStarted);
 
 
@@ -72,8 +73,8 @@ namespace Yaht3D.SharedGame.Screens.ChallengeGame
 			_ui.RefreshButtonClicked += (sender, args) => OnRefreshButtonClicked();
 			_ui.SettingsButtonClicked += (sender, args) => OnSettingsButtonClicked();
 			_ui.RulesButtonClicked += (sender, args) => OnRulesButtonClicked();
-			_ui.RevealButtonPressed += (sender, args) => _eventAggregator.GetEvent<RevealButtonPressedEvent>().Publish(0);
-			_ui.RevealButtonReleased += (sender, args) => _eventAggregator.GetEvent<RevealButtonReleasedEvent>().Publish(0);
+			_ui.RevealButtonPressed += (sender, args) => _gameEventAggregator.GetEvent<RevealButtonPressedEvent>().Publish(0);
+			_ui.RevealButtonReleased += (sender, args) => _gameEventAggregator.GetEvent<RevealButtonReleasedEvent>().Publish(0);
 
 			CreateUiManager(_ui);
 			UIManager.Update(new GameTime());
@@ -81,7 +82,7 @@ namespace Yaht3D.SharedGame.Screens.ChallengeGame
 			UIManager.UpdateLayout();
 
 			var soundEffectsService = ScreenManager.Game.Services.GetService<ISoundEffectsService>();
-			_gameSystems = await CreateGame(_resolutionAwareFonts, null, _challengeManager, _eventAggregator,
+			_gameSystems = await CreateGame(_resolutionAwareFonts, null, _challengeManager, _gameEventAggregator,
 											Content, ScreenManager.GraphicsDevice, _ui,
 											_navigationService, soundEffectsService);
 			_gameSystems.Initialise();

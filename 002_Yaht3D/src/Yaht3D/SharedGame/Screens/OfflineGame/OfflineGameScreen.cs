@@ -34,6 +34,7 @@ namespace Yaht3D.SharedGame.Screens.OfflineGame
     {
 
         private OfflineGameUi _ui;
+        private IEventAggregator mm;
         
         public OfflineGameScreen(IChallengeManager challengeManager) : base(challengeManager)
         {
