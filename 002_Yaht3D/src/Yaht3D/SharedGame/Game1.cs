@@ -5,6 +5,7 @@ using Yaht3D.SharedGame.ChallengeManagers;
 using Yaht3D.SharedGame.Framework;
 using Yaht3D.SharedGame.OfflineChallengeMode;
 using Yaht3D.SharedGame.PlatformAbstractions;
+using Yaht3D.SharedGame.ResolutionIndependence;
 using Yaht3D.SharedGame.Services;
 using Yaht3D.SharedGame.Services.LocalHighScore;
 
@@ -35,6 +36,8 @@ namespace Yaht3D.SharedGame
 
         protected override void Initialize()
         {
+            ResolutionHelper.UpdateResolution(GraphicsDevice);
+
             var screenManager = new ScreenManager(this);
             Components.Add(screenManager);
 
@@ -46,8 +49,12 @@ namespace Yaht3D.SharedGame
             var settingsService = new SettingsService();
             Services.AddService<ISettingsService>(settingsService);
 
-            Services.AddService<ISoundEffectsService>(new SoundEffectsService(settingsService));
-            Services.AddService<IMusicService>(new MusicService(settingsService, eventAggregator));
+            var soundEffectsService = new SoundEffectsService(settingsService);
+            soundEffectsService.Initialise(Content);
+            Services.AddService<ISoundEffectsService>(soundEffectsService);
+            var musicService = new MusicService(settingsService, eventAggregator);
+            musicService.Initialise(Content);
+            Services.AddService<IMusicService>(musicService);
 
             var gameConfigurationService = new GameConfigurationService(storageService);
             Services.AddService<IGameConfigurationService>(gameConfigurationService);
