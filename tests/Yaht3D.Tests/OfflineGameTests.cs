@@ -73,7 +73,7 @@ namespace Yaht3D.Tests
             Assert.True(finalScores.Max(f => f.Score) > 0);
 
             // OfflineGameScreen deletes the finished game at once; the manager's last save must not bring it back.
-            await _persistence.DeleteGame(OfflineGameType.PassNPlay, manager.GameData.ChallengeId);
+            await _persistence.DeleteAllGames(OfflineGameType.PassNPlay);
             await Task.Delay(1500);
             Assert.Null(await _persistence.LoadGame(OfflineGameType.PassNPlay, manager.GameData.ChallengeId));
         }
