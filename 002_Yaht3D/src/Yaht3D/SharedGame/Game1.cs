@@ -71,8 +71,11 @@ namespace Yaht3D.SharedGame
             };
 
             var soundEffectsService = new SoundEffectsService(settingsService);
+            soundEffectsService.Initialise(Content);
             Services.AddService<ISoundEffectsService>(soundEffectsService);
-            Services.AddService<IMusicService>(new MusicService(settingsService, eventAggregator));
+            var musicService = new MusicService(settingsService, eventAggregator);
+            musicService.Initialise(Content);
+            Services.AddService<IMusicService>(musicService);
 
             var gameConfigurationService = new GameConfigurationService(storageService);
             Services.AddService<IGameConfigurationService>(gameConfigurationService);
