@@ -9,14 +9,11 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Prism.Events;
 using Yaht3D.SharedGame.ChallengeManagers;
-using Yaht3D.SharedGame.Diceroller.Services;
 using Yaht3D.SharedGame.Events;
-using Yaht3D.SharedGame.ExtensionMethods;
 using Yaht3D.SharedGame.Interfaces;
 using Yaht3D.SharedGame.Models.GameSetup;
 using Yaht3D.SharedGame.OfflineChallengeMode;
 using Yaht3D.SharedGame.ResolutionIndependence;
-using Yaht3D.SharedGame.Screens.BaseClasses;
 using Yaht3D.SharedGame.Screens.Game;
 using Yaht3D.SharedGame.Screens.Popups;
 using Yaht3D.SharedGame.Screens.Rules;
@@ -25,7 +22,6 @@ using Yaht3D.SharedGame.Services.Themes;
 using Yaht3D.SharedGame.Systems;
 using Yaht3D.SharedGame.UI;
 using Yaht3D.SharedGame.UI.Core;
-using Yaht3D.SharedGame.UI.Ui.GamePlayUis.ChallengeGamePlayUi;
 using Yaht3D.SharedGame.Utilities;
 
 namespace Yaht3D.SharedGame.Screens.ChallengeGame
@@ -34,6 +30,7 @@ namespace Yaht3D.SharedGame.Screens.ChallengeGame
 	{
 		private OfflineChallengeSpec _offlineChallengeSpec;
 		private ChallengeGameUi _ui;
+		private IEventAggregator _gameEventAggregator;
 
 		public ChallengeGameScreen(IChallengeManager challengeManager, OfflineChallengeSpec offlineChallengeSpec) : base(challengeManager)
 		{
@@ -47,12 +44,12 @@ namespace Yaht3D.SharedGame.Screens.ChallengeGame
 			_initialised = false;
 			_particleRenderer = new DeferredParticleRenderer();
 
-			_eventAggregator = new EventAggregator();
-			_eventAggregator.GetEvent<ExpectLongFrameEvent>()
+			_gameEventAggregator = new EventAggregator();
+			_gameEventAggregator.GetEvent<ExpectLongFrameEvent>()
 				.Subscribe(OnExpectLongFrame);
-			_eventAggregator.GetEvent<GameFinishedEvent>()
+			_gameEventAggregator.GetEvent<GameFinishedEvent>()
 							.Subscribe(OnGameFinished);
-			_eventAggregator.GetEvent<GameStartedEvent>()
+			_gameEventAggregator.GetEvent<GameStartedEvent>()
 							.Subscribe(OnGameStarted);
 
 
@@ -76,8 +73,8 @@ namespace Yaht3D.SharedGame.Screens.ChallengeGame
 			_ui.RefreshButtonClicked += (sender, args) => OnRefreshButtonClicked();
 			_ui.SettingsButtonClicked += (sender, args) => OnSettingsButtonClicked();
 			_ui.RulesButtonClicked += (sender, args) => OnRulesButtonClicked();
-			_ui.RevealButtonPressed += (sender, args) => _eventAggregator.GetEvent<RevealButtonPressedEvent>().Publish(0);
-			_ui.RevealButtonReleased += (sender, args) => _eventAggregator.GetEvent<RevealButtonReleasedEvent>().Publish(0);
+			_ui.RevealButtonPressed += (sender, args) => _gameEventAggregator.GetEvent<RevealButtonPressedEvent>().Publish(0);
+			_ui.RevealButtonReleased += (sender, args) => _gameEventAggregator.GetEvent<RevealButtonReleasedEvent>().Publish(0);
 
 			CreateUiManager(_ui);
 			UIManager.Update(new GameTime());
@@ -85,7 +82,7 @@ namespace Yaht3D.SharedGame.Screens.ChallengeGame
 			UIManager.UpdateLayout();
 
 			var soundEffectsService = ScreenManager.Game.Services.GetService<ISoundEffectsService>();
-			_gameSystems = await CreateGame(_resolutionAwareFonts, null, _challengeManager, _eventAggregator,
+			_gameSystems = await CreateGame(_resolutionAwareFonts, null, _challengeManager, _gameEventAggregator,
 											Content, ScreenManager.GraphicsDevice, _ui,
 											_navigationService, soundEffectsService);
 			_gameSystems.Initialise();

@@ -12,13 +12,11 @@ using Prism.Events;
 using Yaht3D.SharedGame.ChallengeManagers;
 using Yaht3D.SharedGame.Events;
 using Yaht3D.SharedGame.Framework;
-using Yaht3D.SharedGame.Framework.Types;
 using Yaht3D.SharedGame.Helpers;
 using Yaht3D.SharedGame.Interfaces;
 using Yaht3D.SharedGame.Models.GameSetup;
 using Yaht3D.SharedGame.ResolutionIndependence;
 using Yaht3D.SharedGame.Screens.Game;
-using Yaht3D.SharedGame.Screens.HumanVsHuman;
 using Yaht3D.SharedGame.Screens.Popups;
 using Yaht3D.SharedGame.Screens.Rules;
 using Yaht3D.SharedGame.Services;
@@ -36,6 +34,7 @@ namespace Yaht3D.SharedGame.Screens.OfflineGame
     {
 
         private OfflineGameUi _ui;
+        private IEventAggregator mm;
         
         public OfflineGameScreen(IChallengeManager challengeManager) : base(challengeManager)
         {
