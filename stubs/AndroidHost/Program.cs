@@ -1,5 +1,4 @@
 // Stand-in for the Android host: what Android does when the app's icon is tapped.
-using Yaht3D.SharedGame;
+using Yaht3D.Droid;
 
-using var game = new Game1();
-game.Run();
+new MainActivity().PerformCreate(null);

@@ -1,6 +1,7 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Prism.Events;
+using Yaht3D.GameSparksIntegration;
 using Yaht3D.SharedGame.ChallengeManagers;
 using Yaht3D.SharedGame.Events;
 using Yaht3D.SharedGame.Extensions;
@@ -76,6 +77,7 @@ namespace Yaht3D.SharedGame
             var musicService = new MusicService(settingsService, eventAggregator);
             musicService.Initialise(Content);
             Services.AddService<IMusicService>(musicService);
+            Services.AddService<INavigationService>(new NavigationService(soundEffectsService, musicService, screenManager));
 
             var gameConfigurationService = new GameConfigurationService(storageService);
             Services.AddService<IGameConfigurationService>(gameConfigurationService);
@@ -98,7 +100,12 @@ namespace Yaht3D.SharedGame
             highScoreService.Initialise().GetAwaiter().GetResult();
 
             Services.AddService<IScorecardUiFactory>(new ScorecardUiFactory(themeService, textureRegionService));
+
+            PlatformDependencies.RegisterPlatformDependencies(this);
+            Services.AddService<IChallengeManagerFactory>(new ChallengeManagerFactory(Services.GetService<IGameSparksManager>(), persistenceService));
+
             UiFactory.Initialise(themeService, textureRegionService, resolutionAwareFonts, soundEffectsService);
+            _ = Services.GetService<IAdvertManagerService>().Initialise();
 
             screenManager.AddScreen(new BackgroundScreen(), null);
 
