@@ -1,7 +1,12 @@
 using System.Collections.Concurrent;
 using System.Runtime.ExceptionServices;
+using Android.App;
+using Android.Gms.Ads;
+using Android.Views;
+using Android.Widget;
 using Xunit;
 using Yaht3D.SharedGame;
+using Yaht3D.SharedGame.PlatformAbstractions;
 
 namespace Yaht3D.Tests
 {
@@ -24,7 +29,11 @@ namespace Yaht3D.Tests
             _thread.Start();
             Invoke(() =>
             {
-                Game = new Game1();
+                var activity = new Activity();
+                Game = new Game1
+                {
+                    PlatformDependencies = new PlatformDependencies(activity, new ViewGroup(activity), activity, new TextView(activity), new AdView(activity))
+                };
                 Game.RunOneFrame();
             });
         }
