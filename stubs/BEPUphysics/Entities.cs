@@ -156,8 +156,6 @@ namespace BEPUphysics.Entities
             Body.AddShape(CreateShape(), MassInertiaUpdateMode.Preserve);
             Body.Position = position;
             Body.Orientation = orientation;
-            Body.Friction = Material.KineticFriction;
-            Body.Restitution = Material.Bounciness;
             if (!IsDynamic)
             {
                 Body.MotionType = MotionType.Static;

@@ -27,6 +27,11 @@ namespace BEPUphysics
 
         public Space()
         {
+            world.NarrowPhaseFilter = new ContactFilter();
+            world.PostSubStep += _ =>
+            {
+                foreach (var e in entities.Where(e => e.IsDynamic)) FindNewContacts(e);
+            };
             Entities = entities.AsReadOnly();
             Solver = new Solver(world, TimeStepSettings);
             ForceUpdater = new ForceUpdater(world, TimeStepSettings);
@@ -43,7 +48,6 @@ namespace BEPUphysics
             if (entity.Body != null) return;
             entities.Add(entity);
             entity.CreateBody(world);
-            entity.Body.BeginCollide += OnBeginCollide;
         }
 
         /// <summary>Removes the entity; removing one that is not here does nothing.</summary>
@@ -88,7 +92,6 @@ namespace BEPUphysics
 
             foreach (var e in entities.Where(e => e.IsDynamic))
             {
-                FindNewContacts(e);
                 e.WakePending = false;
                 if (e.AwakeTime >= ActivityInformation.MaximumAwakeTime) continue;
                 if (e.Body.IsActive) e.AwakeTime += dt;
@@ -166,17 +169,10 @@ namespace BEPUphysics
             e.Body.Position += JVector.UnitY * (bottom - shape.WorldBoundingBox.Min.Y);
         }
 
-        /// <summary>Contact between two bodies: friction is the mean of theirs, bounciness the product.</summary>
-        private static void OnBeginCollide(Arbiter arbiter)
-        {
-            ref var data = ref arbiter.Handle.Data;
-            data.Friction = (arbiter.Body1.Friction + arbiter.Body2.Friction) / 2;
-            data.Restitution = arbiter.Body1.Restitution * arbiter.Body2.Restitution;
-        }
-
         /// <summary>
-        /// Finds the bodies the entity started pushing against in this step (a pair whose contacts now carry a normal
-        /// impulse and did not in the step before) and queues their events with that impulse (m·Δv along the normal).
+        /// Run after the solver, before broken contacts are dropped: finds the bodies the entity started pushing
+        /// against in this step (a pair whose contacts carry a normal impulse now and did not in the step before) and
+        /// queues their events with that impulse (m·Δv along the normal).
         /// </summary>
         private void FindNewContacts(Entity e)
         {
@@ -195,6 +191,32 @@ namespace BEPUphysics
                 if (!e.Touching.Contains(other)) collisions.Add((e, other, impulse));
             }
             e.Touching = touching;
+        }
+    }
+
+    /// <summary>
+    /// Runs on each contact before Jitter2 registers it. Gives the pair's bodies the pair's material values (bounciness
+    /// multiplied, friction averaged), which a new contact takes over, and treats overlaps deeper than a few
+    /// centimetres as shallow ones, so that bodies created or teleported into each other separate gently.
+    /// </summary>
+    internal sealed class ContactFilter : Jitter2.Collision.INarrowPhaseFilter
+    {
+        private const float MaximumDepth = 0.05f;
+
+        public bool Filter(RigidBodyShape shapeA, RigidBodyShape shapeB, ref JVector pointA, ref JVector pointB, ref JVector normal, ref float penetration)
+        {
+            RigidBody a = shapeA.RigidBody, b = shapeB.RigidBody;
+            if (a.Tag is Entity ea && b.Tag is Entity eb)
+            {
+                a.Restitution = b.Restitution = ea.Material.Bounciness * eb.Material.Bounciness;
+                a.Friction = b.Friction = (ea.Material.KineticFriction + eb.Material.KineticFriction) / 2;
+            }
+            if (penetration <= MaximumDepth) return true;
+            var excess = normal * ((penetration - MaximumDepth) / 2);
+            pointA -= excess;
+            pointB += excess;
+            penetration = MaximumDepth;
+            return true;
         }
     }
 
