@@ -104,7 +104,7 @@ namespace Galmeren.EntityComponentSystem
             return (T) entityComponents;
         }
 
-        public void RemoveEntity(Entity entity)
+        public virtual void RemoveEntity(Entity entity)
         {
             foreach (var entry in ComponentsByType.Values)
             {

@@ -20,7 +20,7 @@ public class DiceTraySlotComponent : Component
     public Vector3 TargetPosition { get; set; }
     public Vector3 WorldPositionOfSlot;
 
-    public bool IsFilled => DiceTrayTransitionState != DiceTrayTransitionState.Normal || NextAction != null;
+    public bool IsFilled => DiceTrayTransitionState != DiceTrayTransitionState.OnTable || NextAction != null;
 
     public DiceTraySlotComponent()
     {

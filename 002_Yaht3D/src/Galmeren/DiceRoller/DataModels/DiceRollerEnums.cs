@@ -5,6 +5,7 @@ namespace Galmeren.DiceRoller.DataModels
         ReadyToRoll = 0,
         Rolling = 1,
         ClearingTray = 2,
+        BeforeFirstRoll = ReadyToRoll,
     }
 
     public enum DiceTrayOrientation

@@ -46,7 +46,7 @@ public class DieFace
     /// <returns>A matrix that orients the face towards the scoring face.</returns>
     public Matrix GetFaceUpOrientationMatrix(ScoringFace scoringFace)
     {
-        var scoringFaceVector = scoringFace == ScoringFace.Up ? Vector3.Up : Vector3.Down;
+        var scoringFaceVector = scoringFace == ScoringFace.Upwards ? Vector3.Up : Vector3.Down;
         return GetRotation(faceNormal, scoringFaceVector, Vector3.Forward) * Matrix.CreateRotationY(rotateYAngleForDiceTray);
     }
 

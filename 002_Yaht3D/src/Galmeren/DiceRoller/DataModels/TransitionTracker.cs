@@ -7,7 +7,7 @@ public class TransitionTracker
 {
     public float Progress { get; set; }
 
-    public bool UpdateTransition(float elapsedSeconds, TimeSpan totalTransitionTime, int direction)
+    public bool UpdateTransition(float elapsedSeconds, TimeSpan totalTransitionTime, int direction = 1)
     {
         float deltaTransitionProgress;
 

@@ -10,7 +10,7 @@ namespace Galmeren.DiceRoller.Extensions
         {
             DieFace scoringDieFace = null;
 
-            if (dieComponent.ScoringFace == ScoringFace.TopFace)
+            if (dieComponent.ScoringFace == ScoringFace.Upwards)
             {
                 scoringDieFace = dieComponent.DieFaces[0];
 

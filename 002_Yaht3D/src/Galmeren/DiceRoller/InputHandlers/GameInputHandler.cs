@@ -24,7 +24,7 @@ public class GameInputHandler
     public event EventHandler<GestureEventArgs> MouseLeftButtonUpEvent = (a, b) => { };
     public event EventHandler<GestureEventArgs> MouseLeftButtonFreeDragEvent = (a, b) => { };
 
-    public void HandleInput(InputState input, PlayerIndex? controllingPlayer)
+    public void HandleInput(InputState input, PlayerIndex? controllingPlayer = null)
     {
         if (input == null)
             throw new ArgumentNullException(nameof(input));

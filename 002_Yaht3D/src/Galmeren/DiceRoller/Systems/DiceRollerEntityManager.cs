@@ -55,5 +55,13 @@ namespace Galmeren.DiceRoller.Systems {
                     break;
             }
         }
+
+        public override void RemoveEntity(Entity entity) {
+            CameraComponents.Remove(GetComponentForEntity<CameraComponent>(entity));
+            PhysicsComponents.Remove(GetComponentForEntity<PhysicsComponent>(entity));
+            DiceTrayComponents.Remove(GetComponentForEntity<DiceTrayComponent>(entity));
+            DiceTraySlotComponents.Remove(GetComponentForEntity<DiceTraySlotComponent>(entity));
+            base.RemoveEntity(entity);
+        }
     }
 }

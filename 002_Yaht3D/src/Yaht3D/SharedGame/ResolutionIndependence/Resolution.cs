@@ -89,7 +89,7 @@ namespace Yaht3D.SharedGame.ResolutionIndependence
         /// </summary>
         /// <param name="screenPosition"></param>
         /// <returns></returns>
-        public static Vector2 ToVirtual(Vector2 screenPosition)
+        public static Vector2 ToVirtual(this Vector2 screenPosition)
         {
             return Vector2.Transform(screenPosition - new Vector2(viewport.X, viewport.Y), Matrix.Invert(TransformationMatrix));
         }

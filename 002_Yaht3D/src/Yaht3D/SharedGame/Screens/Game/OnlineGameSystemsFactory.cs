@@ -72,11 +72,11 @@ namespace Yaht3D.SharedGame.Screens.Game
             var diceRollerManager = new DiceRollerManager(eventAggregator);
 
             var diceRollerSpec = await storageService.LoadFromAppPackage<DiceRollerSpec>(
-                "DiceRollerSpecs/YachtDiceRollerSpec.json");
+                "Assets/DiceRollerSpecs/YachtDiceRollerSpec.json");
             var dieSpecs = await storageService.LoadFromAppPackage<List<DieSpec>>(
-                "DiceRollerSpecs/YachtDieSpecs.json");
+                "Assets/DiceRollerSpecs/YachtDieSpecs.json");
             var soundSpec = await storageService.LoadFromAppPackage<SoundSpec>(
-                "DiceRollerSpecs/YachtSoundSpec.json");
+                "Assets/DiceRollerSpecs/YachtSoundSpec.json");
             diceRollerManager.Initialize(diceRollerSpec, dieSpecs, soundSpec, graphicsDevice, content);
 
             diceRollerManager.IsSoundEffectsOn = false;

@@ -28,9 +28,9 @@ namespace Yaht3D.SharedGame.Screens.TestDiceRoller
         const string dieName = "d6";
         
         
-        private const string YachtDiceRollerSpecFilename = "DiceRollerSpecs/YachtDiceRollerSpec.json";
-        private const string YachtDieSpecsFilename = "DiceRollerSpecs/YachtDieSpecs.json";
-        private const string YachtSoundSpecFilename = "DiceRollerSpecs/YachtSoundSpec.json";
+        private const string YachtDiceRollerSpecFilename = "Assets/DiceRollerSpecs/YachtDiceRollerSpec.json";
+        private const string YachtDieSpecsFilename = "Assets/DiceRollerSpecs/YachtDieSpecs.json";
+        private const string YachtSoundSpecFilename = "Assets/DiceRollerSpecs/YachtSoundSpec.json";
 
         private readonly IEventAggregator _eventAggregator;
         private readonly DiceRollerManager _diceRollerManager;
