@@ -1,5 +1,6 @@
 // The die model processor: a ModelProcessor that also stores the mesh's vertices in Model.Tag as a
-// VertexPositionNormalTexture[] (in vertex order), which DieSpecification and DieFactory read for the faces and the hull.
+// VertexPositionNormalTexture[] (in vertex order), which DieSpecification and DieFactory read for the faces and the hull,
+// and gives the dice BasicEffect materials.
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content.Pipeline;
 using Microsoft.Xna.Framework.Content.Pipeline.Graphics;
@@ -28,6 +29,10 @@ namespace Yaht3D.ContentPipeline
             model.Tag = vertices.ToArray();
             return model;
         }
+
+        /// <summary>Every die material becomes a BasicEffect one (the dice roller sets its texture and lighting).</summary>
+        protected override MaterialContent ConvertMaterial(MaterialContent material, ContentProcessorContext context) =>
+            base.ConvertMaterial(new BasicMaterialContent { Name = material.Name }, context);
 
         private static IEnumerable<MeshContent> Meshes(NodeContent node) =>
             (node is MeshContent mesh ? new[] { mesh } : Enumerable.Empty<MeshContent>()).Concat(node.Children.SelectMany(Meshes));

@@ -108,6 +108,7 @@ namespace Yaht3D.SharedGame
             _ = Services.GetService<IAdvertManagerService>().Initialise();
 
             screenManager.AddScreen(new BackgroundScreen(), null);
+            screenManager.AddScreen(new HomeScreen(), null);
 
             base.Initialize();
         }
