@@ -31,6 +31,9 @@ namespace Yaht3D.SharedGame
                 PreferredDepthStencilFormat = DepthFormat.Depth24Stencil8,
                 SupportedOrientations = DisplayOrientation.Portrait
             };
+            // Each screen draws into a render target and then onto the back buffer over the screens below it.
+            _graphics.PreparingDeviceSettings += (_, e) =>
+                e.GraphicsDeviceInformation.PresentationParameters.RenderTargetUsage = RenderTargetUsage.PreserveContents;
 
             Content.RootDirectory = "Content";
             IsMouseVisible = true;
