@@ -92,11 +92,16 @@ namespace Yaht3D.Tests
             manager.HoldDie("d2");
             manager.RollDice();
 
-            // Each move is saved in the background, the latest one a second after the first.
-            await Task.Delay(1500);
-            var loaded = await new ChallengeManagerFactory(null, _persistence).LoadOfflineChallenge(OfflineGameType.PassNPlay, manager.GameData.ChallengeId);
+            // Each move is saved in the background, the latest one a second or more after the first.
+            var expected = JsonConvert.SerializeObject(manager.GameData);
+            IChallengeManager loaded = null;
+            for (var wait = 0; wait < 100 && JsonConvert.SerializeObject(loaded?.GameData) != expected; wait++)
+            {
+                await Task.Delay(100);
+                loaded = await new ChallengeManagerFactory(null, _persistence).LoadOfflineChallenge(OfflineGameType.PassNPlay, manager.GameData.ChallengeId);
+            }
 
-            Assert.Equal(JsonConvert.SerializeObject(manager.GameData), JsonConvert.SerializeObject(loaded.GameData));
+            Assert.Equal(expected, JsonConvert.SerializeObject(loaded.GameData));
             Assert.Equal(JsonConvert.SerializeObject(manager.GameSpec), JsonConvert.SerializeObject(loaded.GameSpec));
             Assert.Equal(2, loaded.GameData.RollsUsed);
             Assert.True(loaded.GameData.Dice["d2"].IsHeld);
