@@ -111,6 +111,7 @@ namespace Yaht3D.SharedGame
             _ = Services.GetService<IAdvertManagerService>().Initialise();
 
             screenManager.AddScreen(new BackgroundScreen(), null);
+            Services.GetService<INavigationService>().AddScreen(new HomeScreen());
 
             base.Initialize();
         }
