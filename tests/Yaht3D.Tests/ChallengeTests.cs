@@ -62,5 +62,60 @@ namespace Yaht3D.Tests
             }
             await persistence.DeleteAllGames(OfflineGameType.Challenge);
         }
+
+        [Fact]
+        public async Task PlayingStageOneKeepsTheBestResultAndItsFirstStarUnlocksStageTwo()
+        {
+            string[] resultsFile = { "OfflineChallenges", "1" };
+            await Storage.DeleteFileFromLocalStorage(resultsFile);
+            var persistence = new OfflineGamePersistenceService(Storage);
+            var specs = new OfflineChallengeSpecService(Storage);
+            var results = new OfflineChallengeResultsService(Storage);
+            var status = new OfflineChallengeStatusService(specs, results);
+            var spec = await specs.GetOfflineChallengeSpec(1);
+
+            // As ChallengeGameScreen plays a stage: each turn the die settles on the given face and is scored in the
+            // next box; at the end the result is saved with the stars its score reaches and the games are deleted.
+            async Task Play(params string[] faces)
+            {
+                var id = await new OfflineChallengeFactory(persistence).CreateGame(spec);
+                var manager = await new ChallengeManagerFactory(null, persistence).LoadOfflineChallenge(OfflineGameType.Challenge, id);
+                List<PlayerFinalScore> finalScores = null;
+                manager.ChallengeFinished += (_, scores) => finalScores = scores;
+                for (var turn = 0; turn < faces.Length; turn++)
+                {
+                    manager.RollDice();
+                    manager.GameData.Dice["d1"].Value = faces[turn];
+                    manager.SelectScore(spec.ScorecardDefinition.UpperSection[turn].Name);
+                    manager.EndTurn();
+                }
+                var score = finalScores[0].Score;
+                await results.SaveOfflineChallengeResult(new OfflineChallengeResult
+                {
+                    ChallengeNumber = spec.ChallengeNumber,
+                    Score = score,
+                    NumOfStars = score >= spec.Star3Score ? 3 : score >= spec.Star2Score ? 2 : score >= spec.Star1Score ? 1 : 0
+                });
+                await persistence.DeleteAllGames(OfflineGameType.Challenge);
+            }
+
+            async Task Check(int score, int stars, bool stageTwoLocked)
+            {
+                var stored = (await results.LoadAllOfflineChallengeResultModels())[1];
+                Assert.Equal((score, stars), (stored.Score, stored.NumOfStars));
+                // IsChallengeUnlocked answers whether the stage is locked, as ChallengeGameScreen's NEXT STAGE reads it.
+                Assert.Equal(stageTwoLocked, await status.IsChallengeUnlocked(2));
+            }
+
+            await Play("1", "1", "1", "1", "1", "1");
+            await Check(1, 0, true);
+            // 1 + 2 + 6 = 9, the first star's score.
+            await Play("1", "2", "6", "6", "6", "6");
+            await Check(9, 1, false);
+            // A lower score keeps the stored result.
+            await Play("6", "6", "6", "6", "6", "6");
+            await Check(9, 1, false);
+            await Storage.DeleteFileFromLocalStorage(resultsFile);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Prism.Events;
@@ -22,6 +23,7 @@ namespace Yaht3D.SharedGame
     public class Game1 : Game
     {
         private readonly GraphicsDeviceManager _graphics;
+        private readonly GameThreadContext _gameThreadContext = new GameThreadContext();
 
         public Game1()
         {
@@ -45,6 +47,8 @@ namespace Yaht3D.SharedGame
 
         protected override void Initialize()
         {
+            // The screens' awaits (e.g. ChallengeGameScreen's Task.Delay before its popup) resume on the game's thread.
+            SynchronizationContext.SetSynchronizationContext(_gameThreadContext);
             ResolutionHelper.UpdateResolution(GraphicsDevice);
 
             var screenManager = new ScreenManager(this);
@@ -116,10 +120,30 @@ namespace Yaht3D.SharedGame
             base.Initialize();
         }
 
+        protected override void Update(GameTime gameTime)
+        {
+            _gameThreadContext.RunPosted();
+            base.Update(gameTime);
+        }
+
         protected override void Draw(GameTime gameTime)
         {
             GraphicsDevice.Clear(Color.Black);
             base.Draw(gameTime);
+        }
+
+        // Queues the continuations posted to it; Update runs them between frames.
+        private sealed class GameThreadContext : SynchronizationContext
+        {
+            private readonly ConcurrentQueue<(SendOrPostCallback, object)> _posted = new();
+
+            public override void Post(SendOrPostCallback d, object state) => _posted.Enqueue((d, state));
+
+            public void RunPosted()
+            {
+                while (_posted.TryDequeue(out var posted))
+                    posted.Item1(posted.Item2);
+            }
         }
     }
 }
