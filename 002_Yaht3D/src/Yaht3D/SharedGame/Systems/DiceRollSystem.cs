@@ -228,7 +228,7 @@ namespace Yaht3D.SharedGame.Systems
                         }
                     }
 
-                    _diceTrayReflectsGameState = true;
+                    _diceTrayReflectsGameState = _diceRollerManager.DieResults.All(d => d.IsInTray == _gameStateComponent.GameData.Dice[d.Id].IsHeld);
                 }
             }
         }
