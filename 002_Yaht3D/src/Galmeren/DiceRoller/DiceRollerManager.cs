@@ -122,7 +122,7 @@ public class DiceRollerManager
     public void RemoveDie(Entity entity) => diceRollSystem.RemoveDie(entity);
 
     public bool RollDice() => diceRollSystem.RollDice();
-    public bool RollDiceFixedOutcome(List<string> fixedResults, bool isFirstRoll = false) => diceRollSystem.RollGhostDice(fixedResults, isFirstRoll);
+    public bool RollDiceFixedOutcome(List<string> fixedResults, bool animate = false) => diceRollSystem.RollGhostDice(fixedResults, animate);
     public void SetOutcome(List<string> fixedResults) => diceRollSystem.FixOutcome(fixedResults);
 
     public void FixOutcome(List<string> fixedResults)

@@ -160,7 +160,7 @@ namespace Yaht3D.SharedGame.Systems
                 }
 
                 var diceToRoll = _gameStateComponent.GameData.Dice.Select(d => d.Value.Value).ToList();
-                _diceRollerManager.RollDiceFixedOutcome(diceToRoll, isFirstRoll:true);
+                _diceRollerManager.RollDiceFixedOutcome(diceToRoll, animate:true);
                 _gameStateComponent.IsWaitingForDiceToStopRolling = _diceRollerManager.IsDiceRolling;
             }
             else
@@ -177,12 +177,12 @@ namespace Yaht3D.SharedGame.Systems
                         if (_gameStateComponent.GameData.RollsUsed == 1)
                         {
                             // then we need to play a roll animation since this is the initial roll
-                            _diceRollerManager.RollDiceFixedOutcome(diceToRoll, isFirstRoll: true);
+                            _diceRollerManager.RollDiceFixedOutcome(diceToRoll, animate: true);
                             _gameStateComponent.IsWaitingForDiceToStopRolling = _diceRollerManager.IsDiceRolling;
                         }
                         else
                         {
-                            _diceRollerManager.RollDiceFixedOutcome(diceToRoll, isFirstRoll: false);
+                            _diceRollerManager.RollDiceFixedOutcome(diceToRoll, animate: false);
                             _gameStateComponent.IsWaitingForDiceToStopRolling = _diceRollerManager.IsDiceRolling;
                         }
                     }
