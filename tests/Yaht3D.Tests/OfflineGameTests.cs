@@ -92,14 +92,14 @@ namespace Yaht3D.Tests
             manager.HoldDie("d2");
             manager.RollDice();
 
-            // Each move is saved in the background, the latest one a second or more after the first.
+            // Each move is saved in the background, the latest one a second or more after the first. Only the saved
+            // data is read while waiting: each manager keeps a thread-pool thread for its save queue.
             var expected = JsonConvert.SerializeObject(manager.GameData);
-            IChallengeManager loaded = null;
-            for (var wait = 0; wait < 100 && JsonConvert.SerializeObject(loaded?.GameData) != expected; wait++)
+            for (var wait = 0; wait < 100 && JsonConvert.SerializeObject(await _persistence.LoadGame(OfflineGameType.PassNPlay, manager.GameData.ChallengeId)) != expected; wait++)
             {
                 await Task.Delay(100);
-                loaded = await new ChallengeManagerFactory(null, _persistence).LoadOfflineChallenge(OfflineGameType.PassNPlay, manager.GameData.ChallengeId);
             }
+            var loaded = await new ChallengeManagerFactory(null, _persistence).LoadOfflineChallenge(OfflineGameType.PassNPlay, manager.GameData.ChallengeId);
 
             Assert.Equal(expected, JsonConvert.SerializeObject(loaded.GameData));
             Assert.Equal(JsonConvert.SerializeObject(manager.GameSpec), JsonConvert.SerializeObject(loaded.GameSpec));
