@@ -948,7 +948,7 @@ namespace Yaht3D.SharedGame.Services.AI
                        && tallyClone[i] >= tallyClone[ScoringConstants.FACEVALUE_12]
                     )
                     {
-                        if ((scorecard.ContainsKey(GetScorecardEntryNameForNumber(i)) && scorecard[GetScorecardEntryNameForNumber(i)] == -1)
+                        if (IsOpen(GetScorecardEntryNameForNumber(i), scorecard)
                             || scorecard[ScoringConstants.SCORECARD_4OFAKIND] == -1)
                         {
                             greatestMaxTallyNum = i;
