@@ -92,8 +92,6 @@ namespace Android.Content.PM
     // For the launcher activity's [Activity] attribute.
     public enum ScreenOrientation
     {
-        Unspecified = -1,
-        Landscape = 0,
         Portrait = 1
     }
 

@@ -108,10 +108,7 @@ namespace Android.Views
             XElement xml;
             using (var stream = OpenLayout(layout)) xml = XElement.Load(stream);
 
-            var view = Build(xml, resourceClass.GetNestedType("Id"));
-            if (root == null) return view;
-            root.AddView(view);
-            return root;
+            return Build(xml, resourceClass.GetNestedType("Id"));
         }
 
         private Stream OpenLayout(string name)

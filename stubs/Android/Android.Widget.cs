@@ -1,5 +1,5 @@
 // Stands in for Mono.Android's Android.Widget (TextView, EditText, Button): only the members the game
-// calls, plus TextView.OnEditorAction to send an IME action. Views hold their values. Setting Text
+// calls. Views hold their values. Setting Text
 // runs the input filters (as Android's setText does), raises TextChanged, and then lays the view out
 // at once, raising LayoutChange every time with a size from the text: CharWidth pixels a character
 // (at least one) by LineHeight.
@@ -21,7 +21,6 @@ namespace Android.Widget
 
         private string _text = "";
         private IInputFilter[] _filters = [];
-        private IOnEditorActionListener _editorActionListener;
 
         public TextView(Context context) : base(context)
         {
@@ -45,8 +44,6 @@ namespace Android.Widget
 
         public Typeface Typeface { get; set; }
 
-        public string Error { get; private set; }
-
         public int Length() => _text.Length;
 
         public void SetSelectAllOnFocus(bool selectAllOnFocus)
@@ -55,11 +52,13 @@ namespace Android.Widget
 
         public void SetFilters(IInputFilter[] filters) => _filters = filters ?? [];
 
-        public void SetOnEditorActionListener(IOnEditorActionListener listener) => _editorActionListener = listener;
+        public void SetOnEditorActionListener(IOnEditorActionListener listener)
+        {
+        }
 
-        public void OnEditorAction(ImeAction actionCode) => _editorActionListener?.OnEditorAction(this, actionCode, null);
-
-        public void SetError(string error, Drawable icon) => Error = error;
+        public void SetError(string error, Drawable icon)
+        {
+        }
 
         public interface IOnEditorActionListener
         {

@@ -9,13 +9,7 @@ namespace Xamarin.Google.UserMesssagingPlatform
 {
     public class FormError : Java.Lang.Object
     {
-        public FormError(int errorCode, string message)
-        {
-            ErrorCode = errorCode;
-            Message = message;
-        }
-
-        public int ErrorCode { get; }
+        public FormError(string message) => Message = message;
 
         public string Message { get; }
     }
@@ -39,21 +33,11 @@ namespace Xamarin.Google.UserMesssagingPlatform
 
     public sealed class ConsentRequestParameters : Java.Lang.Object
     {
-        private ConsentRequestParameters(bool tagForUnderAgeOfConsent) => TagForUnderAgeOfConsent = tagForUnderAgeOfConsent;
-
-        public bool TagForUnderAgeOfConsent { get; }
-
         public sealed class Builder : Java.Lang.Object
         {
-            private bool _tagForUnderAgeOfConsent;
+            public Builder SetTagForUnderAgeOfConsent(bool tagForUnderAgeOfConsent) => this;
 
-            public Builder SetTagForUnderAgeOfConsent(bool tagForUnderAgeOfConsent)
-            {
-                _tagForUnderAgeOfConsent = tagForUnderAgeOfConsent;
-                return this;
-            }
-
-            public ConsentRequestParameters Build() => new ConsentRequestParameters(_tagForUnderAgeOfConsent);
+            public ConsentRequestParameters Build() => new ConsentRequestParameters();
         }
     }
 
@@ -74,7 +58,6 @@ namespace Xamarin.Google.UserMesssagingPlatform
 
     public sealed class UserMessagingPlatform : Java.Lang.Object
     {
-        private const int InvalidOperation = 3;
         private static readonly IConsentInformation ConsentInformation = new ConsentNotRequired();
 
         private UserMessagingPlatform()
@@ -85,7 +68,7 @@ namespace Xamarin.Google.UserMesssagingPlatform
 
         public static void LoadConsentForm(Context context, IOnConsentFormLoadSuccessListener successListener,
             IOnConsentFormLoadFailureListener failureListener) =>
-            failureListener.OnConsentFormLoadFailure(new FormError(InvalidOperation, "No available form can be built."));
+            failureListener.OnConsentFormLoadFailure(new FormError("No available form can be built."));
 
         public interface IOnConsentFormLoadSuccessListener
         {

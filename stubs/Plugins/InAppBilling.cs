@@ -70,10 +70,6 @@ namespace Plugin.InAppBilling
 
     public class InAppBillingPurchaseException : Exception
     {
-        public InAppBillingPurchaseException(PurchaseError error) : this(error, error.ToString())
-        {
-        }
-
         public InAppBillingPurchaseException(PurchaseError error, string message) : base(message) => PurchaseError = error;
 
         public PurchaseError PurchaseError { get; }

@@ -72,11 +72,6 @@ namespace Yaht3D.SharedGame
             resolutionAwareFonts.UpdateFontCacheForCurrentScaling();
             Services.AddService<IResolutionAwareFonts>(resolutionAwareFonts);
             BitmapFontExtensions.ResolutionAwareFonts = resolutionAwareFonts;
-            Window.ClientSizeChanged += (_, _) =>
-            {
-                ResolutionHelper.UpdateResolution(GraphicsDevice);
-                resolutionAwareFonts.UpdateFontCacheForCurrentScaling();
-            };
 
             var soundEffectsService = new SoundEffectsService(settingsService);
             soundEffectsService.Initialise(Content);

@@ -9,9 +9,9 @@ namespace Yaht3D.Android.Platform;
 /// </summary>
 public class GSPlatform : IGSPlatform
 {
-    private readonly Activity _activity;
-
-    public GSPlatform(Activity activity) => _activity = activity;
+    public GSPlatform(Activity activity)
+    {
+    }
 
     public void DebugMsg(string message) => Console.WriteLine("GameSparks: " + message);
 }

@@ -14,7 +14,7 @@ public abstract class ChallengeManagerBase : IChallengeManager
     public GameData GameData { get; protected set; }
     public GameSpec GameSpec { get; protected set; }
     public ScorecardSpec ScorecardSpec { get; protected set; }
-    public bool IsChallengeActive { get; protected set; } = true;
+    public bool IsChallengeActive => true;
 
     protected void RaiseChallengeStartedEvent()
     {

@@ -15,7 +15,6 @@ namespace Yaht3D.SharedGame.Services
         Task SaveToLocalStorage<T>(string[] paths, T data, bool useEncryption = true);
         Task<T> LoadFromLocalStorage<T>(string[] paths, bool useEncryption = true, params JsonConverter[] converters);
         Task<T> LoadFromAppPackage<T>(string filePath);
-        Task<List<string>> ListFilesInFolder(string[] folderPath);
         Task<List<string>> ListFoldersInFolder(string[] folderPath);
     }
 
@@ -94,7 +93,6 @@ namespace Yaht3D.SharedGame.Services
         Task<OfflineGameConfiguration> LoadOfflineConfigurationAsync();
         Task<OnlineGameConfiguration> LoadOnlineConfigurationAsync();
         Task SaveOfflineConfigurationAsync();
-        Task SaveOnlineConfigurationAsync();
     }
 
     public interface IAdvertManagerService

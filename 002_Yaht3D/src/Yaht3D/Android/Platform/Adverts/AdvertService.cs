@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Android.App;
 using Android.Gms.Ads;
 using Android.Views;
@@ -12,30 +11,26 @@ namespace Yaht3D.Android.Platform.Adverts;
 /// </summary>
 public class AdvertService : IAdvertService
 {
-    private readonly Activity _activity;
     private readonly AdView _adView;
-    private readonly string _appId;
-    private readonly string _bannerAdUnitId;
-    private readonly Dictionary<string, (string AdUnitId, string FallbackKey)> _interstitialAdIds = new();
-    private readonly List<string> _testDeviceIds = new();
     private bool _isInitialised;
     private bool _areAdsDisabled;
 
     public AdvertService(Activity activity, AdView adView, string appId, string bannerAdUnitId)
     {
-        _activity = activity;
         _adView = adView;
-        _appId = appId;
-        _bannerAdUnitId = bannerAdUnitId;
         _adView.Visibility = ViewStates.Gone;
     }
 
     private bool AreAdsOn => _isInitialised && !_areAdsDisabled;
 
-    public void RegisterInterstitialAdId(string key, string adUnitId, string fallbackKey) =>
-        _interstitialAdIds[key] = (adUnitId, fallbackKey);
+    // No advert network is linked into this build: the ids, the test devices and the adverts are not used.
+    public void RegisterInterstitialAdId(string key, string adUnitId, string fallbackKey)
+    {
+    }
 
-    public void AddTestDevice(string deviceId) => _testDeviceIds.Add(deviceId);
+    public void AddTestDevice(string deviceId)
+    {
+    }
 
     public void Initialise() => _isInitialised = true;
 
@@ -45,7 +40,6 @@ public class AdvertService : IAdvertService
         HideBanner();
     }
 
-    // No advert network is linked into this build, so no interstitial (nor its fallback) is ever loaded to show.
     public void ShowInterstitialAd(string key)
     {
     }
