@@ -16,25 +16,25 @@ namespace Yaht3D.SharedGame.UI
 
         protected override void Layout(IGuiContext context, Rectangle rectangle)
         {
-            Arrange(context, (control, x, y, size) => LayoutHelper.PlaceControl(context, control, x, y, size.Width, size.Height));
+            Arrange(context, Padding.Left, Padding.Top, (control, x, y, size) => LayoutHelper.PlaceControl(context, control, x, y, size.Width, size.Height));
         }
 
         public override Size GetContentSize(IGuiContext context)
         {
             var size = Size.Empty;
-            Arrange(context, (control, x, y, itemSize) => size = new Size(
-                Math.Max(size.Width, x + itemSize.Width - Padding.Left), Math.Max(size.Height, y + itemSize.Height - Padding.Top)));
+            Arrange(context, 0, 0, (control, x, y, itemSize) =>
+                size = new Size(Math.Max(size.Width, x + itemSize.Width), Math.Max(size.Height, y + itemSize.Height)));
             return size;
         }
 
-        private void Arrange(IGuiContext context, Action<Control, int, int, Size> place)
+        private void Arrange(IGuiContext context, int left, int top, Action<Control, int, int, Size> place)
         {
-            int x = Padding.Left, y = Padding.Top, rowHeight = 0;
+            int x = left, y = top, rowHeight = 0;
             for (var i = 0; i < Items.Count; i++)
             {
                 if (i > 0 && i % ItemsPerRow == 0)
                 {
-                    x = Padding.Left;
+                    x = left;
                     y += rowHeight + VerticalSpacing;
                     rowHeight = 0;
                 }

@@ -30,11 +30,9 @@ namespace Yaht3D.SharedGame.UI
             Clicked?.Invoke(this, EventArgs.Empty);
         }
 
+        // UIManager presses only enabled controls.
         public override bool OnPointerDown(IGuiContext context, PointerEventArgs args)
         {
-            if (!ActualIsEnabled)
-                return base.OnPointerDown(context, args);
-
             _isPointerDown = true;
             IsPressed = true;
             Pressed?.Invoke(this, EventArgs.Empty);

@@ -32,7 +32,7 @@ namespace Yaht3D.SharedGame.UI
 
         private static int _drawPass;
         private int _drawnInPass = -1;
-        private readonly Dictionary<string, object> _attachedProperties = new(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, object> _attachedProperties = new();
         private IUIStateTracker _uiStateTracker;
 
         public static IList<Control> EmptyList { get; } = Array.Empty<Control>();
