@@ -23,6 +23,7 @@ namespace BEPUphysics
         private readonly World world = new();
         private readonly List<Entity> entities = new();
         private readonly List<(Entity Sender, Entity Other, float Impulse)> collisions = new();
+        private HashSet<Entity> touching = new();
         private float accumulated;
 
         public Space()
@@ -176,7 +177,7 @@ namespace BEPUphysics
         /// </summary>
         private void FindNewContacts(Entity e)
         {
-            var touching = new HashSet<Entity>();
+            touching.Clear();
             foreach (var arbiter in e.Body.Contacts)
             {
                 ref var data = ref arbiter.Handle.Data;
@@ -190,7 +191,7 @@ namespace BEPUphysics
                 touching.Add(other);
                 if (!e.Touching.Contains(other)) collisions.Add((e, other, impulse));
             }
-            e.Touching = touching;
+            (e.Touching, touching) = (touching, e.Touching);
         }
     }
 

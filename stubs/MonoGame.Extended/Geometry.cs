@@ -9,9 +9,6 @@ namespace MonoGame.Extended
         public static Size Empty => default;
 
         public static implicit operator Size(Point point) => new(point.X, point.Y);
-        public static explicit operator Point(Size size) => new(size.Width, size.Height);
-        public static Size operator +(Size a, Size b) => new(a.Width + b.Width, a.Height + b.Height);
-        public static Size operator -(Size a, Size b) => new(a.Width - b.Width, a.Height - b.Height);
     }
 
     public record struct Size2(float Width, float Height)
@@ -35,11 +32,9 @@ namespace MonoGame.Extended
     public record struct Thickness(int Left, int Top, int Right, int Bottom)
     {
         public Thickness(int all) : this(all, all, all, all) { }
-        public Thickness(int leftRight, int topBottom) : this(leftRight, topBottom, leftRight, topBottom) { }
 
         public int Width => Left + Right;
         public int Height => Top + Bottom;
-        public Size Size => new(Width, Height);
     }
 
     public readonly record struct Range<T>(T Min, T Max)

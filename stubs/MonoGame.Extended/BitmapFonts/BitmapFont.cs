@@ -24,7 +24,6 @@ namespace MonoGame.Extended.BitmapFonts
         public int YOffset { get; }
         public int XAdvance { get; }
         public int Width => TextureRegion.Width;
-        public int Height => TextureRegion.Height;
     }
 
     /// <summary>One character of laid-out text; FontRegion is null for characters the font has no image for (e.g. '\n').</summary>

@@ -15,7 +15,7 @@ namespace MonoGame.Extended.Particles
         public float TimeAlive;
         /// <summary>0 at release, 1 at the end of the emitter's life span.</summary>
         public float Age;
-        public HslColor Color;
+        public Color Color;
         public float Opacity;
         public Vector2 Scale;
         public float Rotation;
@@ -26,8 +26,6 @@ namespace MonoGame.Extended.Particles
         public Range<int> Quantity { get; set; } = 1;
         public Range<float> Speed { get; set; }
         public Range<HslColor> Color { get; set; } = new HslColor(0, 0, 1);
-        public Range<float> Opacity { get; set; } = 1f;
-        public Range<float> Scale { get; set; } = 1f;
         public Range<float> Rotation { get; set; }
     }
 
@@ -67,9 +65,9 @@ namespace MonoGame.Extended.Particles
                     Color = new HslColor(
                         MathHelper.Lerp(p.Color.Min.H, p.Color.Max.H, hue),
                         MathHelper.Lerp(p.Color.Min.S, p.Color.Max.S, hue),
-                        MathHelper.Lerp(p.Color.Min.L, p.Color.Max.L, hue)),
-                    Opacity = Next(p.Opacity.Min, p.Opacity.Max),
-                    Scale = new Vector2(Next(p.Scale.Min, p.Scale.Max)),
+                        MathHelper.Lerp(p.Color.Min.L, p.Color.Max.L, hue)).ToRgb(),
+                    Opacity = 1f,
+                    Scale = Vector2.One,
                     Rotation = Next(p.Rotation.Min, p.Rotation.Max)
                 });
             }
@@ -77,19 +75,21 @@ namespace MonoGame.Extended.Particles
 
         public void Update(float elapsedSeconds)
         {
-            Particles.RemoveAll(particle =>
+            var kept = 0;
+            for (var i = 0; i < Particles.Count; i++)
             {
+                var particle = Particles[i];
                 particle.TimeAlive += elapsedSeconds;
                 particle.Age = particle.TimeAlive / _lifeSpanSeconds;
-                return particle.Age >= 1f;
-            });
+                if (particle.Age >= 1f)
+                    continue;
 
-            foreach (var particle in Particles)
-            {
                 foreach (var modifier in Modifiers)
                     modifier.Update(elapsedSeconds, particle);
                 particle.Position += particle.Velocity * elapsedSeconds;
+                Particles[kept++] = particle;
             }
+            Particles.RemoveRange(kept, Particles.Count - kept);
         }
 
         private static float Next(float min, float max) => min + (float)Random.Shared.NextDouble() * (max - min);
@@ -98,16 +98,9 @@ namespace MonoGame.Extended.Particles
     public class ParticleEffect
     {
         private readonly bool _autoTrigger;
-        private float _autoTriggerDelay;
 
-        public ParticleEffect(string name = null, bool autoTrigger = true, float autoTriggerDelay = 0f)
-        {
-            Name = name;
-            _autoTrigger = autoTrigger;
-            _autoTriggerDelay = autoTriggerDelay;
-        }
+        public ParticleEffect(bool autoTrigger = true) => _autoTrigger = autoTrigger;
 
-        public string Name { get; set; }
         public Vector2 Position { get; set; }
         public List<ParticleEmitter> Emitters { get; set; } = new();
 
@@ -119,10 +112,9 @@ namespace MonoGame.Extended.Particles
 
         public void Update(float elapsedSeconds)
         {
-            _autoTriggerDelay -= elapsedSeconds;
             foreach (var emitter in Emitters)
             {
-                if (_autoTrigger && emitter.AutoTrigger && _autoTriggerDelay <= 0)
+                if (_autoTrigger && emitter.AutoTrigger)
                     emitter.Trigger(Position);
                 emitter.Update(elapsedSeconds);
             }
@@ -145,7 +137,7 @@ namespace MonoGame.Extended.Particles
 
                 var origin = new Vector2(region.Width / 2f, region.Height / 2f);
                 foreach (var particle in emitter.Particles)
-                    spriteBatch.Draw(region.Texture, particle.Position * scale, region.Bounds, particle.Color.ToRgb() * particle.Opacity,
+                    spriteBatch.Draw(region.Texture, particle.Position * scale, region.Bounds, particle.Color * particle.Opacity,
                         particle.Rotation, origin, particle.Scale, SpriteEffects.None, 0f);
             }
         }

@@ -21,11 +21,7 @@ namespace MonoGame.Extended.ViewportAdapters
         public abstract Matrix GetScaleMatrix();
 
         /// <summary>Screen pixel to virtual pixel.</summary>
-        public virtual Point PointToScreen(int x, int y)
-        {
-            var viewport = GraphicsDevice.Viewport;
-            return Vector2.Transform(new Vector2(x - viewport.X, y - viewport.Y), Matrix.Invert(GetScaleMatrix())).ToPoint();
-        }
+        public abstract Point PointToScreen(int x, int y);
 
         public Point PointToScreen(Point point) => PointToScreen(point.X, point.Y);
     }
