@@ -10,6 +10,8 @@ using Xunit;
 
 namespace Yaht3D.Tests
 {
+    // In the game's collection: OfflineGameScreenTests' finished game deletes every saved offline game.
+    [Collection(nameof(GameFixture))]
     public class OfflineGameTests
     {
         private readonly OfflineGamePersistenceService _persistence = new OfflineGamePersistenceService(new StorageService(new EncryptionService()));
