@@ -1,7 +1,8 @@
 // Stands in for Google's User Messaging Platform binding, Xamarin.Google.UserMesssagingPlatform (the
-// binding's name has three s): only the members the game calls. The desktop program runs where no
-// consent is required: a consent-info update succeeds at once with ConsentStatus 1 (not required) and
-// no consent form; loading a form fails, as there is none. No consent is ever granted or asked for.
+// binding's name has three s): only the members the game calls. No consent server is reached: a
+// consent-info update succeeds at once with ConsentStatus 3 (obtained, so no form is forced at start)
+// and a consent form available; loading the form succeeds, and showing it writes one line on standard
+// output and then reports it dismissed. Nothing is asked of the player.
 using Android.App;
 using Android.Content;
 
@@ -9,8 +10,6 @@ namespace Xamarin.Google.UserMesssagingPlatform
 {
     public class FormError : Java.Lang.Object
     {
-        public FormError(string message) => Message = message;
-
         public string Message { get; }
     }
 
@@ -58,7 +57,7 @@ namespace Xamarin.Google.UserMesssagingPlatform
 
     public sealed class UserMessagingPlatform : Java.Lang.Object
     {
-        private static readonly IConsentInformation ConsentInformation = new ConsentNotRequired();
+        private static readonly IConsentInformation ConsentInformation = new ConsentObtained();
 
         private UserMessagingPlatform()
         {
@@ -68,7 +67,7 @@ namespace Xamarin.Google.UserMesssagingPlatform
 
         public static void LoadConsentForm(Context context, IOnConsentFormLoadSuccessListener successListener,
             IOnConsentFormLoadFailureListener failureListener) =>
-            failureListener.OnConsentFormLoadFailure(new FormError("No available form can be built."));
+            successListener.OnConsentFormLoadSuccess(new ConsentForm());
 
         public interface IOnConsentFormLoadSuccessListener
         {
@@ -84,16 +83,25 @@ namespace Xamarin.Google.UserMesssagingPlatform
         {
         }
 
-        private sealed class ConsentNotRequired : IConsentInformation
+        private sealed class ConsentObtained : IConsentInformation
         {
-            public int ConsentStatus => 1;
+            public int ConsentStatus => 3;
 
-            public bool IsConsentFormAvailable => false;
+            public bool IsConsentFormAvailable => true;
 
             public void RequestConsentInfoUpdate(Activity activity, ConsentRequestParameters parameters,
                 IConsentInformationOnConsentInfoUpdateSuccessListener onConsentInfoUpdateSuccessListener,
                 IConsentInformationOnConsentInfoUpdateFailureListener onConsentInfoUpdateFailureListener) =>
                 onConsentInfoUpdateSuccessListener.OnConsentInfoUpdateSuccess();
+        }
+
+        private sealed class ConsentForm : IConsentForm
+        {
+            public void Show(Activity activity, IConsentFormOnConsentFormDismissedListener onConsentFormDismissedListener)
+            {
+                Console.WriteLine("User Messaging Platform: consent form shown");
+                onConsentFormDismissedListener.OnConsentFormDismissed(null);
+            }
         }
     }
 }

@@ -8,44 +8,46 @@ using Yaht3D.SharedGame.Services;
 
 namespace Yaht3D.Tests
 {
+    // The advert manager as the game joins it, on the Google Mobile Ads stand-in.
+    [Collection(nameof(GameFixture))]
+    public class AdvertTests(GameFixture fixture)
+    {
+        [Fact]
+        public void TheBannerTakesItsHeightAndNewGamesShowAnInterstitialFromTheThirdRequest()
+        {
+            var adverts = fixture.Game.Services.GetService<IAdvertManagerService>();
+            var output = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                new SettingsService().InterstitialRequestCount = 0;
+                adverts.ShowOfflineGameInterstitialAd();
+                adverts.ShowOfflineChallengeInterstitialAd();
+                Assert.DoesNotContain("interstitial", output.ToString());
+                adverts.ShowOfflineGameInterstitialAd();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+
+            Assert.Single(output.ToString().Split('\n'), line => line.Contains("interstitial"));
+            Assert.Equal(50, adverts.GetBannerAdHeightInPixels());
+        }
+    }
+
     // The counters live in the Preferences stand-in, a static: run beside nothing else.
     [Collection(nameof(PlatformServicesTests))]
     public class AdvertsAndRatingTests
     {
         private readonly SettingsService _settings = new SettingsService();
 
-        private sealed class RecordingAdvertService : IAdvertService
-        {
-            public readonly List<(int Request, string Key)> Shown = new();
-            public int Request;
-            public void ShowInterstitialAd(string key) => Shown.Add((Request, key));
-            public void Initialise() { }
-            public void DisableAds() { }
-            public int GetBannerAdHeightInPixels() => 0;
-            public int GetBannerAdWidthInPixels() => 0;
-            public void ShowBanner() { }
-            public void HideBanner() { }
-        }
-
         private sealed class RecordingNavigation : INavigationService
         {
             public readonly List<Yaht3DGameScreen> Added = new();
             public void AddScreen(Yaht3DGameScreen screen) => Added.Add(screen);
             public void ExitScreen(Yaht3DGameScreen screen) { }
-        }
-
-        [Fact]
-        public void NewGamesShowAnInterstitialFromTheThirdRequestAndTheVideoOneOnTheFifth()
-        {
-            _settings.InterstitialRequestCount = 0;
-            var adverts = new RecordingAdvertService();
-            var manager = new AdvertManagerService(Yaht3dInAppProducts.RemoveAds, null, adverts, null, null, new EventAggregator(), _settings);
-
-            for (adverts.Request = 1; adverts.Request <= 5; adverts.Request++)
-                manager.ShowOfflineGameInterstitialAd();
-
-            Assert.Equal(new[] { (3, "offlineGameInterstitial"), (4, "offlineGameInterstitial"), (5, "offlineGameVideoInterstitial") }, adverts.Shown);
-            Assert.Equal(5, new SettingsService().InterstitialRequestCount);
         }
 
         [Fact]

@@ -13,14 +13,15 @@ namespace Yaht3D.Tests
     public class NavigationTests(GameFixture fixture)
     {
         /// <summary>The button whose icon is the given atlas region.</summary>
+        private static IEnumerable<Control> All(Control control) => control.Children.SelectMany(All).Prepend(control);
+
         private static ButtonControl FindButton(Control root, string icon)
         {
-            static IEnumerable<Control> All(Control control) => control.Children.SelectMany(All).Prepend(control);
             return All(root).OfType<ButtonControl>().Single(button => All(button).Any(c => c.BackgroundRegion?.Name == icon));
         }
 
         [Fact]
-        public void TheSettingsPopupOpensOverTheHomeScreenAndClosingItLeavesTheHomeScreenOnTopAndActive()
+        public void TheSettingsPopupOpensOverTheHomeScreenItsPrivacySettingsShowTheConsentFormAndClosingItLeavesHomeOnTop()
         {
             fixture.Invoke(() =>
             {
@@ -46,6 +47,20 @@ namespace Yaht3D.Tests
                 Assert.Equal(ScreenState.Active, settings.ScreenState);
                 Assert.Equal(ScreenState.Active, home.ScreenState);
                 Assert.False(home.IsActive);
+
+                var output = new StringWriter();
+                var console = Console.Out;
+                Console.SetOut(output);
+                try
+                {
+                    All(settings.Popup).OfType<HyperlinkButton>().Single(b => All(b).OfType<Label>().Any(l => "PRIVACY SETTINGS".Equals(l.Content))).Click();
+                }
+                finally
+                {
+                    Console.SetOut(console);
+                }
+
+                Assert.Contains("consent form", output.ToString());
 
                 FindButton(settings.Popup, "Icons/close").Click();
                 RunFrames();
