@@ -1,6 +1,7 @@
 // Stands in for Plugin.InAppBilling (the v5/v6 API shape): only the members the game calls. There is
-// no app store on the desktop: billing connects, knows no product, holds no purchase, and a purchase
-// fails with PurchaseError.BillingUnavailable. It never reports a purchase. CrossInAppBilling.Current
+// no app store on the desktop: billing connects and answers each product asked for with one price,
+// but holds no purchase, and a purchase fails with PurchaseError.BillingUnavailable. Nothing is ever
+// bought, and it never reports a purchase. CrossInAppBilling.Current
 // can be replaced (by tests, with a fake of their own); setting it to null brings back this stand-in.
 namespace Plugin.InAppBilling
 {
@@ -82,7 +83,7 @@ namespace Plugin.InAppBilling
         public Task DisconnectAsync() => Task.CompletedTask;
 
         public Task<IEnumerable<InAppBillingProduct>> GetProductInfoAsync(ItemType itemType, params string[] productIds) =>
-            Task.FromResult(Enumerable.Empty<InAppBillingProduct>());
+            Task.FromResult(productIds.Select(id => new InAppBillingProduct { ProductId = id, LocalizedPrice = "$0.99" }));
 
         public Task<InAppBillingPurchase> PurchaseAsync(string productId, ItemType itemType, string obfuscatedAccountId = null, string obfuscatedProfileId = null) =>
             Task.FromException<InAppBillingPurchase>(new InAppBillingPurchaseException(PurchaseError.BillingUnavailable, "No app store: billing is unavailable."));

@@ -4,6 +4,7 @@ using Xunit;
 using Yaht3D.SharedGame.Framework;
 using Yaht3D.SharedGame.Screens;
 using Yaht3D.SharedGame.Screens.Popups;
+using Yaht3D.SharedGame.Services;
 using Yaht3D.SharedGame.UI;
 using Yaht3D.SharedGame.UI.Core;
 
@@ -20,28 +21,63 @@ namespace Yaht3D.Tests
             return All(root).OfType<ButtonControl>().Single(button => All(button).Any(c => c.BackgroundRegion?.Name == icon));
         }
 
+        private ScreenManager ScreenManager => fixture.Game.Components.OfType<ScreenManager>().Single();
+
+        private GameTime _time = new GameTime();
+
+        private void RunFrames()
+        {
+            for (var i = 0; i < 20; i++)
+            {
+                _time = new GameTime(_time.TotalGameTime + TimeSpan.FromSeconds(0.05), TimeSpan.FromSeconds(0.05));
+                ScreenManager.Update(_time);
+            }
+        }
+
+        /// <summary>Presses the home screen's round button with the given icon.</summary>
+        private Yaht3DGameScreen PressOnHome(string icon)
+        {
+            RunFrames();
+            var home = (Yaht3DGameScreen)ScreenManager.TopScreen();
+            Assert.Equal("HomeScreen", home.ScreenName);
+            var homeUi = (UIManager)typeof(Yaht3DGameScreen).GetProperty("UIManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(home);
+            FindButton(homeUi.RootLayoutPanel, icon).Click();
+            return home;
+        }
+
+        [Fact]
+        public void TheStoreOffersRemoveAdsAtAPriceAndBuyingItShowsTheBillingErrorAndBuysNothing()
+        {
+            fixture.Invoke(() =>
+            {
+                var home = PressOnHome("Icons/store");
+                RunFrames();
+                var store = Assert.IsType<StorePopup>(ScreenManager.TopScreen());
+                var price = All(store.Popup).OfType<ButtonControl>().Single(b => "$0.99".Equals(b.Content));
+                Assert.True(price.IsVisible);
+
+                price.Click();
+                RunFrames();
+                var error = Assert.IsType<ErrorPopup>(ScreenManager.TopScreen());
+                Assert.Equal("BILLING SEEMS TO BE UNAVAILABLE, PLEASE TRY AGAIN LATER.", error.Text);
+                Assert.False(fixture.Game.Services.GetService<IIapService>().WasItemPurchased(Yaht3dInAppProducts.RemoveAds));
+
+                FindButton(error.Popup, "Icons/close").Click();
+                RunFrames();
+                FindButton(store.Popup, "Icons/close").Click();
+                RunFrames();
+                Assert.Same(home, ScreenManager.TopScreen());
+                Assert.Equal(50, fixture.Game.Services.GetService<IAdvertManagerService>().GetBannerAdHeightInPixels());
+            });
+        }
+
         [Fact]
         public void TheSettingsPopupOpensOverTheHomeScreenItsPrivacySettingsShowTheConsentFormAndClosingItLeavesHomeOnTop()
         {
             fixture.Invoke(() =>
             {
-                var screenManager = fixture.Game.Components.OfType<ScreenManager>().Single();
-                var time = new GameTime();
-                void RunFrames()
-                {
-                    for (var i = 0; i < 20; i++)
-                    {
-                        time = new GameTime(time.TotalGameTime + TimeSpan.FromSeconds(0.05), TimeSpan.FromSeconds(0.05));
-                        screenManager.Update(time);
-                    }
-                }
-
-                RunFrames();
-                var home = (Yaht3DGameScreen)screenManager.TopScreen();
-                Assert.Equal("HomeScreen", home.ScreenName);
-                var homeUi = (UIManager)typeof(Yaht3DGameScreen).GetProperty("UIManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(home);
-
-                FindButton(homeUi.RootLayoutPanel, "Icons/settings").Click();
+                var screenManager = ScreenManager;
+                var home = PressOnHome("Icons/settings");
                 RunFrames();
                 var settings = Assert.IsType<SettingsPopup>(screenManager.TopScreen());
                 Assert.Equal(ScreenState.Active, settings.ScreenState);

@@ -113,11 +113,6 @@ public class PlatformDependencies : IPlatformDependencies
                 iapService = new IapService(Yaht3dInAppProducts.Products, eventAggregator);
             }
         }
-        else
-        {
-            // Amazon app store is the install/update source of the App; there is no Amazon billing service, so the same one is used.
-            iapService = new IapService(Yaht3dInAppProducts.Products, eventAggregator);
-        }
 
         game.Services.AddService(iapService);
 
