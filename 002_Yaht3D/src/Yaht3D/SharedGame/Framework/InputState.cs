@@ -1,5 +1,5 @@
 /*
- * Keeps this frame's and last frame's keyboard and mouse states, plus this frame's touch state and
+ * Keeps this frame's and last frame's keyboard, gamepad and mouse states, plus this frame's touch state and
  * gestures. It answers just-pressed and just-released queries by comparing the two frames. Update
  * must run exactly once per frame before any query, because it shifts current into last; a second
  * call in the same frame would make the two equal and hide new presses. Gamepad queries read the
@@ -68,6 +68,13 @@ namespace Yaht3D.SharedGame.Framework
             IsInputHandled = false;
             for (var i = 0; i < MaxInputs; i++)
             {
+                LastGamePadStates[i] = CurrentGamePadStates[i];
+                CurrentGamePadStates[i] = GamePad.GetState((PlayerIndex)i);
+
+                if (CurrentGamePadStates[i].IsConnected)
+                {
+                    GamePadWasConnected[i] = true;
+                }
             }
 
             LastKeyboardState = CurrentKeyboardState;

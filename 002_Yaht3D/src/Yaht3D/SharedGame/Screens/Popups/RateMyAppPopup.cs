@@ -72,7 +72,7 @@ namespace Yaht3D.SharedGame.Screens.Popups
 
 		private void NoThanksButtonClicked()
 		{
-			AnalyticsHelper.TrackButtonClick(ScreenName, "Rate5Stars");
+			AnalyticsHelper.TrackButtonClick(ScreenName, "NoThanks");
 			_navigationService.ExitScreen(this);
 		}
 	}
