@@ -42,7 +42,7 @@ namespace Android.Gms.Ads
     {
         public static readonly AdSize Banner = new AdSize(320, 50);
 
-        public AdSize(int width, int height)
+        private AdSize(int width, int height)
         {
             Width = width;
             Height = height;
