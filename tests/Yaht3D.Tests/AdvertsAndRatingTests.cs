@@ -16,23 +16,15 @@ namespace Yaht3D.Tests
         public void TheBannerTakesItsHeightAndNewGamesShowAnInterstitialFromTheThirdRequest()
         {
             var adverts = fixture.Game.Services.GetService<IAdvertManagerService>();
-            var output = new StringWriter();
-            var console = Console.Out;
-            Console.SetOut(output);
-            try
+            new SettingsService().InterstitialRequestCount = 0;
+            Assert.DoesNotContain("interstitial", GameFixture.ConsoleOutputOf(() =>
             {
-                new SettingsService().InterstitialRequestCount = 0;
                 adverts.ShowOfflineGameInterstitialAd();
                 adverts.ShowOfflineChallengeInterstitialAd();
-                Assert.DoesNotContain("interstitial", output.ToString());
-                adverts.ShowOfflineGameInterstitialAd();
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
+            }));
 
-            Assert.Single(output.ToString().Split('\n'), line => line.Contains("interstitial"));
+            var output = GameFixture.ConsoleOutputOf(adverts.ShowOfflineGameInterstitialAd);
+            Assert.Single(output.Split('\n'), line => line.Contains("interstitial"));
             Assert.Equal(50, adverts.GetBannerAdHeightInPixels());
         }
     }

@@ -55,6 +55,23 @@ namespace Yaht3D.Tests
                 ExceptionDispatchInfo.Throw(error);
         }
 
+        /// <summary>What the action writes on standard output.</summary>
+        public static string ConsoleOutputOf(Action action)
+        {
+            var output = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString();
+        }
+
         public void Dispose()
         {
             _work.CompleteAdding();

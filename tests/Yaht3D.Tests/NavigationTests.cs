@@ -13,9 +13,9 @@ namespace Yaht3D.Tests
     [Collection(nameof(GameFixture))]
     public class NavigationTests(GameFixture fixture)
     {
-        /// <summary>The button whose icon is the given atlas region.</summary>
         private static IEnumerable<Control> All(Control control) => control.Children.SelectMany(All).Prepend(control);
 
+        /// <summary>The button whose icon is the given atlas region.</summary>
         private static ButtonControl FindButton(Control root, string icon)
         {
             return All(root).OfType<ButtonControl>().Single(button => All(button).Any(c => c.BackgroundRegion?.Name == icon));
@@ -76,32 +76,20 @@ namespace Yaht3D.Tests
         {
             fixture.Invoke(() =>
             {
-                var screenManager = ScreenManager;
                 var home = PressOnHome("Icons/settings");
                 RunFrames();
-                var settings = Assert.IsType<SettingsPopup>(screenManager.TopScreen());
+                var settings = Assert.IsType<SettingsPopup>(ScreenManager.TopScreen());
                 Assert.Equal(ScreenState.Active, settings.ScreenState);
                 Assert.Equal(ScreenState.Active, home.ScreenState);
                 Assert.False(home.IsActive);
 
-                var output = new StringWriter();
-                var console = Console.Out;
-                Console.SetOut(output);
-                try
-                {
-                    All(settings.Popup).OfType<HyperlinkButton>().Single(b => All(b).OfType<Label>().Any(l => "PRIVACY SETTINGS".Equals(l.Content))).Click();
-                }
-                finally
-                {
-                    Console.SetOut(console);
-                }
-
-                Assert.Contains("consent form", output.ToString());
+                var privacySettings = All(settings.Popup).OfType<HyperlinkButton>().Single(b => All(b).OfType<Label>().Any(l => "PRIVACY SETTINGS".Equals(l.Content)));
+                Assert.Contains("consent form", GameFixture.ConsoleOutputOf(privacySettings.Click));
 
                 FindButton(settings.Popup, "Icons/close").Click();
                 RunFrames();
-                Assert.DoesNotContain(settings, screenManager.GetScreens());
-                Assert.Same(home, screenManager.TopScreen());
+                Assert.DoesNotContain(settings, ScreenManager.GetScreens());
+                Assert.Same(home, ScreenManager.TopScreen());
                 Assert.True(home.IsActive);
             });
         }

@@ -63,6 +63,7 @@ namespace Yaht3D.Tests
 
             Assert.Equal(1, visibilityChanges);
             Assert.Equal(ViewStates.Visible, _adView.Visibility);
+            Assert.Equal(50, _adverts.GetBannerAdHeightInPixels());
 
             var failure = await Assert.ThrowsAsync<InAppBillingPurchaseException>(() => _iapService.PurchaseItem(Yaht3dInAppProducts.RemoveAds));
             Assert.Equal(PurchaseError.BillingUnavailable, failure.PurchaseError);
