@@ -1,8 +1,7 @@
 // Stands in for Mono.Android's Android.Widget (TextView, EditText, Button): only the members the game
-// calls. Views hold their values. Setting Text
-// runs the input filters (as Android's setText does), raises TextChanged, and then lays the view out
-// at once, raising LayoutChange every time with a size from the text: CharWidth pixels a character
-// (at least one) by LineHeight.
+// calls. Views hold their values. Setting Text runs the input filters (as Android's setText does),
+// raises TextChanged, and then lays the view out at once, raising LayoutChange every time with a size
+// from the text: CharWidth pixels a character (at least one) by LineHeight.
 using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;

@@ -1,8 +1,8 @@
 // Stands in for Plugin.InAppBilling (the v5/v6 API shape): only the members the game calls. There is
 // no app store on the desktop: billing connects and answers each product asked for with one price,
 // but holds no purchase, and a purchase fails with PurchaseError.BillingUnavailable. Nothing is ever
-// bought, and it never reports a purchase. CrossInAppBilling.Current
-// can be replaced (by tests, with a fake of their own); setting it to null brings back this stand-in.
+// bought, and it never reports a purchase. CrossInAppBilling.Current can be replaced (by tests, with a
+// fake of their own); setting it to null brings back this stand-in.
 namespace Plugin.InAppBilling
 {
     public static class CrossInAppBilling
