@@ -70,7 +70,11 @@ namespace Galmeren.EntityComponentSystem
                 EntitiesContainingComponentType[component.GetType().FullName] = entitiesContainingComponentType;
             }
 
-            entitiesContainingComponentType.Add(entity);
+            // A component that replaces one of its type leaves the entity listed once.
+            if (!componentsByEntity.ContainsKey(entity.Id))
+            {
+                entitiesContainingComponentType.Add(entity);
+            }
             componentsByEntity[entity.Id] = component;
         }
 

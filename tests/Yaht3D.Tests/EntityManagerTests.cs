@@ -39,6 +39,13 @@ namespace Yaht3D.Tests
             Assert.Empty(manager.GetAllEntitiesPossessingComponentOfType<PositionComponent>());
             Assert.Empty(manager.GetAllComponentsOfType<TagComponent>());
             Assert.DoesNotContain(second.Id, manager.Entities);
+
+            // A component replaced by one of its type leaves the entity listed once, and unlisted once removed.
+            manager.AddComponentToEntity(new PositionComponent { X = 3 }, first);
+            manager.AddComponentToEntity(new PositionComponent { X = 4 }, first);
+            Assert.Equal(new[] { first }, manager.GetAllEntitiesPossessingComponentOfType<PositionComponent>());
+            manager.RemoveComponentFromEntity(manager.GetComponentForEntity<PositionComponent>(first), first);
+            Assert.Empty(manager.GetAllEntitiesPossessingComponentOfType<PositionComponent>());
         }
     }
 }
