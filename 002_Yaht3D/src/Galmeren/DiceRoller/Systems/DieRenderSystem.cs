@@ -150,6 +150,7 @@ public class DieRenderSystem : DiceRollerESystem
 
     private void CreateRenderTarget(GraphicsDevice graphicsDevice)
     {
+        renderTarget?.Dispose();
         renderTarget = new RenderTarget2D(graphicsDevice, ResolutionHelper.ScaledVirtualResolution.X,
             ResolutionHelper.ScaledVirtualResolution.Y, false, graphicsDevice.DisplayMode.Format,
             graphicsDevice.PresentationParameters.DepthStencilFormat);

@@ -326,7 +326,7 @@ namespace Galmeren.DiceRoller.Systems
                 item.RigidBody.ActivityInformation.Activate();
                 Random(3.5f, out float lrand, out float prand, out float rrand);
                 lrand = Math.Max(lrand, 0.5f);
-                rrand = Math.Max(lrand, 0.5f);
+                rrand = Math.Max(rrand, 0.5f);
                 RandomSignFlip(ref lrand);
                 RandomSignFlip(ref rrand);
                 prand *= 2.5f;

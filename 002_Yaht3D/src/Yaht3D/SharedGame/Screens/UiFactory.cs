@@ -404,15 +404,13 @@ namespace Yaht3D.SharedGame.Screens
 
 		public static ButtonControl CreateBackButton(ContentManager content)
 		{
-			var backButton = new ButtonControl();
+			var backButton = MakeLittleButton(content, "Icons/back");
 			backButton.HorizontalAlignment = HorizontalAlignment.Left;
 			backButton.VerticalAlignment = VerticalAlignment.Bottom;
 			backButton.Height = 29;
 			backButton.Width = 29;
 
-			var closeButton = MakeLittleButton(content, "Icons/back");
-
-			return closeButton;
+			return backButton;
 		}
 
 		public static RadioGroupControl2<T> CreateRadioGroupControl<T>(ContentManager content, LayoutPanel layoutPanel)

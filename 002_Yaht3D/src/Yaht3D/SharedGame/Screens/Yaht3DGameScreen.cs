@@ -121,6 +121,9 @@ namespace Yaht3D.SharedGame.Screens
         public override void UnloadContent()
         {
             _eventAggregator.GetEvent<ThemeChangedEvent>().Unsubscribe(OnThemeChanged);
+            _backgroundTexture.Dispose();
+            _renderTarget?.Dispose();
+            _renderTarget = null;
             base.UnloadContent();
         }
 
@@ -169,6 +172,7 @@ namespace Yaht3D.SharedGame.Screens
             if (_renderTarget == null || _renderTarget.Width != ResolutionHelper.ScaledVirtualResolution.X || _renderTarget.Height != ResolutionHelper.ScaledVirtualResolution.Y)
             {
                 var scaledResolution = ResolutionHelper.ScaledVirtualResolution;
+                _renderTarget?.Dispose();
                 _renderTarget = new RenderTarget2D(ScreenManager.GraphicsDevice, scaledResolution.X, scaledResolution.Y);
             }
 

@@ -109,9 +109,10 @@ namespace Yaht3D.SharedGame.UI
                 }
                 else
                 {
-                    // The finished line keeps only the words that fit, and both builders restart
-                    // with the word that overflowed.
-                    lines.Add(lineBuilder.ToString());
+                    // The finished line keeps only the words that fit (a first word too wide for
+                    // any line makes none), and both builders restart with the word that overflowed.
+                    if (lineBuilder.Length > 0)
+                        lines.Add(lineBuilder.ToString());
                     lineBuilder.Clear();
                     lineBuilder.Append(s + " ");
 

@@ -125,6 +125,8 @@ namespace Yaht3D.SharedGame.UI
             {
                 _shouldCancelInput = true;
                 _isDragging = true;
+                // The drag takes over from a bounce back; one starts again from where the drag ends.
+                _bounceInProgress = false;
             }
         }
 

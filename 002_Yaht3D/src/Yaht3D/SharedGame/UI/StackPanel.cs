@@ -69,8 +69,8 @@ namespace Yaht3D.SharedGame.UI
                 }
             }
 
-            width += Orientation == Orientation.Horizontal ? (Items.Count - 1) * Spacing : 0;
-            height += Orientation == Orientation.Vertical ? (Items.Count - 1) * Spacing : 0;
+            width += Orientation == Orientation.Horizontal ? Math.Max(0, Items.Count - 1) * Spacing : 0;
+            height += Orientation == Orientation.Vertical ? Math.Max(0, Items.Count - 1) * Spacing : 0;
 
             return new Size(width, height);
         }

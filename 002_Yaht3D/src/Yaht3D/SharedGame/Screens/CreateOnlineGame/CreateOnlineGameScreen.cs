@@ -50,6 +50,7 @@ namespace Yaht3D.SharedGame.Screens.CreateOnlineGame
         protected override async void OnBackButton()
         {
             await UpdateDataFromUI();
+            _gameSparksManager.ChallengeStarted -= OnChallengeStarted;
             base.OnBackButton();
         }
 

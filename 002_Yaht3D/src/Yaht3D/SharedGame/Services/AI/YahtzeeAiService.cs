@@ -528,7 +528,7 @@ namespace Yaht3D.SharedGame.Services.AI
                 case Plan.HoldFullHouse:
                     var firstValue = -1;
                     var secondValue = -1;
-                    for (var i = 1; i < 7; i++)
+                    for (var i = 1; i < tally.Length; i++)
                     {
                         if (tally[i] > 1)
                         {
@@ -702,7 +702,7 @@ namespace Yaht3D.SharedGame.Services.AI
 
         private bool IsPlanHoldOpenEndedStraightOk(DieResultsComponent dieResultsComponent, Scorecard scorecard, int round, int rollsUsed)
         {
-            return (this.IsOpenStraight(dieResultsComponent.Tallies, 2) || this.IsOpenStraight(dieResultsComponent.Tallies, 4) ||
+            return (this.IsOpenStraight(dieResultsComponent.Tallies, 2) || this.IsOpenStraight(dieResultsComponent.Tallies, 3) || this.IsOpenStraight(dieResultsComponent.Tallies, 4) ||
                     this.IsOpenStraight(dieResultsComponent.Tallies, 5) || this.IsOpenStraight(dieResultsComponent.Tallies, 6) || this.IsOpenStraight(dieResultsComponent.Tallies, 7) || this.IsOpenStraight(dieResultsComponent.Tallies, 8))
                 && (this.IsOpen("largeStraight", scorecard)) && rollsUsed < 3;
         }
@@ -720,9 +720,9 @@ namespace Yaht3D.SharedGame.Services.AI
                 result &= tally[i] >= 1;
             }
 
-            if ((startNum + 5) < 12)
+            if ((startNum + 4) < tally.Length)
             {
-                result &= tally[startNum + 5] == 0;
+                result &= tally[startNum + 4] == 0;
             }
 
             return result;
