@@ -1,7 +1,9 @@
 using Android.App;
+using Microsoft.Xna.Framework;
 using Prism.Events;
 using Xunit;
 using Yaht3D.Android.Platform;
+using Yaht3D.SharedGame.ResolutionIndependence;
 using Yaht3D.SharedGame.Screens;
 using Yaht3D.SharedGame.Screens.Popups;
 using Yaht3D.SharedGame.Services;
@@ -26,6 +28,11 @@ namespace Yaht3D.Tests
             var output = GameFixture.ConsoleOutputOf(adverts.ShowOfflineGameInterstitialAd);
             Assert.Single(output.Split('\n'), line => line.Contains("interstitial"));
             Assert.Equal(50, adverts.GetBannerAdHeightInPixels());
+
+            // BannerAdScreen measures the banner through the rectangle form of ToVirtual, whose corners are its points'.
+            var rectangle = Resolution.ToVirtual(new Rectangle(30, 60, 300, 150));
+            Assert.Equal(Resolution.ToVirtual(new Point(30, 60)), rectangle.Location);
+            Assert.Equal(Resolution.ToVirtual(new Point(330, 210)), new Point(rectangle.Right, rectangle.Bottom));
         }
     }
 

@@ -28,9 +28,9 @@ namespace Yaht3D.Tests
 
             // A lower score keeps the better result; a higher one replaces it, stars included.
             await results.SaveOfflineChallengeResult(new OfflineChallengeResult { ChallengeNumber = 1, NumOfStars = 3, Score = 9 });
-            Assert.True(await status.IsChallengeUnlocked(3));
-            await results.SaveOfflineChallengeResult(new OfflineChallengeResult { ChallengeNumber = 1, NumOfStars = 3, Score = 14 });
             Assert.False(await status.IsChallengeUnlocked(3));
+            await results.SaveOfflineChallengeResult(new OfflineChallengeResult { ChallengeNumber = 1, NumOfStars = 3, Score = 14 });
+            Assert.True(await status.IsChallengeUnlocked(3));
 
             // Stage 4 needs 5 stars and a star on stage 3.
             await results.SaveOfflineChallengeResult(new OfflineChallengeResult { ChallengeNumber = 3, NumOfStars = 0, Score = 5 });
@@ -103,8 +103,7 @@ namespace Yaht3D.Tests
             {
                 var stored = (await results.LoadAllOfflineChallengeResultModels())[1];
                 Assert.Equal((score, stars), (stored.Score, stored.NumOfStars));
-                // IsChallengeUnlocked answers whether the stage is locked, as ChallengeGameScreen's NEXT STAGE reads it.
-                Assert.Equal(stageTwoLocked, await status.IsChallengeUnlocked(2));
+                Assert.Equal(!stageTwoLocked, await status.IsChallengeUnlocked(2));
             }
 
             await Play("1", "1", "1", "1", "1", "1");

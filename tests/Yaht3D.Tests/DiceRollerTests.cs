@@ -1,6 +1,7 @@
 using System.Reflection;
 using Galmeren.DiceRoller;
 using Galmeren.DiceRoller.Components;
+using Galmeren.DiceRoller.EntityFactories;
 using Galmeren.DiceRoller.Initialisation;
 using Galmeren.DiceRoller.Systems;
 using Microsoft.Xna.Framework;
@@ -93,6 +94,23 @@ namespace Yaht3D.Tests
                 Assert.Contains(body, space.Entities);
                 Assert.Equal("3", die.Score);
             });
+        }
+
+        [Fact]
+        public void EachDiceTraySpecMakesATrayOfItsOwn()
+        {
+            var entityManager = new DiceRollerEntityManager();
+            var specs = new[] { "DiceTray1", "DiceTray2" }.Select((name, i) => new DiceTraySpec
+            {
+                Name = name,
+                NumOfSlots = 5,
+                ViewportSpec = new ViewportSpec { ViewportY = i * 60, ViewportWidth = 320, ViewportHeight = 52 }
+            }).ToList();
+
+            DiceTrayFactory.CreateDiceTray(specs, entityManager);
+
+            Assert.Equal(new[] { "DiceTray1", "DiceTray2" }, entityManager.GetAllComponentsOfType<DiceTrayComponent>().Select(tray => tray.Id));
+            Assert.Equal(2, entityManager.GetAllEntitiesPossessingComponentOfType<DiceTrayComponent>().Distinct().Count());
         }
     }
 }

@@ -93,5 +93,23 @@ namespace Yaht3D.Tests
                 Assert.True(home.IsActive);
             });
         }
+
+        [Fact]
+        public void TheProfilePopupTintsTheUnselectedTabsIconWithItsOwnColour()
+        {
+            fixture.Invoke(() =>
+            {
+                var profile = new ProfileScreen();
+                fixture.Game.Services.GetService<INavigationService>().AddScreen(profile);
+                RunFrames();
+                var stats = All(profile.Popup).OfType<TabButton>().Single(tab => !tab.IsSelected);
+                var icon = All(stats).Single(c => c.BackgroundRegion == stats.Icon);
+                Assert.Equal(stats.UnSelectedIconColor, icon.BackgroundColor);
+                Assert.NotEqual(stats.UnSelectedBackgroundColor, icon.BackgroundColor);
+
+                fixture.Game.Services.GetService<INavigationService>().ExitScreen(profile);
+                RunFrames();
+            });
+        }
     }
 }

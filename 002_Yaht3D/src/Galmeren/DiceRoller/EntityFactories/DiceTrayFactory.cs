@@ -12,10 +12,9 @@ namespace Galmeren.DiceRoller.EntityFactories
     {
         public static void CreateDiceTray(List<DiceTraySpec> diceTraySpecs, EntityManager entityManager)
         {
-            Entity diceTrayEntity = entityManager.CreateEntity();
-
             foreach (DiceTraySpec diceTraySpec in diceTraySpecs)
             {
+                Entity diceTrayEntity = entityManager.CreateEntity();
                 Viewport viewport = new Viewport(diceTraySpec.ViewportSpec.ViewportX, diceTraySpec.ViewportSpec.ViewportY,
                                      diceTraySpec.ViewportSpec.ViewportWidth, diceTraySpec.ViewportSpec.ViewportHeight);
 

@@ -29,11 +29,10 @@ public class GameInputHandler
         if (input == null)
             throw new ArgumentNullException(nameof(input));
 
-        var keyboardState = Keyboard.GetState();
         var mouseState = Mouse.GetState();
 
         if (input.IsNewButtonPress(Buttons.Back, controllingPlayer, out PlayerIndex playerIndex) ||
-            keyboardState.IsKeyDown(Keys.Escape))
+            input.IsNewKeyPress(Keys.Escape, controllingPlayer, out playerIndex))
         {
             BackButtonPressed.Invoke(this, EventArgs.Empty);
         }

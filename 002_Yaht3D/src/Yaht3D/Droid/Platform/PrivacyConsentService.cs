@@ -114,8 +114,14 @@ namespace Yaht3D.Droid.Platform
             _consentForm?.Show(_activity,
                 new OnConsentFormDismissedListener( 
                     async formError => {
-                        //form no longer needed, so reload for future use
-                        await LoadForm();
+                        //form no longer needed, so reload for future use; a failed reload (offline, say) keeps the old form
+                        try
+                        {
+                            await LoadForm();
+                        }
+                        catch (System.Exception)
+                        {
+                        }
                     }));
         }
     }

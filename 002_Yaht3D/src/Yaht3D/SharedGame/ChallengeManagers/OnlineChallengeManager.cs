@@ -76,9 +76,12 @@ namespace Yaht3D.SharedGame.ChallengeManagers
 
         private void OnChallengeStarted(object sender, GameData gameData)
         {
-            GameData = gameData;
-            IsChallengeActive = true;
-            ChallengeStarted?.Invoke(this, EventArgs.Empty);
+            if (_challengeId == gameData.ChallengeId)
+            {
+                GameData = gameData;
+                IsChallengeActive = true;
+                ChallengeStarted?.Invoke(this, EventArgs.Empty);
+            }
         }
 
         private void OnChallengeTurnTaken(object sender, GameData gameData)

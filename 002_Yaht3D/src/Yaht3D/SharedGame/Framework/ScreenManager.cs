@@ -118,6 +118,7 @@ namespace Yaht3D.SharedGame.Framework
             // Stretched over the whole viewport by FadeBackBufferToBlack, so that method works
             // only after LoadContent has run.
             blankTexture = content.Load<Texture2D>("blank");
+            font = content.Load<SpriteFont>("Fonts/DejaVuSans");
 
             // Tell each of the screens to load their content.
             foreach (GameScreen screen in screens)

@@ -48,7 +48,7 @@ public class OfflineChallengeStatusService : IOfflineChallengeStatusService
         {
             isLocked = challengeSelectorModels[challengeNumber - 1].IsLocked;
         }
-        return isLocked;
+        return !isLocked;
     }
 
     /// <summary>

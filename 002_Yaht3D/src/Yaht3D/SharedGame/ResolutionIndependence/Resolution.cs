@@ -98,7 +98,7 @@ namespace Yaht3D.SharedGame.ResolutionIndependence
         {
             var leftUpper = ToVirtual(new Point(screenRect.Left, screenRect.Top));
             var rightLower = ToVirtual(new Point(screenRect.Right, screenRect.Bottom));
-            return new Rectangle(leftUpper, rightLower);
+            return new Rectangle(leftUpper, rightLower - leftUpper);
         }
 
         public static Point ToVirtual(Point screenPosition)

@@ -177,7 +177,7 @@ namespace Yaht3D.SharedGame.Screens
         }
 
 
-        private async void OnPlayOfflineButtonClick()
+        private async Task OnPlayOfflineButtonClick()
         {
             AnalyticsHelper.TrackButtonClick(ScreenName, "PlayOffline");
             var firstOfflineGameId = (await _offlineGamePersistenceService.GetAllGameIds(OfflineGameType.PassNPlay))?.FirstOrDefault();
@@ -512,12 +512,14 @@ namespace Yaht3D.SharedGame.Screens
             return new List<string>();
         }
 
-        private async Task ExecuteInsideLock(Action action)
+        private async Task ExecuteInsideLock(Func<Task> action)
         {
-            await _buttonLock.WaitAsync();
+            // A click that comes while the last one still runs is dropped, so it opens no second screen.
+            if (!await _buttonLock.WaitAsync(0))
+                return;
             try
             {
-                action();
+                await action();
             }
             finally
             {

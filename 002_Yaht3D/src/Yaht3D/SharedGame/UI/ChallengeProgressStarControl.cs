@@ -120,9 +120,9 @@ namespace Yaht3D.SharedGame.UI
         void MakeParticleEffect(ITextureRegionService textureRegionService, IDeferredParticleRenderer particleRenderer)
         {
             ParticleEffect particleEffect;
-            // The emitter below sets AutoTrigger to false, so stars are released only when
-            // IsStarAwarded calls Trigger.
-            particleEffect = new ParticleEffect(autoTrigger: true)
+            // The effect and the emitter below set AutoTrigger to false, so stars are released only
+            // when IsStarAwarded calls Trigger.
+            particleEffect = new ParticleEffect(autoTrigger: false)
             {
                 Position = new Vector2(50f, 50f),
                 Emitters = new List<ParticleEmitter>

@@ -1,9 +1,10 @@
 /*
  * A text label that word-wraps its string to a maximum pixel width and draws one line per wrapped
  * segment. Wrapping is cached. Changing MaxLineWidth or LineHeightModifier sets a flag, and the
- * next GetContentSize splits the text into _lines again. Drawing only reads the cached lines, so
- * no text appears until the label has been measured at least once. Line height is the font's
- * LineHeight plus the modifier, both when measuring and when stepping down between drawn lines.
+ * next GetContentSize splits the text into _lines again, as it does when the text or font differs
+ * from the one last wrapped. Drawing only reads the cached lines, so no text appears until the
+ * label has been measured at least once. Line height is the font's LineHeight plus the modifier,
+ * both when measuring and when stepping down between drawn lines.
  * When Content is a Control, that control is measured and drawn directly instead.
  */
 using Microsoft.Xna.Framework;
@@ -31,6 +32,8 @@ namespace Yaht3D.SharedGame.UI
         /// Starts true so the first measurement always wraps the text.
         /// </summary>
         private bool _needRemeasure = true;
+        private string _wrappedText;
+        private BitmapFont _wrappedFont;
 
         public MultilineLabel(int maxLineWidth, string text = null)
         {
@@ -139,14 +142,16 @@ namespace Yaht3D.SharedGame.UI
             // Content that is not a Control is wrapped through its ToString text.
             var text = Content?.ToString();
 
-            // Text is wrapped only when flagged; later measurements reuse the cached lines.
-            if (_needRemeasure)
+            var font = Font ?? context.DefaultFont;
+
+            // Text is wrapped only when flagged or changed; later measurements reuse the cached lines.
+            if (_needRemeasure || text != _wrappedText || font != _wrappedFont)
             {
                 _needRemeasure = false;
+                _wrappedText = text;
+                _wrappedFont = font;
                 _lines = WrapText(context, text);
             }
-
-            var font = Font ?? context.DefaultFont;
 
             var width = 0;
             foreach (var line in _lines)

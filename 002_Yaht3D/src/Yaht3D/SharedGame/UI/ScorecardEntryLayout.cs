@@ -46,7 +46,7 @@ namespace Yaht3D.SharedGame.UI
 				Buttons[i].VerticalAlignment = VerticalAlignment.Centre;
 				Buttons[i].Height = IconButton.Height - 2;
 
-				var x = IconButton.Width + (i * actualColumnWidth) + IconButton.Margin.Left + IconButton.Margin.Right;
+				var x = rectangle.X + IconButton.Width + (i * actualColumnWidth) + IconButton.Margin.Left + IconButton.Margin.Right;
 				var y = rectangle.Y;
 				var height = rectangle.Height;
 				var width = actualColumnWidth;

@@ -99,7 +99,7 @@ namespace Yaht3D.SharedGame.UI
                 else
                 {
                     _tab.BackgroundColor = UnSelectedBackgroundColor;
-                    _icon.BackgroundColor = UnSelectedBackgroundColor;
+                    _icon.BackgroundColor = UnSelectedIconColor;
                     _title.IsVisible = false;
                     _tab.ColumnDefinitions[0] = _unSelectedIconColumnDefinition;
                     _tab.ColumnDefinitions[1] = _unSelectedTitleColumnDefinition;

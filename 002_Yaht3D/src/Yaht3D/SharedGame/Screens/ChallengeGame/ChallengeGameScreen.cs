@@ -174,8 +174,8 @@ namespace Yaht3D.SharedGame.Screens.ChallengeGame
 			var offlineChallengeSpecService = ScreenManager.Game.Services.GetService<IOfflineChallengeSpecService>();
 
 			var offlineChallengeStatusService = ScreenManager.Game.Services.GetService<IOfflineChallengeStatusService>();
-			var nextChallengeLocked = await offlineChallengeStatusService.IsChallengeUnlocked(nextChallengeNumber);
-			if (nextChallengeLocked)
+			var nextChallengeUnlocked = await offlineChallengeStatusService.IsChallengeUnlocked(nextChallengeNumber);
+			if (!nextChallengeUnlocked)
 			{
 				_navigationService.ExitScreen(this);
 			}
