@@ -392,7 +392,7 @@ namespace Yaht3D.SharedGame.Screens.Popups
         private void MakeParticleEffect(ITextureRegionService textureRegionService,
             IDeferredParticleRenderer particleRenderer)
         {
-            var particleEffect = new ParticleEffect(autoTrigger: true)
+            var particleEffect = new ParticleEffect(autoTrigger: false)
             {
                 Position = new Microsoft.Xna.Framework.Vector2(50, 50),
                 Emitters = new List<ParticleEmitter>
