@@ -101,11 +101,11 @@ namespace Galmeren.EntityComponentSystem
         public T GetComponentForEntity<T>(Entity entity)
             where T : Component
         {
-            Component entityComponents = null;
+            Component entityComponent = null;
             ComponentsByType.TryGetValue(typeof(T).FullName, out var allTypedComponentsByEntity);
-            allTypedComponentsByEntity?.TryGetValue(entity.Id, out entityComponents);
+            allTypedComponentsByEntity?.TryGetValue(entity.Id, out entityComponent);
 
-            return (T) entityComponents;
+            return (T) entityComponent;
         }
 
         public virtual void RemoveEntity(Entity entity)
