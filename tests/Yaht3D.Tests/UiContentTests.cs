@@ -14,7 +14,7 @@ namespace Yaht3D.Tests
         /// <summary>Every atlas region name the game's code spells out (SpriteNames.cs is referenced by nothing), and the two backgrounds.</summary>
         private static IEnumerable<string> RegionNamesInTheCode([CallerFilePath] string testFile = "")
         {
-            var source = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(testFile), "../../002_Yaht3D/src/Yaht3D/SharedGame"));
+            var source = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(testFile), "../../Yaht3D/src/Yaht3D/SharedGame"));
             return Directory.EnumerateFiles(source, "*.cs", SearchOption.AllDirectories)
                 .Where(file => Path.GetFileName(file) != "SpriteNames.cs")
                 .SelectMany(file => Regex.Matches(File.ReadAllText(file), "\"((?:Buttons|Icons|UI|Rules Mini Dice|Game Play Dice)/[^\"{]+)\""))
