@@ -3,7 +3,7 @@ using Java.Lang;
 
 namespace Yaht3D.Droid
 {
-    public class MyFilter2 : Java.Lang.Object, IInputFilter
+    public class LetterDigitSpaceInputFilter : Java.Lang.Object, IInputFilter
     {
         public ICharSequence FilterFormatted(ICharSequence source, int start, int end, global::Android.Text.ISpanned dest, int dstart, int dend)
         {
