@@ -248,13 +248,12 @@ namespace Yaht3D.SharedGame.UI
         }
 
         /// <summary>
-        /// Adds up Auto columns, each as wide as its widest child, clamped to its bounds. The
-        /// counter named rowIndex holds the column index here.
+        /// Adds up Auto columns, each as wide as its widest child, clamped to its bounds.
         /// </summary>
         private int SumAutoColumnSizes(IGuiContext context)
         {
             double total = 0;
-            int rowIndex = 0;
+            int columnIndex = 0;
             foreach (var cd in ColumnDefinitions)
             {
                 if (cd.Width.GridUnitType == GridUnitType.Auto)
@@ -262,7 +261,7 @@ namespace Yaht3D.SharedGame.UI
                     int width = 0;
                     foreach (var child in Items)
                     {
-                        if ((int)(child.GetAttachedProperty(ColumnProperty) ?? 0) == rowIndex)
+                        if ((int)(child.GetAttachedProperty(ColumnProperty) ?? 0) == columnIndex)
                         {
                             width = Math.Max(width, child.CalculateActualSize(context).Width);
                         }
@@ -272,7 +271,7 @@ namespace Yaht3D.SharedGame.UI
                     width = Math.Min(cd.MaxWidth, width);
                     total += width;
                 }
-                rowIndex++;
+                columnIndex++;
             }
             return (int)total;
         }
@@ -295,18 +294,17 @@ namespace Yaht3D.SharedGame.UI
         }
 
         /// <summary>
-        /// Stores each Pixel column's clamped value as its ActualWidth; the lambda's rd is a column
-        /// definition.
+        /// Stores each Pixel column's clamped value as its ActualWidth.
         /// </summary>
         private void CalculateFixedColumnSizes()
         {
-            foreach (var rd in ColumnDefinitions.Where(rd => rd.Width.GridUnitType == GridUnitType.Pixel))
+            foreach (var cd in ColumnDefinitions.Where(cd => cd.Width.GridUnitType == GridUnitType.Pixel))
             {
-                double width = rd.Width.Value;
-                width = Math.Max(rd.MinWidth, width);
-                width = Math.Min(rd.MaxWidth, width);
+                double width = cd.Width.Value;
+                width = Math.Max(cd.MinWidth, width);
+                width = Math.Min(cd.MaxWidth, width);
 
-                rd.ActualWidth = width;
+                cd.ActualWidth = width;
             }
         }
 
@@ -342,11 +340,11 @@ namespace Yaht3D.SharedGame.UI
 
         /// <summary>
         /// Gives each Auto column the width of its widest child whose Column matches, then clamps
-        /// it. The counter named rowIndex holds the column index.
+        /// it.
         /// </summary>
         private void CalculateAutoColumnSizes(IGuiContext context)
         {
-            int rowIndex = 0;
+            int columnIndex = 0;
             foreach (var cd in ColumnDefinitions)
             {
                 if (cd.Width.GridUnitType == GridUnitType.Auto)
@@ -354,7 +352,7 @@ namespace Yaht3D.SharedGame.UI
                     int width = 0;
                     foreach (var child in Items)
                     {
-                        if ((int)(child.GetAttachedProperty(ColumnProperty) ?? 0) == rowIndex)
+                        if ((int)(child.GetAttachedProperty(ColumnProperty) ?? 0) == columnIndex)
                         {
                             width = Math.Max(width, child.CalculateActualSize(context).Width);
                         }
@@ -365,7 +363,7 @@ namespace Yaht3D.SharedGame.UI
 
                     cd.ActualWidth = width;
                 }
-                rowIndex++;
+                columnIndex++;
             }
         }
 
@@ -413,7 +411,7 @@ namespace Yaht3D.SharedGame.UI
             // guards Last, which throws when no Star column exists.
             if (tally < availableWidth)
             {
-                if (ColumnDefinitions.Any(rd => rd.Width.GridUnitType == GridUnitType.Star))
+                if (ColumnDefinitions.Any(cd => cd.Width.GridUnitType == GridUnitType.Star))
                 {
                     ColumnDefinitions.Last(cd => cd.Width.GridUnitType == GridUnitType.Star).ActualWidth += availableWidth - tally;
                 }
