@@ -24,34 +24,34 @@ namespace Yaht3D.SharedGame.UI
         public event EventHandler RefreshButtonClicked;
         public event EventHandler FeedbackButtonClicked;
 
-        public DefaultButtonBar(ContentManager _content, BarButtons barButtons)
+        public DefaultButtonBar(ContentManager content, BarButtons barButtons)
         {
             // A flag that is not set adds nothing, so Home | Refresh yields just a back button on
             // the left and a refresh button on the right.
             if (barButtons.HasFlag(BarButtons.Home))
             {
-                var button = UiFactory.MakeLittleButton(_content, "Icons/back");
+                var button = UiFactory.MakeLittleButton(content, "Icons/back");
                 button.Clicked += (sender, args) => HomeButtonClicked?.Invoke(this, EventArgs.Empty);
                 AddButton(button, ButtonBarPlacement.Left);
             }
 
             if (barButtons.HasFlag(BarButtons.Feedback))
             {
-                var button = UiFactory.MakeLittleButton(_content, "Icons/feedback");
+                var button = UiFactory.MakeLittleButton(content, "Icons/feedback");
                 button.Clicked += (sender, args) => FeedbackButtonClicked?.Invoke(this, EventArgs.Empty);
                 AddButton(button, ButtonBarPlacement.Left);
             }
 
             if (barButtons.HasFlag(BarButtons.Profile))
             {
-                var button = UiFactory.MakeLittleButton(_content, "Icons/profile");
+                var button = UiFactory.MakeLittleButton(content, "Icons/profile");
                 button.Clicked += (sender, args) => ProfileButtonClicked?.Invoke(this, EventArgs.Empty);
                 AddButton(button, ButtonBarPlacement.Centre);
             }
 
             if (barButtons.HasFlag(BarButtons.Settings))
             {
-                var button = UiFactory.MakeLittleButton(_content, "Icons/settings");
+                var button = UiFactory.MakeLittleButton(content, "Icons/settings");
                 button.Clicked += (sender, args) => SettingsButtonClicked?.Invoke(this, EventArgs.Empty);
                 AddButton(button, ButtonBarPlacement.Right);
             }
@@ -59,14 +59,14 @@ namespace Yaht3D.SharedGame.UI
             if (barButtons.HasFlag(BarButtons.Rules))
             {
                 // The Rules button uses the menu icon.
-                var button = UiFactory.MakeLittleButton(_content, "Icons/menu");
+                var button = UiFactory.MakeLittleButton(content, "Icons/menu");
                 button.Clicked += (sender, args) => RulesButtonClicked?.Invoke(this, EventArgs.Empty);
                 AddButton(button, ButtonBarPlacement.Right);
             }
 
             if (barButtons.HasFlag(BarButtons.Refresh))
             {
-                var button = UiFactory.MakeLittleButton(_content, "Icons/refresh");
+                var button = UiFactory.MakeLittleButton(content, "Icons/refresh");
                 button.Clicked += (sender, args) => RefreshButtonClicked?.Invoke(this, EventArgs.Empty);
                 AddButton(button, ButtonBarPlacement.Right);
             }

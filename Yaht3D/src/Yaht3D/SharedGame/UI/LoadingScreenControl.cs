@@ -106,27 +106,27 @@ namespace Yaht3D.SharedGame.UI
             _overlay.SetAttachedProperty(Grid.RowSpanProperty, 4);
 
             // empty bar at the bottom
-            var _loadingBottomBar = new Box()
+            var loadingBottomBar = new Box()
             {
                 Height = 57,
                 HorizontalAlignment = HorizontalAlignment.Stretch,
             };
-            _loadingBottomBar.SetAttachedProperty(Grid.RowProperty, 3);
+            loadingBottomBar.SetAttachedProperty(Grid.RowProperty, 3);
 
             // loading grid overall layout
             _loadingGrid = new Grid();
 
-            var autoRow = RowDefinition.CreateAutoRow();
-            var starRow = new RowDefinition(GridUnitType.Star, 1);
-            var autoRow2 = RowDefinition.CreateAutoRow();
-            var autoRow3 = RowDefinition.CreateAutoRow();
+            var topBarRow = RowDefinition.CreateAutoRow();
+            var loadingRow = new RowDefinition(GridUnitType.Star, 1);
+            var diceTrayRow = RowDefinition.CreateAutoRow();
+            var bottomBarRow = RowDefinition.CreateAutoRow();
             // Row order is: 0 for the top bar, 1 for the stretching loading area, 2 for the dice
             // tray and 3 for the bottom bar.
-            _loadingGrid.RowDefinitions.AddRange(new[] { autoRow, starRow, autoRow2, autoRow3 });
+            _loadingGrid.RowDefinitions.AddRange(new[] { topBarRow, loadingRow, diceTrayRow, bottomBarRow });
 
             _loadingGrid.Items.Add(_topBar);
             _loadingGrid.Items.Add(_diceTrayArea);
-            _loadingGrid.Items.Add(_loadingBottomBar);
+            _loadingGrid.Items.Add(loadingBottomBar);
             _loadingGrid.Items.Add(_overlay);
             _loadingGrid.Items.Add(loadingStack);
 

@@ -15,7 +15,7 @@ namespace Yaht3D.SharedGame.UI
     {
         private const int UnselectedTabWidth = 67;
         private readonly ContentControl _contentControl;
-        private readonly ContentManager _content;
+        private readonly ContentManager _contentManager;
         private readonly Grid _tabGrid;
         private readonly BitmapFont _tabHeaderFont;
         private readonly ITextureRegionService _textureRegionService;
@@ -28,7 +28,7 @@ namespace Yaht3D.SharedGame.UI
 
         public MultiTabPopupControl(IResolutionAwareFonts resolutionAwareFonts, ITextureRegionService textureRegionService, ContentManager contentManager, bool showCloseIcon = true, bool showTabs = true)
         {
-            _content = contentManager;
+            _contentManager = contentManager;
             _textureRegionService = textureRegionService;
             _tabHeaderFont = resolutionAwareFonts.LoadFont(StyleGuide.TabHeaderFont);
 
@@ -63,20 +63,20 @@ namespace Yaht3D.SharedGame.UI
             RowDefinition contentRowDefinition = new RowDefinition(GridUnitType.Auto, 1);
 
             ColumnDefinition columnDefinition = new ColumnDefinition(GridUnitType.Pixel, 247);
-            var stackPanel = new Grid();
-            stackPanel.HorizontalAlignment = HorizontalAlignment.Centre;
-            stackPanel.VerticalAlignment = VerticalAlignment.Centre;
-            stackPanel.RowDefinitions.AddRange(tabRowDefinition, contentRowDefinition);
-            stackPanel.ColumnDefinitions.Add(columnDefinition);
+            var rootGrid = new Grid();
+            rootGrid.HorizontalAlignment = HorizontalAlignment.Centre;
+            rootGrid.VerticalAlignment = VerticalAlignment.Centre;
+            rootGrid.RowDefinitions.AddRange(tabRowDefinition, contentRowDefinition);
+            rootGrid.ColumnDefinitions.Add(columnDefinition);
             if(showTabs)
             {
-                stackPanel.Items.Add(_tabGrid);}
-            stackPanel.Items.Add(_contentControl);
+                rootGrid.Items.Add(_tabGrid);}
+            rootGrid.Items.Add(_contentControl);
             if(showCloseIcon)
             {
-                stackPanel.Items.Add(buttonControl);
+                rootGrid.Items.Add(buttonControl);
             }
-            Template = stackPanel;
+            Template = rootGrid;
         }
 
         public override object Content
@@ -108,7 +108,7 @@ namespace Yaht3D.SharedGame.UI
         {
             _contentByTabTitle[title] = content;
             
-            var tabButton = UiFactory.MakeTabButton(_content, iconName, title);
+            var tabButton = UiFactory.MakeTabButton(_contentManager, iconName, title);
             tabButton.Clicked += OnTabButtonClicked;
             tabButton.SetAttachedProperty("Name", title);
             tabButton.HorizontalAlignment = HorizontalAlignment.Stretch;

@@ -96,19 +96,19 @@ namespace Yaht3D.SharedGame.UI
 
             BitmapFont bitmapFont = Font ?? context.DefaultFont;
 
-            StringBuilder stringB = new StringBuilder();
+            StringBuilder candidateLine = new StringBuilder();
 
             StringBuilder lineBuilder = new StringBuilder();
 
-            foreach (string s in words)
+            foreach (string word in words)
             {
-                stringB.Append(s + " ");
+                candidateLine.Append(word + " ");
 
                 // The test is strictly less-than, so a line that measures exactly MaxLineWidth
                 // wraps its last word.
-                if (bitmapFont.MeasureStringAccountForScaling(stringB.ToString()).Width < MaxLineWidth)
+                if (bitmapFont.MeasureStringAccountForScaling(candidateLine.ToString()).Width < MaxLineWidth)
                 {
-                    lineBuilder.Append(s + " ");
+                    lineBuilder.Append(word + " ");
                 }
                 else
                 {
@@ -117,15 +117,15 @@ namespace Yaht3D.SharedGame.UI
                     if (lineBuilder.Length > 0)
                         lines.Add(lineBuilder.ToString());
                     lineBuilder.Clear();
-                    lineBuilder.Append(s + " ");
+                    lineBuilder.Append(word + " ");
 
-                    stringB.Clear();
-                    stringB.Append(s + " ");
+                    candidateLine.Clear();
+                    candidateLine.Append(word + " ");
                 }
             }
 
-            // At the end both builders hold the same text, so the last line is taken from stringB.
-            lines.Add(stringB.ToString());
+            // At the end both builders hold the same text, so the last line is taken from candidateLine.
+            lines.Add(candidateLine.ToString());
 
             return lines.ToArray();
         }

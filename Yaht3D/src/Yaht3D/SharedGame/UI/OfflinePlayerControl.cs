@@ -54,11 +54,11 @@ namespace Yaht3D.SharedGame.UI
             _playerTypeToggleButton.Height = _playerTypeToggleButton.BackgroundRegion.Height;
             _playerTypeToggleButton.HorizontalAlignment = HorizontalAlignment.Right;
             _playerTypeToggleButton.Clicked += OnPlayerTypeToggleButtonClicked;
-            var _playerTypeToggleButtonGrid = new Grid();
-            _playerTypeToggleButtonGrid.RowDefinitions.Add(RowDefinition.CreateAutoRow());
-            _playerTypeToggleButtonGrid.ColumnDefinitions.Add(new ColumnDefinition(GridUnitType.Auto, 1));
-            _playerTypeToggleButtonGrid.SetAttachedProperty("Column", 2);
-            _playerTypeToggleButtonGrid.Items.Add(_playerTypeToggleButton);
+            var playerTypeToggleButtonGrid = new Grid();
+            playerTypeToggleButtonGrid.RowDefinitions.Add(RowDefinition.CreateAutoRow());
+            playerTypeToggleButtonGrid.ColumnDefinitions.Add(new ColumnDefinition(GridUnitType.Auto, 1));
+            playerTypeToggleButtonGrid.SetAttachedProperty("Column", 2);
+            playerTypeToggleButtonGrid.Items.Add(_playerTypeToggleButton);
 
             var playerControlRowDef = RowDefinition.CreateAutoRow();
 
@@ -72,7 +72,7 @@ namespace Yaht3D.SharedGame.UI
             
             profileControlGrid.Items.Add(_playerNameTextBox);
             profileControlGrid.Items.Add(_computerStrengthRadioGroup);
-            profileControlGrid.Items.Add(_playerTypeToggleButtonGrid);
+            profileControlGrid.Items.Add(playerTypeToggleButtonGrid);
 
             this.Content = profileControlGrid;
         }

@@ -20,7 +20,7 @@ namespace Yaht3D.SharedGame.UI
 		
 		private readonly ContentControl _contentControl;
 
-		private ContentManager _content;
+		private ContentManager _contentManager;
         private StackPanel _bottomButtonsStackPanel;
         private readonly ImageControl _icon;
         private readonly Label _titleLabel;
@@ -34,7 +34,7 @@ namespace Yaht3D.SharedGame.UI
 			bool showTitle = true,
             Thickness? contentPadding = null)
         {
-			_content = contentManager;
+			_contentManager = contentManager;
 			HorizontalAlignment = HorizontalAlignment.Centre;
 			VerticalAlignment = VerticalAlignment.Centre;
 
@@ -55,12 +55,12 @@ namespace Yaht3D.SharedGame.UI
 
 			var iconColumn = new ColumnDefinition(GridUnitType.Pixel, 44);
 			var titleColumn = new ColumnDefinition(GridUnitType.Pixel, 142);
-			var taabRow = new RowDefinition(GridUnitType.Pixel, 45);
+			var tabRow = new RowDefinition(GridUnitType.Pixel, 45);
 			
 			_tab = new Grid();
 			_tab.BackgroundRegion = textureRegionService.GetX1TextureRegion("UI/9patch-popup-title-FIXED");
 			_tab.SetAttachedProperty(GridProperty.Row, 0);
-			_tab.RowDefinitions.Add(taabRow);
+			_tab.RowDefinitions.Add(tabRow);
 			_tab.ColumnDefinitions.AddRange(new []{ iconColumn, titleColumn });
 			_tab.VerticalAlignment = VerticalAlignment.Stretch;
 			_tab.HorizontalAlignment = HorizontalAlignment.Centre;
@@ -119,8 +119,8 @@ namespace Yaht3D.SharedGame.UI
 
 		public ButtonControl AddBottomButton(string iconName)
 		{
-			var button = UiFactory.MakeLittleButton2(_content, iconName);
-			var popupButton = UiFactory.MakeBottomPopupButton(_content, button);
+			var button = UiFactory.MakeLittleButton2(_contentManager, iconName);
+			var popupButton = UiFactory.MakeBottomPopupButton(_contentManager, button);
 
 			_bottomButtonsStackPanel.Items.Add(popupButton);
 			return button;

@@ -128,7 +128,7 @@ namespace Yaht3D.SharedGame.UI
 		}
 
 		protected void Make(
-			string font,
+			string fontName,
 			int numOfColumns,
 			IResolutionAwareFonts resolutionAwareFonts,
 			ITextureRegionService textureRegionService,
@@ -164,7 +164,7 @@ namespace Yaht3D.SharedGame.UI
 				_labels[i] = label;
 				_possibleScoreImages[i] = new ImageControl();
 				_selectedImages[i] = new ImageControl();
-				_buttons[i] = MakeButton(font, ScorecardEntry.Icon.Height - 2, _labels[i], _selectedImages[i], _possibleScoreImages[i], i + 1, resolutionAwareFonts, textureRegionService);
+				_buttons[i] = MakeButton(fontName, ScorecardEntry.Icon.Height - 2, _labels[i], _selectedImages[i], _possibleScoreImages[i], i + 1, resolutionAwareFonts, textureRegionService);
 			}
 
 			var scoreCardEntryLayout = new ScorecardEntryLayout();
@@ -206,7 +206,7 @@ namespace Yaht3D.SharedGame.UI
 			return color;
 		}
 
-		protected ButtonControl MakeButton(string font, int height, Label label, ImageControl selectedImage, ImageControl possibleScoreImage, int column, IResolutionAwareFonts resolutionAwareFonts, ITextureRegionService textureRegionService)
+		protected ButtonControl MakeButton(string fontName, int height, Label label, ImageControl selectedImage, ImageControl possibleScoreImage, int column, IResolutionAwareFonts resolutionAwareFonts, ITextureRegionService textureRegionService)
 		{
 			possibleScoreImage.BackgroundRegion = textureRegionService.GetX1TextureRegion("UI/ScorecardTurnIndicator-FIXED");
 			possibleScoreImage.IsVisible = false;
@@ -223,7 +223,7 @@ namespace Yaht3D.SharedGame.UI
 			label.VerticalAlignment = VerticalAlignment.Stretch;
 			label.VerticalTextAlignment = VerticalAlignment.Centre;
 
-			label.Font = resolutionAwareFonts.LoadFont(font);
+			label.Font = resolutionAwareFonts.LoadFont(fontName);
 
 			var grid = new Grid();
 			grid.RowDefinitions.Add(new RowDefinition(GridUnitType.Star, 1.0));
