@@ -35,7 +35,7 @@ public class ChallengeProgressControl : ContentControl
         _star3 = UiFactory.MakeChallengeProgressStarControl(deferredParticleRenderer,10);
 
         _progressBar = new ProgressBar();
-        _progressBar.Margin = new Thickness(20, 29, 20, 0);
+        _progressBar.Margin = new Thickness(ProgressBarLeftMargin, 29, ProgressBarRightMargin, 0);
         _progressBar.HorizontalAlignment = HorizontalAlignment.Stretch;
         _progressBar.BackgroundRegion =
             textureRegionService.GetX1TextureRegion("UI/9patch-loading-bar-challenge-1-FIXED");

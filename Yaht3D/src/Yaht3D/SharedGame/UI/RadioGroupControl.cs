@@ -97,8 +97,8 @@ namespace Yaht3D.SharedGame.UI
         {
             // Values are compared with object.Equals. If no button's SelectedValue matches,
             // FirstOrDefault returns null and the selection stays as it was.
-            var radio = (Content as StackPanel).Children.FirstOrDefault(radio => Equals(((RadioButtonControl)radio).SelectedValue, value));
-            SetSelectedRadioButton(radio as RadioButtonControl, duration);
+            var matchingButton = StackPanel.Children.FirstOrDefault(child => Equals(((RadioButtonControl)child).SelectedValue, value));
+            SetSelectedRadioButton(matchingButton as RadioButtonControl, duration);
         }
 
         private void RadioButton_Click(object sender, EventArgs e)
@@ -129,7 +129,7 @@ namespace Yaht3D.SharedGame.UI
 
         #endregion
 
-        #region GameControl Implementation
+        #region Control Implementation
 
         protected override void OnUpdate(IGuiContext context, float dt)
         {

@@ -35,11 +35,11 @@ namespace Yaht3D.SharedGame.UI
 			IconButton.Height = Math.Min(MaxButtonHeight, rectangle.Height - 6);
 			IconButton.Width = IconButton.Height;
 
-			var actualWidth = IconButton.Width;
+			var iconWidth = IconButton.Width;
 
-			LayoutHelper.PlaceControl(context, IconButton, rectangle.X, rectangle.Y, actualWidth, rectangle.Height);
+			LayoutHelper.PlaceControl(context, IconButton, rectangle.X, rectangle.Y, iconWidth, rectangle.Height);
 
-			var actualColumnWidth = (rectangle.Width - actualWidth - RightMargin) / Buttons.Length;
+			var actualColumnWidth = (rectangle.Width - iconWidth - RightMargin) / Buttons.Length;
 
 			for (var i = 0; i < Buttons.Length; i++)
 			{
@@ -47,11 +47,8 @@ namespace Yaht3D.SharedGame.UI
 				Buttons[i].Height = IconButton.Height - 2;
 
 				var x = rectangle.X + IconButton.Width + (i * actualColumnWidth) + IconButton.Margin.Left + IconButton.Margin.Right;
-				var y = rectangle.Y;
-				var height = rectangle.Height;
-				var width = actualColumnWidth;
 
-				LayoutHelper.PlaceControl(context, Buttons[i], x, y, width, height);
+				LayoutHelper.PlaceControl(context, Buttons[i], x, rectangle.Y, actualColumnWidth, rectangle.Height);
 			}
 		}
 	}

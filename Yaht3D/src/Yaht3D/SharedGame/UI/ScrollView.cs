@@ -119,7 +119,7 @@ namespace Yaht3D.SharedGame.UI
             }
         }
 
-        private void OnPointerDragStart(PointerEventArgs fromMouseArgs)
+        private void OnPointerDragStart(PointerEventArgs args)
         {
             if (ContentHeight > Bounds.Height && _firstTouchInsideScrollView)
             {
@@ -130,22 +130,22 @@ namespace Yaht3D.SharedGame.UI
             }
         }
 
-        private void OnPointerDrag(PointerEventArgs fromMouseArgs)
+        private void OnPointerDrag(PointerEventArgs args)
         {
             if (ContentHeight > Bounds.Height && _firstTouchInsideScrollView)
             {
                 VerticalOffset =
-                    _pointerDownVerticalOffset - _pointerDownArgs.RawPosition.Y + fromMouseArgs.RawPosition.Y;
+                    _pointerDownVerticalOffset - _pointerDownArgs.RawPosition.Y + args.RawPosition.Y;
                 ClampVerticalOffset();
             }
         }
 
-        private void OnPointerDragEnd(PointerEventArgs fromMouseArgs)
+        private void OnPointerDragEnd(PointerEventArgs args)
         {
             if (ContentHeight > Bounds.Height && _firstTouchInsideScrollView && _previousPreviousPointerDragArgs != null)
             {
-                var offset = fromMouseArgs.RawPosition - _previousPreviousPointerDragArgs.RawPosition;
-                _scrollVelocity = offset.Y / (float) (fromMouseArgs.Time - _previousPreviousPointerDragArgs.Time).TotalSeconds;
+                var offset = args.RawPosition - _previousPreviousPointerDragArgs.RawPosition;
+                _scrollVelocity = offset.Y / (float) (args.Time - _previousPreviousPointerDragArgs.Time).TotalSeconds;
             }
 
             _isDragging = false;
@@ -244,9 +244,9 @@ namespace Yaht3D.SharedGame.UI
             _mouseListener.Update(gameTime, input);
             _touchListener.Update(gameTime, input);
 
-            var x = (float) Resolution.ToVirtual(new Vector2(VerticalOffset)).Y / ResolutionHelper.ScalingFactor;
+            var virtualVerticalOffset = Resolution.ToVirtual(new Vector2(VerticalOffset)).Y / ResolutionHelper.ScalingFactor;
 
-            UiManager.VerticalOffset = -(Bounds.Y + x);
+            UiManager.VerticalOffset = -(Bounds.Y + virtualVerticalOffset);
 
             if (!_isDragging && _firstTouchInsideScrollView)
                 UiManager.HandleInput(input, gameTime);
