@@ -25,7 +25,7 @@ public class FullHouseScorecardEntry : ScorecardEntryBase
   {
     int[] sortedDiceValues = ScoringUtilities.GetSortedDiceValues(dice);
     int[] tallies = ScoringUtilities.GetTallies(dice);
-    return sortedDiceValues.Length != 5 || !((IEnumerable<int>) tallies).Any<int>((Func<int, bool>) (x => x == 3)) || !((IEnumerable<int>) tallies).Any<int>((Func<int, bool>) (x => x == 2)) ? 0 : this._fullHouseScore;
+    return sortedDiceValues.Length != 5 || !tallies.Any(x => x == 3) || !tallies.Any(x => x == 2) ? 0 : this._fullHouseScore;
   }
 
   protected override int CalculateJokerScore(

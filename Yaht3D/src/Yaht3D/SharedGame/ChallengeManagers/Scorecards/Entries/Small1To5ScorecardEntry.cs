@@ -22,8 +22,8 @@ public class Small1To5ScorecardEntry : ScorecardEntryBase
     Scorecard scorecard)
   {
     int[] sortedDiceValues = ScoringUtilities.GetSortedDiceValues(dice);
-    int num = sortedDiceValues[sortedDiceValues.Length - 1];
-    return sortedDiceValues.Length != 5 || !ScoringUtilities.CheckConsecutiveDice(sortedDiceValues) || num != 5 ? 0 : this._score;
+    int maxDieValue = sortedDiceValues[sortedDiceValues.Length - 1];
+    return sortedDiceValues.Length != 5 || !ScoringUtilities.CheckConsecutiveDice(sortedDiceValues) || maxDieValue != 5 ? 0 : this._score;
   }
 
   public override int GetScore(Scorecard scorecard) => scorecard[this.Name];

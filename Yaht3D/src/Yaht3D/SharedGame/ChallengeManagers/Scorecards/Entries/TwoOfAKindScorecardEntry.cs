@@ -22,7 +22,7 @@ public class TwoOfAKindScorecardEntry : ScorecardEntryBase
   {
     int[] tallies = ScoringUtilities.GetTallies(dice);
     int[] sortedDiceValues = ScoringUtilities.GetSortedDiceValues(dice);
-    return !((IEnumerable<int>) tallies).Any<int>(new Func<int, bool>((Func<int, bool>) (x => x >= 2))) ? 0 : ScoringUtilities.Sum(sortedDiceValues);
+    return !tallies.Any(x => x >= 2) ? 0 : ScoringUtilities.Sum(sortedDiceValues);
   }
 
   public override int GetScore(Scorecard scorecard) => scorecard[this.Name];

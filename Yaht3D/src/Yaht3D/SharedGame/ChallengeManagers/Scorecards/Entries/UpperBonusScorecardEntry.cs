@@ -24,7 +24,7 @@ public class UpperBonusScorecardEntry : ScorecardEntryBase
     Dictionary<string, Die> dice,
     Scorecard scorecard)
   {
-    return scorecardSpec.UpperSection.Where<IScorecardEntry>((Func<IScorecardEntry, bool>) (s => s.GetScore(scorecard) != -1)).Sum<IScorecardEntry>((Func<IScorecardEntry, int>) (s => s.GetScore(scorecard))) < this._bonusThreshold ? 0 : this._bonusScore;
+    return scorecardSpec.UpperSection.Where(s => s.GetScore(scorecard) != -1).Sum(s => s.GetScore(scorecard)) < this._bonusThreshold ? 0 : this._bonusScore;
   }
 
   public override int GetScore(Scorecard scorecard) => scorecard[this.Name];

@@ -21,7 +21,7 @@ public class UpperSectionScorecardEntry : ScorecardEntryBase
     Dictionary<string, Die> dice,
     Scorecard scorecard)
   {
-    return ScoringUtilities.Sum(ScoringUtilities.GetSortedDiceValues(dice), new int?(this._number));
+    return ScoringUtilities.Sum(ScoringUtilities.GetSortedDiceValues(dice), this._number);
   }
 
   public override int GetScore(Scorecard scorecard) => scorecard[this.Name];

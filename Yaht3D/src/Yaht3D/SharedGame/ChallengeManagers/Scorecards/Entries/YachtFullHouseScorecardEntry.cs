@@ -20,9 +20,9 @@ public class YachtFullHouseScorecardEntry : ScorecardEntryBase
   {
     int[] tallies = ScoringUtilities.GetTallies(dice);
     int[] sortedDiceValues = ScoringUtilities.GetSortedDiceValues(dice);
-    int num1 = sortedDiceValues[0];
-    int num2 = sortedDiceValues[sortedDiceValues.Length - 1];
-    return sortedDiceValues.Length != 5 || (tallies[num1] != 3 || tallies[num2] != 2) && (tallies[num1] != 2 || tallies[num2] != 3) ? 0 : ScoringUtilities.Sum(sortedDiceValues);
+    int lowestValue = sortedDiceValues[0];
+    int highestValue = sortedDiceValues[sortedDiceValues.Length - 1];
+    return sortedDiceValues.Length != 5 || (tallies[lowestValue] != 3 || tallies[highestValue] != 2) && (tallies[lowestValue] != 2 || tallies[highestValue] != 3) ? 0 : ScoringUtilities.Sum(sortedDiceValues);
   }
 
   public override int GetScore(Scorecard scorecard) => scorecard[this.Name];

@@ -23,7 +23,7 @@ public class YachtScorecardEntry : ScorecardEntryBase
     Dictionary<string, Die> dice,
     Scorecard scorecard)
   {
-    return !((IEnumerable<int>) ScoringUtilities.GetTallies(dice)).Any<int>(new Func<int, bool>((Func<int, bool>) (x => x == 5))) ? 0 : this._score;
+    return !ScoringUtilities.GetTallies(dice).Any(x => x == 5) ? 0 : this._score;
   }
 
   public override int GetScore(Scorecard scorecard) => scorecard[this.Name];

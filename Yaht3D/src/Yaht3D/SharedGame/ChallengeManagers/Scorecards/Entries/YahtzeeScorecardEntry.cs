@@ -22,9 +22,9 @@ public class YahtzeeScorecardEntry : ScorecardEntryBase
     Scorecard scorecard)
   {
     int[] sortedDiceValues = ScoringUtilities.GetSortedDiceValues(dice);
-    int num = sortedDiceValues[0];
+    int firstDieValue = sortedDiceValues[0];
     int[] tallies = ScoringUtilities.GetTallies(dice);
-    return sortedDiceValues.Length != 5 || tallies[num] != 5 ? 0 : this._yahtzeeScore;
+    return sortedDiceValues.Length != 5 || tallies[firstDieValue] != 5 ? 0 : this._yahtzeeScore;
   }
 
   public override int GetScore(Scorecard scorecard) => scorecard[this.Name];
