@@ -37,16 +37,16 @@ public static class AiHelper
         return talliesArray;
     }
     
-    public static int GetMaxTally(int[] tally)
+    public static int GetMostTalliedValue(int[] tally)
     {
-        var currMin = 1;
+        var maxTally = 1;
         var maxValIndex = 0;
 
         for (var i = 1; i < tally.Length; i++)
         {
-            if (tally[i] >= currMin)
+            if (tally[i] >= maxTally)
             {
-                currMin = tally[i];
+                maxTally = tally[i];
                 maxValIndex = i;
             }
         }

@@ -129,22 +129,22 @@ namespace Yaht3D.SharedGame.Services.AI
             if (IsPlanHoldOpenEndedStraightOk(dieResultsComponent, scorecard, round, rollsUsed))
             { return YachtPlan.HoldOpenEndedStraight; }
 
-            if (scorecard[ScoringConstants.SCORECARD_ONES] == -1 && dieResultsComponent.Tallies[1] > 0)
+            if (scorecard[ScoringConstants.SCORECARD_ONES] == -1 && dieResultsComponent.Tallies[ScoringConstants.FACEVALUE_1] > 0)
             { return YachtPlan.HoldOnes; }
 
-            if (scorecard[ScoringConstants.SCORECARD_TWOS] == -1 && dieResultsComponent.Tallies[2] > 0)
+            if (scorecard[ScoringConstants.SCORECARD_TWOS] == -1 && dieResultsComponent.Tallies[ScoringConstants.FACEVALUE_2] > 0)
             { return YachtPlan.HoldTwos; }
 
-            if (scorecard[ScoringConstants.SCORECARD_THREES] == -1 && dieResultsComponent.Tallies[3] > 0)
+            if (scorecard[ScoringConstants.SCORECARD_THREES] == -1 && dieResultsComponent.Tallies[ScoringConstants.FACEVALUE_3] > 0)
             { return YachtPlan.HoldThrees; }
 
-            if (scorecard[ScoringConstants.SCORECARD_FOURS] == -1 && dieResultsComponent.Tallies[4] > 0)
+            if (scorecard[ScoringConstants.SCORECARD_FOURS] == -1 && dieResultsComponent.Tallies[ScoringConstants.FACEVALUE_4] > 0)
             { return YachtPlan.HoldFours; }
 
-            if (scorecard[ScoringConstants.SCORECARD_FIVES] == -1 && dieResultsComponent.Tallies[5] > 0)
+            if (scorecard[ScoringConstants.SCORECARD_FIVES] == -1 && dieResultsComponent.Tallies[ScoringConstants.FACEVALUE_5] > 0)
             { return YachtPlan.HoldFives; }
 
-            if (scorecard[ScoringConstants.SCORECARD_SIXES] == -1 && dieResultsComponent.Tallies[6] > 0)
+            if (scorecard[ScoringConstants.SCORECARD_SIXES] == -1 && dieResultsComponent.Tallies[ScoringConstants.FACEVALUE_6] > 0)
             { return YachtPlan.HoldSixes; }
 
             if (scorecard.ContainsKey(ScoringConstants.SCORECARD_SEVENS)
@@ -351,10 +351,10 @@ namespace Yaht3D.SharedGame.Services.AI
                     holdDice = new bool[5] {true, true, true, true, true};
                     break;
                 case YachtPlan.HoldOpenEndedStraight:
-                    holdDice[AiHelper.GetIndexOfFirst(dice, 2)] = true;
-                    holdDice[AiHelper.GetIndexOfFirst(dice, 3)] = true;
-                    holdDice[AiHelper.GetIndexOfFirst(dice, 4)] = true;
-                    holdDice[AiHelper.GetIndexOfFirst(dice, 5)] = true;
+                    holdDice[AiHelper.GetIndexOfFirst(dice, ScoringConstants.FACEVALUE_2)] = true;
+                    holdDice[AiHelper.GetIndexOfFirst(dice, ScoringConstants.FACEVALUE_3)] = true;
+                    holdDice[AiHelper.GetIndexOfFirst(dice, ScoringConstants.FACEVALUE_4)] = true;
+                    holdDice[AiHelper.GetIndexOfFirst(dice, ScoringConstants.FACEVALUE_5)] = true;
                     break;
                 case YachtPlan.HoldMaxTally:
                 {
@@ -394,28 +394,28 @@ namespace Yaht3D.SharedGame.Services.AI
                     break;
                 case YachtPlan.HoldFullHouse:
                 {
-                    int RollIndex1 = -1;
-                    int RollIndex2 = -1;
+                    int firstValue = -1;
+                    int secondValue = -1;
                     for (int i = 1; i < tally.Length; i++)
                     {
                         if (tally[i] > 1)
                         {
-                            if (RollIndex1 == -1)
-                                RollIndex1 = i;
+                            if (firstValue == -1)
+                                firstValue = i;
                             else
-                                RollIndex2 = i;
+                                secondValue = i;
                         }
                     }
 
                     for (int i = 0; i < 5; i++)
                     {
-                        holdDice[i] = RollIndex1 == dice[i] || RollIndex2 == dice[i];
+                        holdDice[i] = firstValue == dice[i] || secondValue == dice[i];
                     }
                 }
                     break;
                 case YachtPlan.HoldYacht:
                 {
-                    int yachtFaceValue = AiHelper.GetMaxTally(tally);
+                    int yachtFaceValue = AiHelper.GetMostTalliedValue(tally);
                     HoldDiceOfSpecifiedNumber(holdDice, dice, yachtFaceValue);
                     break;
                 }
@@ -545,239 +545,239 @@ namespace Yaht3D.SharedGame.Services.AI
 
         private bool IsPlanHoldStraight1To5Ok(DieResultsComponent dieResultsComponent, Scorecard scorecard, int round, int rollsUsed)
         {
-            int score_1_2 = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT1TO5,
+            int thisStraightDice = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT1TO5,
                 dieResultsComponent.Tallies);
-            int score_2_2 = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT2TO6,
+            int bestOtherStraightDice = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT2TO6,
                 dieResultsComponent.Tallies);
-            score_2_2 = Math.Max(score_2_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT3TO7,
                     dieResultsComponent.Tallies));
-            score_2_2 = Math.Max(score_2_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT4TO8,
                     dieResultsComponent.Tallies));
-            score_2_2 = Math.Max(score_2_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT5TO9,
                     dieResultsComponent.Tallies));
-            score_2_2 = Math.Max(score_2_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT6TO10,
                     dieResultsComponent.Tallies));
-            score_2_2 = Math.Max(score_2_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT7TO11,
                     dieResultsComponent.Tallies));
-            score_2_2 = Math.Max(score_2_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT8TO12,
                     dieResultsComponent.Tallies));
 
-            return score_1_2 > 2 && score_1_2 >= score_2_2;
+            return thisStraightDice > 2 && thisStraightDice >= bestOtherStraightDice;
         }
 
         private bool IsPlanHoldStraight2To6Ok(DieResultsComponent dieResultsComponent, Scorecard scorecard, int round, int rollsUsed)
         {
-            int score_1_2 = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT1TO5,
+            int bestOtherStraightDice = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT1TO5,
                 dieResultsComponent.Tallies);
-            int score_2_2 = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT2TO6,
+            int thisStraightDice = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT2TO6,
                 dieResultsComponent.Tallies);
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT3TO7,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT4TO8,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT5TO9,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT6TO10,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT7TO11,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT8TO12,
                     dieResultsComponent.Tallies));
 
-            return score_2_2 > 2 && score_2_2 >= score_1_2;
+            return thisStraightDice > 2 && thisStraightDice >= bestOtherStraightDice;
         }
 
         private bool IsPlanHoldStraight3To7Ok(DieResultsComponent dieResultsComponent, Scorecard scorecard, int round, int rollsUsed)
         {
-            int score_1_2 = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT1TO5,
+            int bestOtherStraightDice = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT1TO5,
                 dieResultsComponent.Tallies);
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT2TO6,
                     dieResultsComponent.Tallies));
-            int score_2_2 = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT3TO7,
+            int thisStraightDice = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT3TO7,
                 dieResultsComponent.Tallies);
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT4TO8,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT5TO9,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT6TO10,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT7TO11,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT8TO12,
                     dieResultsComponent.Tallies));
 
-            return score_2_2 > 2 && score_2_2 >= score_1_2;
+            return thisStraightDice > 2 && thisStraightDice >= bestOtherStraightDice;
         }
 
         private bool IsPlanHoldStraight4To8Ok(DieResultsComponent dieResultsComponent, Scorecard scorecard, int round, int rollsUsed)
         {
-            int score_1_2 = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT1TO5,
+            int bestOtherStraightDice = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT1TO5,
                 dieResultsComponent.Tallies);
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT2TO6,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT3TO7,
                     dieResultsComponent.Tallies));
-            int score_2_2 = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard,
+            int thisStraightDice = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard,
                 ScoringConstants.SCORECARD_STRAIGHT4TO8,
                 dieResultsComponent.Tallies);
 
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT5TO9,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT6TO10,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT7TO11,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT8TO12,
                     dieResultsComponent.Tallies));
 
-            return score_2_2 > 2 && score_2_2 >= score_1_2;
+            return thisStraightDice > 2 && thisStraightDice >= bestOtherStraightDice;
         }
 
         private bool IsPlanHoldStraight5To9Ok(DieResultsComponent dieResultsComponent, Scorecard scorecard, int round, int rollsUsed)
         {
-            int score_1_2 = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT1TO5,
+            int bestOtherStraightDice = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT1TO5,
                 dieResultsComponent.Tallies);
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT2TO6,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT3TO7,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT4TO8,
                     dieResultsComponent.Tallies));
 
-            int score_2_2 = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard,
+            int thisStraightDice = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard,
                 ScoringConstants.SCORECARD_STRAIGHT5TO9,
                 dieResultsComponent.Tallies);
 
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT6TO10,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT7TO11,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT8TO12,
                     dieResultsComponent.Tallies));
 
-            return score_2_2 > 2 && score_2_2 >= score_1_2;
+            return thisStraightDice > 2 && thisStraightDice >= bestOtherStraightDice;
         }
 
         private bool IsPlanHoldStraight6To10Ok(DieResultsComponent dieResultsComponent, Scorecard scorecard, int round, int rollsUsed)
         {
-            int score_1_2 = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT1TO5,
+            int bestOtherStraightDice = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT1TO5,
                 dieResultsComponent.Tallies);
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT2TO6,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT3TO7,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT4TO8,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT5TO9,
                     dieResultsComponent.Tallies));
 
-            int score_2_2 = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard,
+            int thisStraightDice = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard,
                 ScoringConstants.SCORECARD_STRAIGHT6TO10,
                 dieResultsComponent.Tallies);
 
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT7TO11,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT8TO12,
                     dieResultsComponent.Tallies));
 
-            return score_2_2 > 2 && score_2_2 >= score_1_2;
+            return thisStraightDice > 2 && thisStraightDice >= bestOtherStraightDice;
         }
 
         private bool IsPlanHoldStraight7To11Ok(DieResultsComponent dieResultsComponent, Scorecard scorecard, int round, int rollsUsed)
         {
-            int score_1_2 = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT1TO5,
+            int bestOtherStraightDice = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT1TO5,
                 dieResultsComponent.Tallies);
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT2TO6,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT3TO7,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT4TO8,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT5TO9,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT6TO10,
                     dieResultsComponent.Tallies));
 
-            int score_2_2 = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard,
+            int thisStraightDice = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard,
                 ScoringConstants.SCORECARD_STRAIGHT7TO11,
                 dieResultsComponent.Tallies);
 
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT8TO12,
                     dieResultsComponent.Tallies));
 
-            return score_2_2 > 2 && score_2_2 >= score_1_2;
+            return thisStraightDice > 2 && thisStraightDice >= bestOtherStraightDice;
         }
 
         private bool IsPlanHoldStraight8To12Ok(DieResultsComponent dieResultsComponent, Scorecard scorecard, int round, int rollsUsed)
         {
-            int score_1_2 = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT1TO5,
+            int bestOtherStraightDice = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT1TO5,
                 dieResultsComponent.Tallies);
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT2TO6,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT3TO7,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT4TO8,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT5TO9,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT6TO10,
                     dieResultsComponent.Tallies));
-            score_1_2 = Math.Max(score_1_2,
+            bestOtherStraightDice = Math.Max(bestOtherStraightDice,
                 NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard, ScoringConstants.SCORECARD_STRAIGHT7TO11,
                     dieResultsComponent.Tallies));
 
-            int score_2_2 = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard,
+            int thisStraightDice = NumOfStraightDiceAcheievedIfScoreNotUsed(scorecard,
                 ScoringConstants.SCORECARD_STRAIGHT8TO12,
                 dieResultsComponent.Tallies);
 
-            return score_2_2 > 2 && score_2_2 >= score_1_2;
+            return thisStraightDice > 2 && thisStraightDice >= bestOtherStraightDice;
         }
 
         private int NumOfStraightDiceAcheievedIfScoreNotUsed(Scorecard scorecard, string scorecardEntry, int[] tally)
@@ -835,15 +835,15 @@ namespace Yaht3D.SharedGame.Services.AI
                     && !IsOpen(ScoringConstants.SCORECARD_YACHT, scorecard)
                     || IsOpen(ScoringConstants.SCORECARD_YACHTFULLHOUSE, scorecard)
                     && IsOpen(ScoringConstants.SCORECARD_YACHT, scorecard)
-                    && (dieResultsComponent.Tallies[AiHelper.GetMaxTally(dieResultsComponent.Tallies)] < 4));
+                    && (dieResultsComponent.Tallies[AiHelper.GetMostTalliedValue(dieResultsComponent.Tallies)] < 4));
         }
 
         private bool IsPlanHoldOpenEndedStraightOk(DieResultsComponent dieResultsComponent, Scorecard scorecard, int round, int rollsUsed)
         {
-            return dieResultsComponent.Tallies[1] == 0
-                   && dieResultsComponent.Tallies[2] >= 1 && dieResultsComponent.Tallies[3] >= 1 &&
-                   dieResultsComponent.Tallies[4] >= 1 && dieResultsComponent.Tallies[5] >= 1
-                   && dieResultsComponent.Tallies[6] == 0 && IsOpen(ScoringConstants.SCORECARD_SMALL1TO5, scorecard)
+            return dieResultsComponent.Tallies[ScoringConstants.FACEVALUE_1] == 0
+                   && dieResultsComponent.Tallies[ScoringConstants.FACEVALUE_2] >= 1 && dieResultsComponent.Tallies[ScoringConstants.FACEVALUE_3] >= 1 &&
+                   dieResultsComponent.Tallies[ScoringConstants.FACEVALUE_4] >= 1 && dieResultsComponent.Tallies[ScoringConstants.FACEVALUE_5] >= 1
+                   && dieResultsComponent.Tallies[ScoringConstants.FACEVALUE_6] == 0 && IsOpen(ScoringConstants.SCORECARD_SMALL1TO5, scorecard)
                    && IsOpen(ScoringConstants.SCORECARD_LARGE2TO6, scorecard) && rollsUsed < 3;
         }
 

@@ -25,8 +25,7 @@ namespace Yaht3D.SharedGame.Services.AI
             var plan = this.DecidePlan(gameData, dieResultsComponent, scorecard, round, rollsUsed);
             var diceToHold = this.DoPlan(plan, dieResultsComponent.OrderedDiceValues, dieResultsComponent.Tallies, scorecard);
 
-            var result = GetDieRefsToHold(dieResultsComponent.DieResults, diceToHold);
-            return result;
+            return GetDieRefsToHold(dieResultsComponent.DieResults, diceToHold);
         }
 
         private Plan DecidePlan(GameData gameData, DieResultsComponent dieResultsComponent, Scorecard scorecard, int round, int rollsUsed)
@@ -521,7 +520,7 @@ namespace Yaht3D.SharedGame.Services.AI
                     AiHelper.FindBestConsecutiveSequence(dice, out start, out length);
                     for (var i = start; i < (start + length); i++)
                     {
-                        diceToHold[AiHelper.GetIndexOfFirst(dice, (byte)i)] = true;
+                        diceToHold[AiHelper.GetIndexOfFirst(dice, i)] = true;
                     }
 
                     break;
@@ -550,12 +549,12 @@ namespace Yaht3D.SharedGame.Services.AI
 
                     break;
                 case Plan.HoldYacht:
-                    var maxTally = AiHelper.GetMaxTally(tally);
-                    diceToHold[0] = dice[0] == maxTally;
-                    diceToHold[1] = dice[1] == maxTally;
-                    diceToHold[2] = dice[2] == maxTally;
-                    diceToHold[3] = dice[3] == maxTally;
-                    diceToHold[4] = dice[4] == maxTally;
+                    var mostTalliedValue = AiHelper.GetMostTalliedValue(tally);
+                    diceToHold[0] = dice[0] == mostTalliedValue;
+                    diceToHold[1] = dice[1] == mostTalliedValue;
+                    diceToHold[2] = dice[2] == mostTalliedValue;
+                    diceToHold[3] = dice[3] == mostTalliedValue;
+                    diceToHold[4] = dice[4] == mostTalliedValue;
                     break;
                 case Plan.HoldOnes:
                     diceToHold[0] = dice[0] == 1;
@@ -692,7 +691,7 @@ namespace Yaht3D.SharedGame.Services.AI
         private bool IsPlanHoldFullHouseOk(DieResultsComponent dieResultsComponent, Scorecard scorecard, int round, int rollsUsed)
         {
             return (this.IsOpen("fullHouse", scorecard) && !this.IsOpen("yahtzee", scorecard)) ||
-                   (this.IsOpen("fullHouse", scorecard) && this.IsOpen("yahtzee", scorecard) && dieResultsComponent.Tallies[AiHelper.GetMaxTally(dieResultsComponent.Tallies)] < 4);
+                   (this.IsOpen("fullHouse", scorecard) && this.IsOpen("yahtzee", scorecard) && dieResultsComponent.Tallies[AiHelper.GetMostTalliedValue(dieResultsComponent.Tallies)] < 4);
         }
 
         private bool IsPlanHoldYachtOk(DieResultsComponent dieResultsComponent, Scorecard scorecard, int round, int rollsUsed)
