@@ -69,20 +69,20 @@ public static class GameSpecFactory
 
         var upperScorecardDefinition = MakeUpperScorecardDefinition(numOfSidesOnDice);
         var numOfSidesOnDiceInt = numOfSidesOnDice.ConvertToInt();
-        var upperBonus = Convert.ToInt32((
+        var upperBonusThreshold = Convert.ToInt32((
             Math.Pow(numOfSidesOnDiceInt, 2) + numOfSidesOnDiceInt) / 2) * 3;
-        var upperBonusLimit = 0;
+        var upperBonusScore = 0;
         for (int i = 1; i <= numOfSidesOnDiceInt; i++)
         {
-            upperBonusLimit += 5 * i;
+            upperBonusScore += 5 * i;
         }
     
-        upperBonusLimit /= 3;
+        upperBonusScore /= 3;
         
         var upperBonusScorecardDefinition = new ScorecardEntryDefinition
         {
             Name = "upperBonus",
-            Parameters = $"{upperBonusLimit},{upperBonus}"
+            Parameters = $"{upperBonusScore},{upperBonusThreshold}"
         };
 
         var lowerScorecardDefinition = MakeYahtzeeLowerScorecardDefinition(numOfSidesOnDice);
