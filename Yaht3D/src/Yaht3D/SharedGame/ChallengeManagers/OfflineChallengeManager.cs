@@ -173,9 +173,9 @@ namespace Yaht3D.SharedGame.ChallengeManagers
             RaiseChallengeTurnTakenEvent();
         }
 
-        private int GetRandomInt(int v1, int v2)
+        private int GetRandomInt(int min, int maxInclusive)
         {
-            return _random.Next(v1, v2 + 1);
+            return _random.Next(min, maxInclusive + 1);
         }
 
         private bool CanCurrentPlayerSelectScorecardEntry(string scoreType)

@@ -176,8 +176,8 @@ namespace Yaht3D.SharedGame.Framework
                 // popup], all active and the window active: Pause gets (false, false) and handles
                 // input; Gameplay gets (true, false) because the popup has focus but does not
                 // cover it; Background gets (true, true).
-                bool otherScreenHasFocus2 = otherScreenHasFocus;
-                bool coveredByOtherScreen2 = coveredByOtherScreen;
+                bool otherScreenHasFocusAbove = otherScreenHasFocus;
+                bool coveredByScreenAbove = coveredByOtherScreen;
 
                 // Update the screen.
                 if (screen.ScreenState == ScreenState.TransitionOn ||
@@ -201,7 +201,7 @@ namespace Yaht3D.SharedGame.Framework
                 }
 
                 // pass down the story that there are other screens with focus or covering
-                screen.Update(gameTime, otherScreenHasFocus2, coveredByOtherScreen2);
+                screen.Update(gameTime, otherScreenHasFocusAbove, coveredByScreenAbove);
             }
 
             // Debug trace?

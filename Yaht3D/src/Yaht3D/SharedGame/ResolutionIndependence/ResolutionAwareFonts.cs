@@ -55,10 +55,10 @@ namespace Yaht3D.SharedGame.ResolutionIndependence
             // The caller gets the base font, whose Name later serves as the cache key. The scaled
             // variant is loaded too, so ContentManager already holds that asset when
             // GetFontForCurrentScaling asks for it.
-            var bottomLineFilenameFont30 = _content.Load<BitmapFont>(assetName);
-            var loadFilename = GetFilenameForCurrentScalingFactor(assetName);
-            var x = _content.Load<BitmapFont>(loadFilename);
-            return bottomLineFilenameFont30;
+            var baseFont = _content.Load<BitmapFont>(assetName);
+            var scaledAssetName = GetFilenameForCurrentScalingFactor(assetName);
+            _content.Load<BitmapFont>(scaledAssetName);
+            return baseFont;
         }
 
         public BitmapFont GetFontForCurrentScaling(BitmapFont font)

@@ -23,17 +23,17 @@ namespace Yaht3D.SharedGame.ResolutionIndependence
             // 80. The text is opaque black.
             var lineSpacing = new Vector2(0, 14);
             var textPosition = new Vector2(20, 24);
-            var redTextColor = new Color(Color.Black, 255);
+            var textColor = new Color(Color.Black, 255);
 
-            spriteBatch.DrawString(Font, aspectRatioText, textPosition, redTextColor);
+            spriteBatch.DrawString(Font, aspectRatioText, textPosition, textColor);
             textPosition += lineSpacing;
-            spriteBatch.DrawString(Font, actualResolutionText, textPosition, redTextColor);
+            spriteBatch.DrawString(Font, actualResolutionText, textPosition, textColor);
             textPosition += lineSpacing;
-            spriteBatch.DrawString(Font, virtualResolutionText, textPosition, redTextColor);
+            spriteBatch.DrawString(Font, virtualResolutionText, textPosition, textColor);
             textPosition += lineSpacing;
-            spriteBatch.DrawString(Font, scalingFactorText, textPosition, redTextColor);
+            spriteBatch.DrawString(Font, scalingFactorText, textPosition, textColor);
             textPosition += lineSpacing;
-            spriteBatch.DrawString(Font, scaledVirtualResolutionText, textPosition, redTextColor);
+            spriteBatch.DrawString(Font, scaledVirtualResolutionText, textPosition, textColor);
         }
     }
 }

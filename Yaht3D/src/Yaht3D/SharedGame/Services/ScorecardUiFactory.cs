@@ -94,22 +94,22 @@ namespace Yaht3D.SharedGame.Services
             };
 
             int rowIndex = 0;
-            foreach (var scorecardEntperySpec1 in scorecardSpec.UpperSection)
+            foreach (var entrySpec in scorecardSpec.UpperSection)
             {
-                scorecardUi.AddEntry(MakeEntry(scorecardEntperySpec1, showPips), rowIndex, 0, numOfPlayers);
+                scorecardUi.AddEntry(MakeEntry(entrySpec, showPips), rowIndex, 0, numOfPlayers);
                 rowIndex++;
             }
 
             if (scorecardSpec.UpperBonus != null)
             {
-                var upperSectionEntries = scorecardUi.AddEntry(MakeEntry(scorecardSpec.UpperBonus, showPips), rowIndex, 0, numOfPlayers, isTotalColumn: true);
-                _themeService.ApplyTheme(upperSectionEntries, StyleType.ScorecardEntryControl);
+                var upperBonusEntries = scorecardUi.AddEntry(MakeEntry(scorecardSpec.UpperBonus, showPips), rowIndex, 0, numOfPlayers, isTotalColumn: true);
+                _themeService.ApplyTheme(upperBonusEntries, StyleType.ScorecardEntryControl);
             }
 
             rowIndex = 0;
-            foreach (var scorecardEntperySpec1 in scorecardSpec.LowerSection)
+            foreach (var entrySpec in scorecardSpec.LowerSection)
             {
-                scorecardUi.AddEntry(MakeEntry(scorecardEntperySpec1, showPips), rowIndex, 1, numOfPlayers);
+                scorecardUi.AddEntry(MakeEntry(entrySpec, showPips), rowIndex, 1, numOfPlayers);
                 rowIndex++;
             }
 
@@ -139,9 +139,9 @@ namespace Yaht3D.SharedGame.Services
             return MakeEntry(GetIconNameForScorecardEntryType(trimmedScorecardEntryType[0], showPips), scorecardEntrySpec.Name);
         }
         
-        private ScorecardEntry MakeEntry(string textureRegion, string name) 
+        private ScorecardEntry MakeEntry(string textureRegionName, string name) 
         {
-            return new ScorecardEntry(_textureRegionService.GetX1TextureRegion(textureRegion), name);
+            return new ScorecardEntry(_textureRegionService.GetX1TextureRegion(textureRegionName), name);
         }
     }
 }

@@ -23,14 +23,14 @@ namespace Yaht3D.SharedGame.Services
                 tallies.Add(0);
             }
 
-            var ints = tallies.ToArray();
+            var talliesArray = tallies.ToArray();
 
             foreach (var die in dice.Values)
             {
-                ints[int.Parse(die.Value)]++;
+                talliesArray[int.Parse(die.Value)]++;
             }
 
-            return ints;
+            return talliesArray;
         }
         
         public static int CountConsecutiveDice(int[] dice)

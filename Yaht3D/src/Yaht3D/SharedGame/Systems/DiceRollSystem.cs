@@ -214,16 +214,16 @@ namespace Yaht3D.SharedGame.Systems
                 {
                     foreach (var gameDie in _gameStateComponent.GameData.Dice)
                     {
-                        var dr = _diceRollerManager.DieResults.FirstOrDefault(d => d.Id == gameDie.Key);
-                        if (dr != null)
+                        var dieResult = _diceRollerManager.DieResults.FirstOrDefault(d => d.Id == gameDie.Key);
+                        if (dieResult != null)
                         {
                             if (gameDie.Value.IsHeld)
                             {
-                                _diceRollerManager.SendItemToTray("DiceTray1", dr.Entity);
+                                _diceRollerManager.SendItemToTray("DiceTray1", dieResult.Entity);
                             }
                             else
                             {
-                                _diceRollerManager.RemoveItemFromTray(dr.Entity);
+                                _diceRollerManager.RemoveItemFromTray(dieResult.Entity);
                             }
                         }
                     }

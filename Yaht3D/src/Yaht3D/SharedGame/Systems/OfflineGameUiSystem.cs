@@ -19,7 +19,7 @@ namespace Yaht3D.SharedGame.Systems
         private readonly IEventAggregator _eventAggregator;
         private readonly INavigationService _navigationService;
         private readonly ISoundEffectsService _soundEffectsService;
-        private readonly IScorecardHelpPopupService _scorecardHelperPopupService;
+        private readonly IScorecardHelpPopupService _scorecardHelpPopupService;
 
         private readonly OfflineGameUi _gameUi;
         private GameStateComponent _gameStateComponent;
@@ -35,7 +35,7 @@ namespace Yaht3D.SharedGame.Systems
             _eventAggregator = eventAggregator;
             _navigationService = navigationService;
             _soundEffectsService = soundEffectsService;
-            _scorecardHelperPopupService = scorecardHelpPopupService;
+            _scorecardHelpPopupService = scorecardHelpPopupService;
 
             _gameUi = gameUi;
             _gameUi.RollButtonClicked += OnRollButtonClicked;
@@ -191,7 +191,7 @@ namespace Yaht3D.SharedGame.Systems
 
         private void OnScorecardEntryIconClicked(object sender, ScorecardEntry e)
         {
-            _scorecardHelperPopupService.ShowHelpPopup(e);
+            _scorecardHelpPopupService.ShowHelpPopup(e);
         }
 
         private void OnScoreButtonClicked(object sender, EventArgs e)

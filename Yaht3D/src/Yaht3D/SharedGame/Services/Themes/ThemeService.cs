@@ -63,7 +63,7 @@ namespace Yaht3D.SharedGame.Services.Themes
 					Apply_MainButton(control);
 					break;
 				case StyleType.RollButton:
-					Apply_RollBottom(control);
+					Apply_RollButton(control);
 					break;
 				case StyleType.Challenge_PlayerScoreGrid:
 					Apply_Challenge_PlayerScoreGrid(control);
@@ -215,7 +215,7 @@ namespace Yaht3D.SharedGame.Services.Themes
 			buttonControl.DisabledColor = Theme.Current.PrimaryColor6;
 		}
 
-		private void Apply_RollBottom(Control control)
+		private void Apply_RollButton(Control control)
 		{
 			RollButton rollButton = (RollButton)control;
 			rollButton.NormalColor = Theme.Current.SecondaryColor4;
