@@ -46,7 +46,6 @@ public abstract class ChallengeManagerBase : IChallengeManager
     public int GetTotalScore(string playerId)
     {
         Scorecard scorecard = GameData.ScorecardByPlayer[playerId];
-        int score = ScoringService.GetTotalScore(scorecard);
-        return score;
+        return ScoringService.GetTotalScore(scorecard);
     }
 }

@@ -114,8 +114,7 @@ namespace Yaht3D.SharedGame.Framework
             // given one, or One when none is given.
             playerIndex = controllingPlayer ?? PlayerIndex.One;
 
-            bool upKeyPressed = CurrentKeyboardState.IsKeyDown(key) && LastKeyboardState.IsKeyUp(key);
-            return upKeyPressed;
+            return CurrentKeyboardState.IsKeyDown(key) && LastKeyboardState.IsKeyUp(key);
         }
 
         public bool IsNewButtonPress(Buttons button, PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
@@ -126,8 +125,7 @@ namespace Yaht3D.SharedGame.Framework
 
                 var i = (int)playerIndex;
 
-                bool upButtonPressed = CurrentGamePadStates[i].IsButtonDown(button) && LastGamePadStates[i].IsButtonUp(button);
-                return upButtonPressed;
+                return CurrentGamePadStates[i].IsButtonDown(button) && LastGamePadStates[i].IsButtonUp(button);
             }
             else
             {
@@ -147,7 +145,6 @@ namespace Yaht3D.SharedGame.Framework
             {
                 // Read input from the specified player.
                 playerIndex = controllingPlayer.Value;
-                var i = (int)playerIndex;
 
                 return CurrentKeyboardState.IsKeyDown(key);
             }

@@ -52,11 +52,10 @@ namespace Yaht3D.SharedGame.Services
 
         private IScorecardEntry GetIScorecardEntry(string scorecardEntry)
         {
-            var ican = _scorecardSpec.UpperSection.FirstOrDefault(s => string.Equals(s.Name, scorecardEntry)) ??
+            return _scorecardSpec.UpperSection.FirstOrDefault(s => string.Equals(s.Name, scorecardEntry)) ??
                 _scorecardSpec.LowerSection.FirstOrDefault(s => string.Equals(s.Name, scorecardEntry)) ??
                 (_scorecardSpec?.UpperBonus != null && string.Equals(_scorecardSpec.UpperBonus.Name, scorecardEntry) ? _scorecardSpec.UpperBonus : null) ??
                 (_scorecardSpec?.YahtzeeBonus != null && string.Equals(_scorecardSpec.YahtzeeBonus.Name, scorecardEntry) ? _scorecardSpec.YahtzeeBonus : null);
-            return ican;
         }
 
         private int GetTotalScore(Scorecard scorecard, List<IScorecardEntry> scorecardEntries)

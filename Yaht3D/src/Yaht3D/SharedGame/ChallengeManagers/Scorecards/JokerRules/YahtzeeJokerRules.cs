@@ -73,9 +73,7 @@ namespace Yaht3D.SharedGame.ChallengeManagers.Scorecards.JokerRules
 
         private string GetUpperSectionBoxForDieValue(int dieValue)
         {
-            var upperSectionBox = string.Empty;
-            upperSectionBox = MapIntToUpperSectionEntry(dieValue);
-            return upperSectionBox;
+            return MapIntToUpperSectionEntry(dieValue);
         }
 
         private string MapIntToUpperSectionEntry(int dieValue)
