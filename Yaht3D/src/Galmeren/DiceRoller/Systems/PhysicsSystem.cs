@@ -107,19 +107,19 @@ namespace Galmeren.DiceRoller.Systems
             //Normally all the comonents will stop rolling at the same time. This forcefully makes the die kinematic
             //in case the timestep of the game spikes, this check causes all die to eventually go into a kinematic state,
             //so as not to encourage the simulation space to pass the components in a single frame (which causes crashes)
-            List<Entity> list = EntityManager.GetAllEntitiesPossessingComponentOfType<DieComponent>();
-            bool isAllStillRolling = true;
-            foreach (Entity entity in list)
+            List<Entity> dieEntities = EntityManager.GetAllEntitiesPossessingComponentOfType<DieComponent>();
+            bool haveAllStoppedRolling = true;
+            foreach (Entity entity in dieEntities)
             {
                 PhysicsComponent physicsComponent = EntityManager.GetComponentForEntity<PhysicsComponent>(entity);
                 DieComponent dieComponent = EntityManager.GetComponentForEntity<DieComponent>(entity);
                 dieComponent.IsRolling = physicsComponent.RigidBody.ActivityInformation.IsActive && space.Entities.Contains(physicsComponent.RigidBody);
-                isAllStillRolling = isAllStillRolling && !dieComponent.IsRolling;
+                haveAllStoppedRolling = haveAllStoppedRolling && !dieComponent.IsRolling;
             }
 
-            if (isAllStillRolling)
+            if (haveAllStoppedRolling)
             {
-                foreach (Entity entity in list)
+                foreach (Entity entity in dieEntities)
                 {
                     MakeEntityKinematic(entity);
                 }
@@ -133,9 +133,9 @@ namespace Galmeren.DiceRoller.Systems
         private void PerformSinglePhysicsUpdate()
         {
             bool atLeastOneInMotion = false;
-            foreach (var c in EntityManager.PhysicsComponents)
+            foreach (var physicsComponent in EntityManager.PhysicsComponents)
             {
-                if ((c.RigidBody?.Tag is Entity) && c.RigidBody.ActivityInformation.IsActive)
+                if ((physicsComponent.RigidBody?.Tag is Entity) && physicsComponent.RigidBody.ActivityInformation.IsActive)
                 {
                     atLeastOneInMotion = true;
                     break;
@@ -149,7 +149,7 @@ namespace Galmeren.DiceRoller.Systems
                 {
                     if (_secondsSinceImpulseApplied > 0.1 && _canStopRolling == false)
                     {
-                        ApplyDiceRollImpulses(_rolledDieEntities, linearscalingFactor: 0.05f, angularScaleFactor: 0.8f);
+                        ApplyDiceRollImpulses(_rolledDieEntities, linearScaleFactor: 0.05f, angularScaleFactor: 0.8f);
                         _secondsSinceImpulseApplied = 0f;
                     }
                     else
@@ -160,15 +160,15 @@ namespace Galmeren.DiceRoller.Systems
 
                 _currentFrame = _recordingComponent.NewFrame();
                 space.Update(0.03166673f * (IsFastDiceRollsOn ? 1.2f : 1f));
-                foreach (var item in EntityManager.PhysicsComponents)
+                foreach (var physicsComponent in EntityManager.PhysicsComponents)
                 {
-                    if (item.RigidBody?.Tag is Entity)
+                    if (physicsComponent.RigidBody?.Tag is Entity)
                     {
                         var transformArgs = new DieTransformUpdatedEventArgs();
-                        transformArgs.Entity = item.RigidBody.Tag as Entity;
-                        item.RigidBody.WorldTransform.ToXnaMatrix(out transformArgs.WorldTransform);
-                        item.RigidBody.Orientation.ToXnaQuaternion(out transformArgs.Orientation);
-                        item.RigidBody.Position.ToXnaVector3(out transformArgs.Position);
+                        transformArgs.Entity = physicsComponent.RigidBody.Tag as Entity;
+                        physicsComponent.RigidBody.WorldTransform.ToXnaMatrix(out transformArgs.WorldTransform);
+                        physicsComponent.RigidBody.Orientation.ToXnaQuaternion(out transformArgs.Orientation);
+                        physicsComponent.RigidBody.Position.ToXnaVector3(out transformArgs.Position);
                         _currentFrame.DiceTransforms.Add(transformArgs);
                     }
                 }
@@ -181,9 +181,9 @@ namespace Galmeren.DiceRoller.Systems
         private void OnDieCollision(EntityCollidable sender, Collidable other, CollidablePairHandler pair)
         {
             float impulse = 0;
-            foreach (var item in pair.Contacts)
+            foreach (var contact in pair.Contacts)
             {
-                impulse += item.NormalImpulse;
+                impulse += contact.NormalImpulse;
             }
             object otherTag = (other is EntityCollidable) ? (other as EntityCollidable).Entity.Tag : null;
 
@@ -289,8 +289,8 @@ namespace Galmeren.DiceRoller.Systems
             _recordingComponent.Clear();
             simulationFinishedEventFired = false;
 
-            Entity ContainingBox = EntityManager.GetAllEntitiesPossessingComponentOfType<ContainingBoxComponent>().First();
-            ContainingBoxComponent containingBoxComponent = EntityManager.GetComponentForEntity<ContainingBoxComponent>(ContainingBox);
+            Entity containingBoxEntity = EntityManager.GetAllEntitiesPossessingComponentOfType<ContainingBoxComponent>().First();
+            ContainingBoxComponent containingBoxComponent = EntityManager.GetComponentForEntity<ContainingBoxComponent>(containingBoxEntity);
 
             int dieCount = dieEntities.Count;
             float separation = (containingBoxComponent.Right - containingBoxComponent.Left) / (dieCount + 1);
@@ -299,42 +299,42 @@ namespace Galmeren.DiceRoller.Systems
             foreach (Entity dieEntity in dieEntities)
             {
                 position = position + separation;
-                Vector3 teleportPostion = new Vector3(position, containingBoxComponent.Centre.Y, (containingBoxComponent.Centre.Z + containingBoxComponent.Front * 3) / 4f) / 2;
+                Vector3 teleportPosition = new Vector3(position, containingBoxComponent.Centre.Y, (containingBoxComponent.Centre.Z + containingBoxComponent.Front * 3) / 4f) / 2;
                 OnTeleport(new TeleportEntityEventArgs()
                 {
                     Entity = dieEntity,
-                    TeleportTo = teleportPostion.ToXnaVector3(),
+                    TeleportTo = teleportPosition.ToXnaVector3(),
                 });
 
                 PhysicsComponent physicsComponent = EntityManager.GetComponentForEntity<PhysicsComponent>(dieEntity);
                 physicsComponent.RigidBody.BecomeDynamic(physicsComponent.DynamicMass);
                 physicsComponent.RigidBody.ActivityInformation.Activate();
 
-                Vector3 uniformImpulse = new Vector3(0, 5f, 9f);
-                Vector3 uniformAngularImpulse = new Vector3(0.02f, 0.02f, 0.02f);
+                Vector3 launchLinearVelocity = new Vector3(0, 5f, 9f);
+                Vector3 launchAngularVelocity = new Vector3(0.02f, 0.02f, 0.02f);
 
-                physicsComponent.RigidBody.LinearVelocity = uniformImpulse;
-                physicsComponent.RigidBody.AngularVelocity = uniformAngularImpulse;
+                physicsComponent.RigidBody.LinearVelocity = launchLinearVelocity;
+                physicsComponent.RigidBody.AngularVelocity = launchAngularVelocity;
             }
         }
 
-        private void ApplyDiceRollImpulses(List<Entity> dieEntities, float linearscalingFactor = 1f, float angularScaleFactor = 1f)
+        private void ApplyDiceRollImpulses(List<Entity> dieEntities, float linearScaleFactor = 1f, float angularScaleFactor = 1f)
         {
-            foreach (var item in dieEntities.Select(x => EntityManager.GetComponentForEntity<PhysicsComponent>(x)))
+            foreach (var physicsComponent in dieEntities.Select(x => EntityManager.GetComponentForEntity<PhysicsComponent>(x)))
             {
-                item.RigidBody.BecomeDynamic(item.DynamicMass);
-                item.RigidBody.ActivityInformation.Activate();
-                Random(3.5f, out float lrand, out float prand, out float rrand);
-                lrand = Math.Max(lrand, 0.5f);
-                rrand = Math.Max(rrand, 0.5f);
-                RandomSignFlip(ref lrand);
-                RandomSignFlip(ref rrand);
-                prand *= 2.5f;
-                prand = MathHelper.Clamp(prand, 2.8f, 5);
-                Vector3 uniformImpulse = new Vector3(lrand * linearscalingFactor, prand * linearscalingFactor, rrand * linearscalingFactor);
+                physicsComponent.RigidBody.BecomeDynamic(physicsComponent.DynamicMass);
+                physicsComponent.RigidBody.ActivityInformation.Activate();
+                SplitRandomly(3.5f, out float xImpulse, out float yImpulse, out float zImpulse);
+                xImpulse = Math.Max(xImpulse, 0.5f);
+                zImpulse = Math.Max(zImpulse, 0.5f);
+                RandomSignFlip(ref xImpulse);
+                RandomSignFlip(ref zImpulse);
+                yImpulse *= 2.5f;
+                yImpulse = MathHelper.Clamp(yImpulse, 2.8f, 5);
+                Vector3 uniformImpulse = new Vector3(xImpulse * linearScaleFactor, yImpulse * linearScaleFactor, zImpulse * linearScaleFactor);
                 Vector3 uniformAngularImpulse;
                 {
-                    Random(0.28f, out float pitch, out float yaw, out float roll);
+                    SplitRandomly(0.28f, out float pitch, out float yaw, out float roll);
                     pitch = Math.Max(pitch, 0.1f);
                     yaw = Math.Max(yaw, 0.1f);
                     roll = Math.Max(roll, 0.1f);
@@ -343,8 +343,8 @@ namespace Galmeren.DiceRoller.Systems
                     RandomSignFlip(ref roll);
                     uniformAngularImpulse = new Vector3(roll * angularScaleFactor, yaw * angularScaleFactor, pitch * angularScaleFactor);
                 }
-                item.RigidBody.ApplyLinearImpulse(ref uniformImpulse);
-                item.RigidBody.ApplyAngularImpulse(ref uniformAngularImpulse);
+                physicsComponent.RigidBody.ApplyLinearImpulse(ref uniformImpulse);
+                physicsComponent.RigidBody.ApplyAngularImpulse(ref uniformAngularImpulse);
             }
         }
         private void RollDice(List<Entity> dieEntities, bool isGhostRoll)
@@ -356,7 +356,7 @@ namespace Galmeren.DiceRoller.Systems
             ApplyDiceRollImpulses(dieEntities);
         }
 
-        private void Random(float total, out float f1, out float f2, out float f3)
+        private void SplitRandomly(float total, out float f1, out float f2, out float f3)
         {
             double r1 = Math.Max(rand.NextDouble(), 0.1);
             double r2 = Math.Max(rand.NextDouble(), 0.1);
@@ -381,20 +381,20 @@ namespace Galmeren.DiceRoller.Systems
 
         private void Register(Entity entity)
         {
-            var phycomp = EntityManager.GetComponentForEntity<PhysicsComponent>(entity);
+            var physicsComponent = EntityManager.GetComponentForEntity<PhysicsComponent>(entity);
 
-            space.Add(phycomp.RigidBody);
-            var comp = EntityManager.GetComponentForEntity<PhysicsInitialisationComponent>(entity);
-            if (comp != null && !comp.IsPhysicsObjectActive)
+            space.Add(physicsComponent.RigidBody);
+            var physicsInitialisationComponent = EntityManager.GetComponentForEntity<PhysicsInitialisationComponent>(entity);
+            if (physicsInitialisationComponent != null && !physicsInitialisationComponent.IsPhysicsObjectActive)
             {
                 MakeEntityKinematic(entity);
 
-                EntityManager.RemoveComponentFromEntity(comp, entity);
+                EntityManager.RemoveComponentFromEntity(physicsInitialisationComponent, entity);
             }
             if (EntityManager.GetComponentForEntity<DieComponent>(entity) != null)
             {
-                phycomp.RigidBody.CollisionInformation.Events.InitialCollisionDetected -= OnDieCollision;
-                phycomp.RigidBody.CollisionInformation.Events.InitialCollisionDetected += OnDieCollision;
+                physicsComponent.RigidBody.CollisionInformation.Events.InitialCollisionDetected -= OnDieCollision;
+                physicsComponent.RigidBody.CollisionInformation.Events.InitialCollisionDetected += OnDieCollision;
             }
             simulationFinishedEventFired = false;
         }
