@@ -79,8 +79,8 @@ public class DiceRollerManager
             .First(x => entityManager.GetComponentForEntity<SceneIdComponent>(x).SceneIdentifier == Galmeren.DiceRoller.DataModels.SceneIdentifier.DiceArea);
         var cameraComponent = entityManager.GetComponentForEntity<CameraComponent>(mainCamera);
 
-        var entityWithCameraSingleton = entityManager.GetAllEntitiesPossessingComponentOfType<ContainingBoxComponent>().Single();
-        var containingBoxComponent = entityManager.GetComponentForEntity<ContainingBoxComponent>(entityWithCameraSingleton);
+        var containingBoxEntity = entityManager.GetAllEntitiesPossessingComponentOfType<ContainingBoxComponent>().Single();
+        var containingBoxComponent = entityManager.GetComponentForEntity<ContainingBoxComponent>(containingBoxEntity);
         containingBoxComponent.ScreenSpaceInVirtualCoordinates = rect;
     }
 
@@ -242,21 +242,21 @@ public class DiceRollerManager
         entityManager.AddComponentToEntity(diceRollerStateComponent, entity);
     }
 
-    private void OnDieInTraySelected(DieInTraySelectedEventArgs obj)
+    private void OnDieInTraySelected(DieInTraySelectedEventArgs args)
     {
         var dieInTray = new DieInTray
         {
-            TrayId = obj.TrayId,
-            DieResult = DieResults.Single(x => x.Entity.Equals(obj.Entity))
+            TrayId = args.TrayId,
+            DieResult = DieResults.Single(x => x.Entity.Equals(args.Entity))
         };
 
         DieInTraySelected.Invoke(this, dieInTray);
     }
 
 
-    private void OnDieSelected(Entity obj)
+    private void OnDieSelected(Entity dieEntity)
     {
-        var dieResult = DieResults.Single(x => x.Entity.Equals(obj));
+        var dieResult = DieResults.Single(x => x.Entity.Equals(dieEntity));
         DieSelected.Invoke(this, dieResult);
     }
 

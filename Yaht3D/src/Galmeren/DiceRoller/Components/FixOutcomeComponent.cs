@@ -6,5 +6,5 @@ namespace Galmeren.DiceRoller.Components;
 public class FixOutcomeComponent : Component
 {
     public string Outcome { get; set; }
-    public Quaternion Quaternion = Quaternion.Identity;
+    public Quaternion OutcomeCorrection = Quaternion.Identity;
 }

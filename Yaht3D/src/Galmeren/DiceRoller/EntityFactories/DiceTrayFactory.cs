@@ -61,9 +61,9 @@ namespace Galmeren.DiceRoller.EntityFactories
             return slotEntities;
         }
 
-        private static Entity CreateSlotEntity(EntityManager entityManager, int i, Rectangle hitTestRect, float slotTransitioningScalingFactor, float slotScalingFactor)
+        private static Entity CreateSlotEntity(EntityManager entityManager, int slotIndex, Rectangle hitTestRect, float slotTransitioningScalingFactor, float slotScalingFactor)
         {
-            Entity diceTraySlottEntity = entityManager.CreateEntity();
+            Entity diceTraySlotEntity = entityManager.CreateEntity();
 
             MeshComponent meshComponent = new MeshComponent();
             TransformComponent transformComponent = new TransformComponent();
@@ -76,17 +76,17 @@ namespace Galmeren.DiceRoller.EntityFactories
             DiceTraySlotComponent diceTraySlotComponent = new DiceTraySlotComponent
             {
                 HitTestRect = hitTestRect,
-                SlotIndex = i,
+                SlotIndex = slotIndex,
                 SlotTransitioningScalingFactor = slotTransitioningScalingFactor,
                 SlotScalingFactor = slotScalingFactor,
             };
 
-            entityManager.AddComponentToEntity(meshComponent, diceTraySlottEntity);
-            entityManager.AddComponentToEntity(transformComponent, diceTraySlottEntity);
-            entityManager.AddComponentToEntity(sceneIdComponent, diceTraySlottEntity);
-            entityManager.AddComponentToEntity(diceTraySlotComponent, diceTraySlottEntity);
+            entityManager.AddComponentToEntity(meshComponent, diceTraySlotEntity);
+            entityManager.AddComponentToEntity(transformComponent, diceTraySlotEntity);
+            entityManager.AddComponentToEntity(sceneIdComponent, diceTraySlotEntity);
+            entityManager.AddComponentToEntity(diceTraySlotComponent, diceTraySlotEntity);
 
-            return diceTraySlottEntity;
+            return diceTraySlotEntity;
         }
 
         private static Entity InitializeScene(Viewport viewport, string trayId, int numOfSlots, DiceTrayOrientation orientation, EntityManager entityManager)

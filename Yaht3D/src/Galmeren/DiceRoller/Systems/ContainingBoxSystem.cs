@@ -29,8 +29,8 @@ namespace Galmeren.DiceRoller.Systems {
             Entity containingBoxEntity = EntityManager.GetAllEntitiesPossessingComponentOfType<Components.ContainingBoxComponent>().Single();
             _containingBoxComponent = EntityManager.GetComponentForEntity<Components.ContainingBoxComponent>(containingBoxEntity);
 
-            Entity diceArea = EntityManager.GetAllEntitiesPossessingComponentOfType<Components.CameraComponent>().First(x => EntityManager.GetComponentForEntity<Components.SceneIdComponent>(x).SceneIdentifier == DataModels.SceneIdentifier.DiceArea);
-            _diceAreaCameraComponent = EntityManager.GetComponentForEntity<Components.CameraComponent>(diceArea);
+            Entity diceAreaCameraEntity = EntityManager.GetAllEntitiesPossessingComponentOfType<Components.CameraComponent>().First(x => EntityManager.GetComponentForEntity<Components.SceneIdComponent>(x).SceneIdentifier == DataModels.SceneIdentifier.DiceArea);
+            _diceAreaCameraComponent = EntityManager.GetComponentForEntity<Components.CameraComponent>(diceAreaCameraEntity);
 
         }
 
@@ -44,24 +44,24 @@ namespace Galmeren.DiceRoller.Systems {
                 _previousViewportPositionOffset = _diceAreaCameraComponent.ViewportPositionOffset;
 
                 Rectangle diceAreaInViewportSpace = ResolutionHelper.GetScaledRectangle(_containingBoxComponent.ScreenSpaceInVirtualCoordinates);
-                var containingBoxPhysicsComponents = EntityManager.GetAllComponentsOfType<Components.PhysicsComponent>();
-                Components.PhysicsComponent floor = containingBoxPhysicsComponents.FirstOrDefault(pc => string.Equals(pc.RigidBody.Tag as string, "floor"));
-                Components.PhysicsComponent ceiling = containingBoxPhysicsComponents.FirstOrDefault(pc => string.Equals(pc.RigidBody.Tag as string, "ceiling"));
-                Components.PhysicsComponent front = containingBoxPhysicsComponents.FirstOrDefault(pc => string.Equals(pc.RigidBody.Tag as string, "frontWall"));
-                Components.PhysicsComponent left = containingBoxPhysicsComponents.FirstOrDefault(pc => string.Equals(pc.RigidBody.Tag as string, "leftWall"));
-                Components.PhysicsComponent right = containingBoxPhysicsComponents.FirstOrDefault(pc => string.Equals(pc.RigidBody.Tag as string, "rightWall"));
-                Components.PhysicsComponent back = containingBoxPhysicsComponents.FirstOrDefault(pc => string.Equals(pc.RigidBody.Tag as string, "backWall"));
+                var physicsComponents = EntityManager.GetAllComponentsOfType<Components.PhysicsComponent>();
+                Components.PhysicsComponent floor = physicsComponents.FirstOrDefault(pc => string.Equals(pc.RigidBody.Tag as string, "floor"));
+                Components.PhysicsComponent ceiling = physicsComponents.FirstOrDefault(pc => string.Equals(pc.RigidBody.Tag as string, "ceiling"));
+                Components.PhysicsComponent front = physicsComponents.FirstOrDefault(pc => string.Equals(pc.RigidBody.Tag as string, "frontWall"));
+                Components.PhysicsComponent left = physicsComponents.FirstOrDefault(pc => string.Equals(pc.RigidBody.Tag as string, "leftWall"));
+                Components.PhysicsComponent right = physicsComponents.FirstOrDefault(pc => string.Equals(pc.RigidBody.Tag as string, "rightWall"));
+                Components.PhysicsComponent back = physicsComponents.FirstOrDefault(pc => string.Equals(pc.RigidBody.Tag as string, "backWall"));
 
                 _diceAreaCameraComponent.Viewport.Unproject(new Vector3(diceAreaInViewportSpace.Left, 0.5f, diceAreaInViewportSpace.Bottom), _diceAreaCameraComponent.ProjectionMatrix, _diceAreaCameraComponent.ViewMatrix, Matrix.Identity);
                 _diceAreaCameraComponent.Viewport.Unproject(new Vector3(diceAreaInViewportSpace.Right, 0.5f, diceAreaInViewportSpace.Top), _diceAreaCameraComponent.ProjectionMatrix, _diceAreaCameraComponent.ViewMatrix, Matrix.Identity);
 
                 _diceAreaCameraComponent.GetRayOrigin(diceAreaInViewportSpace.Left, diceAreaInViewportSpace.Bottom);
-                Vector3 cornerAtCameraNearPlane = _diceAreaCameraComponent.GetPositionOnPlane(new Vector2(diceAreaInViewportSpace.Left, diceAreaInViewportSpace.Bottom), new Plane(Vector3.Down, 0.2f)).Value;
-                Vector3 opposingCornerAtCameraFarPlane = _diceAreaCameraComponent.GetPositionOnPlane(new Vector2(diceAreaInViewportSpace.Right, diceAreaInViewportSpace.Top), new Plane(Vector3.Down, 0.2f)).Value;
+                Vector3 nearCornerOnFloor = _diceAreaCameraComponent.GetPositionOnPlane(new Vector2(diceAreaInViewportSpace.Left, diceAreaInViewportSpace.Bottom), new Plane(Vector3.Down, 0.2f)).Value;
+                Vector3 farCornerOnFloor = _diceAreaCameraComponent.GetPositionOnPlane(new Vector2(diceAreaInViewportSpace.Right, diceAreaInViewportSpace.Top), new Plane(Vector3.Down, 0.2f)).Value;
 
                 const float halfDieSize = 0.5f;
-                front.RigidBody.Position = new BEPUutilities.Vector3(front.RigidBody.Position.X, front.RigidBody.Position.Y, cornerAtCameraNearPlane.Z + halfDieSize);
-                back.RigidBody.Position = new BEPUutilities.Vector3(back.RigidBody.Position.X, back.RigidBody.Position.Y, opposingCornerAtCameraFarPlane.Z - halfDieSize);
+                front.RigidBody.Position = new BEPUutilities.Vector3(front.RigidBody.Position.X, front.RigidBody.Position.Y, nearCornerOnFloor.Z + halfDieSize);
+                back.RigidBody.Position = new BEPUutilities.Vector3(back.RigidBody.Position.X, back.RigidBody.Position.Y, farCornerOnFloor.Z - halfDieSize);
 
                 _containingBoxComponent.Bottom = floor.RigidBody.Position.Y;
                 _containingBoxComponent.Top = ceiling.RigidBody.Position.Y;

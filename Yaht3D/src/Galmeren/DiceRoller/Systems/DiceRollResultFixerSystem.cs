@@ -30,14 +30,14 @@ namespace Galmeren.DiceRoller.Systems {
         private void OnDiceRollSimulationFinished(int obj) {
             foreach (Entity entity in EntityManager.GetAllEntitiesPossessingComponentOfType<DieComponent>()) {
                 FixOutcomeComponent fixOutcomeComponent = EntityManager.GetComponentForEntity<FixOutcomeComponent>(entity);
-                fixOutcomeComponent.Quaternion = ApplyHackToGetSpecificResult(fixOutcomeComponent, entity);
+                fixOutcomeComponent.OutcomeCorrection = ApplyHackToGetSpecificResult(fixOutcomeComponent, entity);
             }
         }
 
         private void OnRollDice(List<Entity> obj) {
             foreach (Entity entity in EntityManager.GetAllEntitiesPossessingComponentOfType<DieComponent>()) {
                 FixOutcomeComponent fixOutcomeComponent = EntityManager.GetComponentForEntity<FixOutcomeComponent>(entity);
-                fixOutcomeComponent.Quaternion = Quaternion.Identity;
+                fixOutcomeComponent.OutcomeCorrection = Quaternion.Identity;
             }
         }
 
@@ -59,7 +59,7 @@ namespace Galmeren.DiceRoller.Systems {
                     DieFace actualDieFace = dieComponent.GetScoringDieFace(Matrix.CreateFromQuaternion(actualOrientation));
                     quaternion = GetRotationFromOneDieValueToAnother(dieFaceOfIntendedResult, actualDieFace);
                 } else {
-                    quaternion = fixOutcomeComponent.Quaternion;
+                    quaternion = fixOutcomeComponent.OutcomeCorrection;
                 }
             }
 

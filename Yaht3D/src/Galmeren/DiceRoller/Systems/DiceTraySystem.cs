@@ -70,9 +70,9 @@ public class DiceTraySystem : DiceRollerESystem {
     public List<DiceTraySavedState> Save() {
         List<DiceTraySavedState> savedState = new List<DiceTraySavedState>();
 
-        var itemsOnTable = this.EntityManager.GetAllEntitiesPossessingComponentOfType<DiceTrayComponent>();
-        foreach (var item in itemsOnTable) {
-            var diceTrayComponent = this.EntityManager.GetComponentForEntity<DiceTrayComponent>(item);
+        var diceTrayEntities = this.EntityManager.GetAllEntitiesPossessingComponentOfType<DiceTrayComponent>();
+        foreach (var diceTrayEntity in diceTrayEntities) {
+            var diceTrayComponent = this.EntityManager.GetComponentForEntity<DiceTrayComponent>(diceTrayEntity);
             var diceTraySavedState = new DiceTraySavedState {
                 Id = diceTrayComponent.Id
             };
@@ -129,12 +129,12 @@ public class DiceTraySystem : DiceRollerESystem {
             }
 
             for (int i = 0; i < diceTraySavedState.DiceTraySlotSavedStates.Count; i++) {
-                var sceneTray = diceTrayComponent.Slots[i];
+                var slotEntity = diceTrayComponent.Slots[i];
 
-                var slotComponent = this.EntityManager.GetComponentForEntity<DiceTraySlotComponent>(sceneTray);
-                var sceneIdComponent = this.EntityManager.GetComponentForEntity<SceneIdComponent>(sceneTray);
-                var meshComponent = this.EntityManager.GetComponentForEntity<MeshComponent>(sceneTray);
-                var transformComponent = this.EntityManager.GetComponentForEntity<TransformComponent>(sceneTray);
+                var slotComponent = this.EntityManager.GetComponentForEntity<DiceTraySlotComponent>(slotEntity);
+                var sceneIdComponent = this.EntityManager.GetComponentForEntity<SceneIdComponent>(slotEntity);
+                var meshComponent = this.EntityManager.GetComponentForEntity<MeshComponent>(slotEntity);
+                var transformComponent = this.EntityManager.GetComponentForEntity<TransformComponent>(slotEntity);
 
                 slotComponent.DiceTrayTransitionState = diceTraySavedState.DiceTraySlotSavedStates[i].DiceTrayTransitionState;
                 slotComponent.NextAction = diceTraySavedState.DiceTraySlotSavedStates[i].NextAction;
@@ -236,20 +236,20 @@ public class DiceTraySystem : DiceRollerESystem {
     private static CameraComponent CreateCamera(Viewport diceTrayViewport, DiceTrayOrientation orientation,
             int numOfSlots) {
         float orthoWidth, orthoHeight;
-        Matrix orthoTranslation;
+        Matrix projectionMatrix;
 
         if (orientation == DiceTrayOrientation.Horizontal) {
             orthoWidth = numOfSlots;
             orthoHeight = orthoWidth / diceTrayViewport.AspectRatio;
 
-            orthoTranslation = Matrix.CreateTranslation(-orthoWidth / 2, 0, 0) *
+            projectionMatrix = Matrix.CreateTranslation(-orthoWidth / 2, 0, 0) *
                     Matrix.CreateOrthographic(orthoWidth, orthoHeight, 0, 10);
         }
         else {
             orthoHeight = numOfSlots;
             orthoWidth = diceTrayViewport.AspectRatio * numOfSlots;
 
-            orthoTranslation = Matrix.CreateTranslation(0, orthoHeight / 2, 0) *
+            projectionMatrix = Matrix.CreateTranslation(0, orthoHeight / 2, 0) *
                     Matrix.CreateOrthographic(orthoWidth, orthoHeight, 0, 10);
         }
 
@@ -257,7 +257,7 @@ public class DiceTraySystem : DiceRollerESystem {
             Position = new Vector3(0, 4, 0),
             LookingAt = Vector3.Zero,
             Up = Vector3.Forward,
-            ProjectionMatrix = orthoTranslation,
+            ProjectionMatrix = projectionMatrix,
             Viewport = diceTrayViewport
         };
     }
@@ -285,14 +285,14 @@ public class DiceTraySystem : DiceRollerESystem {
     }
 
     public int Add(string trayId, Entity userData) {
-        int slot = -1;
+        int slotIndex = -1;
 
         if (!this.EntityManager.IsEntityAssociatedWithAnyDiceTraySlot(userData)) {
             var diceTrayComponent = this.GetDiceTrayComponentForDiceTray(trayId);
             if (diceTrayComponent != null) {
-                slot = this.GetNextFreeSlot(diceTrayComponent);
-                if (slot != -1) {
-                    this.SetSlotItem(diceTrayComponent, slot, userData);
+                slotIndex = this.GetNextFreeSlot(diceTrayComponent);
+                if (slotIndex != -1) {
+                    this.SetSlotItem(diceTrayComponent, slotIndex, userData);
 
                     // We want the item removed from in-world space as soon as we start the transition into the slot
                     this.eventAggregator.GetEvent<RemoveItemFromSpaceEvent>().Publish(userData);
@@ -302,7 +302,7 @@ public class DiceTraySystem : DiceRollerESystem {
             }
         }
 
-        return slot;
+        return slotIndex;
     }
 
     public void RemoveAll() {
@@ -479,18 +479,18 @@ public class DiceTraySystem : DiceRollerESystem {
     }
 
     private int GetNextFreeSlot(DiceTrayComponent diceTrayComponent) {
-        int slot = -1;
+        int slotIndex = -1;
         for (int i = 0; i < diceTrayComponent.Slots.Length; i++) {
             var slotEntity = diceTrayComponent.Slots[i];
             var slotComponent = this.EntityManager.GetComponentForEntity<DiceTraySlotComponent>(slotEntity);
 
             if (!slotComponent.IsFilled) {
-                slot = i;
+                slotIndex = i;
                 break;
             }
         }
 
-        return slot;
+        return slotIndex;
     }
 
     private Vector3 GetOtherWorldPositionOfSlot(DiceTrayComponent diceTrayComponent, int slotIndex,
@@ -520,16 +520,16 @@ public class DiceTraySystem : DiceRollerESystem {
 
         var plane = new Plane(Vector3.Down, 0.2f);
 
-        var die = dieComponent.GetScoringDieFace(Matrix.CreateFromQuaternion(diceTransformComponent.Orientation));
+        var scoringFace = dieComponent.GetScoringDieFace(Matrix.CreateFromQuaternion(diceTransformComponent.Orientation));
         var orientation = Quaternion.CreateFromRotationMatrix(
-                 die.GetFaceUpOrientationMatrix(dieComponent.ScoringFace));
+                 scoringFace.GetFaceUpOrientationMatrix(dieComponent.ScoringFace));
 
         // Find the camera of the dice area scene
         var cameraEntities = this.EntityManager.GetAllEntitiesPossessingComponentOfType<CameraComponent>();
-        var diceSceneCamera = this.EntityManager.GetAllEntitiesPossessingComponentOfType<SceneIdComponent>(x => {
+        var diceAreaSceneEntities = this.EntityManager.GetAllEntitiesPossessingComponentOfType<SceneIdComponent>(x => {
             return x.SceneIdentifier == SceneIdentifier.DiceArea;
         });
-        var diceSceneCameraEntity = cameraEntities.Intersect(diceSceneCamera).Single();
+        var diceSceneCameraEntity = cameraEntities.Intersect(diceAreaSceneEntities).Single();
         var diceSceneCameraComponent = this.EntityManager.GetComponentForEntity<CameraComponent>(diceSceneCameraEntity);
         Vector3 trayPosition = this.GetOtherWorldPositionOfSlot(diceTrayComponent, slotIndex, diceSceneCameraComponent, plane);
 

@@ -94,10 +94,10 @@ public class DieRenderSystem : DiceRollerESystem
 
         var allEntitiesWithCamera = EntityManager.GetAllEntitiesPossessingComponentOfType<CameraComponent>();
 
-        var diceArea = allEntitiesWithCamera.First(x =>
+        var diceAreaCameraEntity = allEntitiesWithCamera.First(x =>
             EntityManager.GetComponentForEntity<SceneIdComponent>(x).SceneIdentifier ==
             SceneIdentifier.DiceArea);
-        var diceAreaCameraComponent = EntityManager.GetComponentForEntity<CameraComponent>(diceArea);
+        var diceAreaCameraComponent = EntityManager.GetComponentForEntity<CameraComponent>(diceAreaCameraEntity);
         diceAreaCameraComponent.Viewport = new Viewport(renderTarget.Bounds);
         var height = (2f / diceAreaCameraComponent.Viewport.Width) * diceAreaCameraComponent.Viewport.Height;
         height /= 2.0f;
@@ -107,10 +107,10 @@ public class DieRenderSystem : DiceRollerESystem
         Matrix.CreatePerspectiveFieldOfView(MathHelper.ToRadians(30), diceAreaCameraComponent.Viewport.AspectRatio,
             0.1f, 50.0f, out diceAreaCameraComponent.ProjectionMatrix);
 
-        var otherCamera = allEntitiesWithCamera.First(x =>
+        var trayCameraEntity = allEntitiesWithCamera.First(x =>
             EntityManager.GetComponentForEntity<SceneIdComponent>(x).SceneIdentifier !=
             SceneIdentifier.DiceArea);
-        var otherCameraComponent = EntityManager.GetComponentForEntity<CameraComponent>(otherCamera);
+        var otherCameraComponent = EntityManager.GetComponentForEntity<CameraComponent>(trayCameraEntity);
         otherCameraComponent.Viewport = new Viewport(otherCameraComponent.VirtualViewport.X *
                                                      ResolutionHelper.GetScaledValue(1),
             otherCameraComponent.VirtualViewport.Y * ResolutionHelper.GetScaledValue(1),
@@ -127,18 +127,18 @@ public class DieRenderSystem : DiceRollerESystem
 
         foreach (var camera in cameras)
         {
-            var sceneId = EntityManager.GetComponentForEntity<SceneIdComponent>(camera);
+            var sceneIdComponent = EntityManager.GetComponentForEntity<SceneIdComponent>(camera);
             var entitiesInSameScene =
                 EntityManager.GetAllEntitiesPossessingComponentOfType<SceneIdComponent>(
-                    x => x.SceneIdentifier == sceneId.SceneIdentifier);
+                    x => x.SceneIdentifier == sceneIdComponent.SceneIdentifier);
 
-            var cameraEnabled = meshables.Intersect(transformables).Intersect(entitiesInSameScene);
+            var entitiesToDraw = meshables.Intersect(transformables).Intersect(entitiesInSameScene);
 
             var cameraComponent = EntityManager.GetComponentForEntity<CameraComponent>(camera);
 
             graphicsDevice.Viewport = cameraComponent.Viewport;
 
-            foreach (var item in cameraEnabled)
+            foreach (var item in entitiesToDraw)
             {
                 var meshComponent = EntityManager.GetComponentForEntity<MeshComponent>(item);
                 var transformComponent = EntityManager.GetComponentForEntity<TransformComponent>(item);

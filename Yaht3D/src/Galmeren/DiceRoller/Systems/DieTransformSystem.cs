@@ -27,7 +27,7 @@ public class DieTransformSystem : DiceRollerESystem
 
             var fixOutcomeComponent = EntityManager.GetComponentForEntity<FixOutcomeComponent>(item);
 
-            Quaternion.Multiply(ref replayComponent.Orientation, ref fixOutcomeComponent.Quaternion,
+            Quaternion.Multiply(ref replayComponent.Orientation, ref fixOutcomeComponent.OutcomeCorrection,
                 out transformComponent.Orientation);
 
             Matrix.CreateFromQuaternion(ref transformComponent.Orientation, out var orientationMatrix);
