@@ -22,10 +22,10 @@ public static class BitmapFontExtensions
     {
         var font = ResolutionAwareFonts.GetFontForCurrentScaling(bitmapFont);
 
-        var enumerable = font.GetGlyphs(text, position);
+        var glyphs = font.GetGlyphs(text, position);
         var rectangle = new RectangleF(position.X, position.Y, 0, font.LineHeight);
 
-        foreach (var glyph in enumerable)
+        foreach (var glyph in glyphs)
         {
             if (glyph.FontRegion != null)
             {

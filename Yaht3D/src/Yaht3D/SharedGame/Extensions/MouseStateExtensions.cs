@@ -8,16 +8,16 @@ public static class MouseStateExtensions
 {
     public static Point GetScaledVirtualPosition(this MouseState mouseState)
     {
-        Point scaledScreenResolution = Resolution.ToVirtual(mouseState.Position); 
-        return scaledScreenResolution;
+        Point scaledVirtualPosition = Resolution.ToVirtual(mouseState.Position); 
+        return scaledVirtualPosition;
     }
 
     public static Point GetVirtualPosition(this MouseState mouseState)
     {
-        Point scaledScreenResolution = mouseState.GetScaledVirtualPosition();
-        int x = scaledScreenResolution.X / ResolutionHelper.ScalingFactor;
-        int y = scaledScreenResolution.Y / ResolutionHelper.ScalingFactor;
-        Point virtualResolution = new Point(x, y);
-        return virtualResolution;
+        Point scaledVirtualPosition = mouseState.GetScaledVirtualPosition();
+        int x = scaledVirtualPosition.X / ResolutionHelper.ScalingFactor;
+        int y = scaledVirtualPosition.Y / ResolutionHelper.ScalingFactor;
+        Point virtualPosition = new Point(x, y);
+        return virtualPosition;
     }
 }

@@ -8,16 +8,16 @@ public static class TouchLocationExtensions
 {
     public static Point GetScaledVirtualPosition(this TouchLocation touchLocation)
     {
-        Point scaledScreenResolution = Resolution.ToVirtual(touchLocation.Position).ToPoint();
-        return scaledScreenResolution;
+        Point scaledVirtualPosition = Resolution.ToVirtual(touchLocation.Position).ToPoint();
+        return scaledVirtualPosition;
     }
 
     public static Point GetVirtualPosition(this TouchLocation touchLocation)
     {
-        Point scaledScreenResolution = touchLocation.GetScaledVirtualPosition();
-        int x = scaledScreenResolution.X / ResolutionHelper.ScalingFactor;
-        int y = scaledScreenResolution.Y / ResolutionHelper.ScalingFactor;
-        Point virtualResolution = new Point(x, y);
-        return virtualResolution;
+        Point scaledVirtualPosition = touchLocation.GetScaledVirtualPosition();
+        int x = scaledVirtualPosition.X / ResolutionHelper.ScalingFactor;
+        int y = scaledVirtualPosition.Y / ResolutionHelper.ScalingFactor;
+        Point virtualPosition = new Point(x, y);
+        return virtualPosition;
     }
 }
