@@ -64,13 +64,11 @@ public class DiceRollerManager
 
     public DiceSystemSavedState Save()
     {
-        var state = new DiceSystemSavedState
+        return new DiceSystemSavedState
         {
             DiceRollerSavedState = diceRollSystem.Save(),
             DiceTraySavedStates = diceTraySystem.Save()
         };
-        
-        return state;
     }
 
     public void SetContainingBoxInVirtualCoords(Rectangle rect)

@@ -19,7 +19,6 @@ public static class DieFactory
     private const float DieMass = 0.5f;
     private const float dieCollisionMargin = 0.03f;
     private static readonly Random Rand = new();
-    private static int dieCount = 0;
 
     /// <summary>
     /// Generates a die entity for use in the 3d dice area.

@@ -29,8 +29,6 @@ public class GameInputHandler
         if (input == null)
             throw new ArgumentNullException(nameof(input));
 
-        var mouseState = Mouse.GetState();
-
         if (input.IsNewButtonPress(Buttons.Back, controllingPlayer, out PlayerIndex playerIndex) ||
             input.IsNewKeyPress(Keys.Escape, controllingPlayer, out playerIndex))
         {

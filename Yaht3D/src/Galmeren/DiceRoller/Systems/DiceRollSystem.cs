@@ -287,9 +287,7 @@ public class DiceRollSystem : DiceRollerESystem
 
     private bool IsDie(object tag)
     {
-        var isDie = tag is Galmeren.EntityComponentSystem.Entity;
-
-        return isDie;
+        return tag is Galmeren.EntityComponentSystem.Entity;
     }
 
     #region Input event handlers

@@ -617,8 +617,7 @@ public class DiceTraySystem : DiceRollerESystem {
                 // Make sure the viewport offset is taken into account
                 var viewportOffsetPoint = new Point((int)diceTrayCamera.ViewportPositionOffset.X,
                         (int)diceTrayCamera.ViewportPositionOffset.Y);
-                var test = slotComponent.HitTestRect.Contains(virtualScreenPosition - viewportOffsetPoint);
-                if (test) {
+                if (slotComponent.HitTestRect.Contains(virtualScreenPosition - viewportOffsetPoint)) {
                     slotIndex = i;
                     break;
                 }
@@ -637,8 +636,7 @@ public class DiceTraySystem : DiceRollerESystem {
     }
 
     private void InputHandler_FreeDragEvent(object sender, GestureEventArgs args) {
-        var interactionResult = args.Gesture;
-        this.HandleFreeDrag(interactionResult.Position);
+        this.HandleFreeDrag(args.Gesture.Position);
     }
 
     private void InputHandler_NewTouchEvent(object sender, TouchEventArgs e) {

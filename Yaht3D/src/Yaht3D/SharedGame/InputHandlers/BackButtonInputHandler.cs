@@ -24,8 +24,6 @@ namespace Yaht3D.SharedGame.InputHandlers
 
         public void HandleInput(InputState input, PlayerIndex? controllingPlayer)
         {
-            PlayerIndex _;
-
             if (_backButtonAction.Evaluate(input, controllingPlayer, out _))
             {
                 BackButtonEvent(this, EventArgs.Empty);
