@@ -4,7 +4,7 @@ using Microsoft.Xna.Framework.Audio;
 namespace Galmeren.DiceRoller.SoundEffects;
 
 /// <summary>
-/// This pool fixes an issue with the official XNA SoundEffectsPool class, which can get into a state of failing to
+/// This pool fixes an issue with MonoGame's internal SoundEffectInstancePool class, which can get into a state of failing to
 /// play sound effects due to reaching the maximum number of instances hard limit.
 /// See: https://github.com/MonoGame/MonoGame/issues/9255
 /// </summary>
