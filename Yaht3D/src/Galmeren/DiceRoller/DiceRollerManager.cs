@@ -9,7 +9,6 @@ using Galmeren.DiceRoller.Events;
 using Galmeren.DiceRoller.Extensions;
 using Galmeren.DiceRoller.Initialisation;
 using Galmeren.DiceRoller.Systems;
-using Galmeren.DiceRoller.Utils;
 using Galmeren.EntityComponentSystem;
 using Prism.Events;
 using Yaht3D.SharedGame.Framework;
