@@ -36,7 +36,7 @@ namespace Yaht3D.Tests
                 navigation.AddScreen(screen);
 
                 // The screen's own event aggregator, on which its GameSystem publishes the end of the game.
-                var events = (IEventAggregator)typeof(OfflineGameScreen).GetField("mm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
+                var events = (IEventAggregator)typeof(OfflineGameScreen).GetField("_gameEventAggregator", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
                 List<PlayerFinalScore> finalScores = null;
                 events.GetEvent<GameFinishedEvent>().Subscribe(scores => finalScores = scores);
 

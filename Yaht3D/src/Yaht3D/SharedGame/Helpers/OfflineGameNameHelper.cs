@@ -15,8 +15,8 @@ public static class OfflineGameNameHelper
 
     public static string GetBaseGameName(string gameName)
     {
-        string[] two = gameName.Split('-');
-        return two[0];
+        string[] nameParts = gameName.Split('-');
+        return nameParts[0];
     }
 
     public static GameRules GetGameRules(string gameName)
@@ -25,14 +25,14 @@ public static class OfflineGameNameHelper
         return gameRules;
     }
 
-    public static NumOfSidesOnDice GetNumOfDice(string gameName)
+    public static NumOfSidesOnDice GetNumOfSidesOnDice(string gameName)
     {
-        NumOfSidesOnDice numOfDice = NumOfSidesOnDice.Six;
-        string[] two = gameName.Split('-');
-        if (two.Length > 1)
+        NumOfSidesOnDice numOfSidesOnDice = NumOfSidesOnDice.Six;
+        string[] nameParts = gameName.Split('-');
+        if (nameParts.Length > 1)
         {
-            Enum.TryParse(two[1], true, out numOfDice);
+            Enum.TryParse(nameParts[1], true, out numOfSidesOnDice);
         }
-        return numOfDice;
+        return numOfSidesOnDice;
     }
 }

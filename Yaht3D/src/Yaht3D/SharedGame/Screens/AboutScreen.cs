@@ -25,65 +25,65 @@ namespace Yaht3D.SharedGame.Screens
 
             ScrollViewPlaceholder = control.ScrollViewPlaceholder;
 
-            var item1 = new Box() {Height = 14};
-            var item2 = UiFactory.MakePageTitle(Content, "ABOUT US");
+            var topSpacer = new Box() {Height = 14};
+            var pageTitle = UiFactory.MakePageTitle(Content, "ABOUT US");
 
-            var item3 = UiFactory.MakeSectionHeading(Content, "DEVELOPED BY");
-            item3.Margin = new Thickness(0, 14, 0, 0);
-            var item4 = UiFactory.MakeSectionDescription(Content, "ALEX MORGAN");
-            var item5 = UiFactory.MakeSectionHeading(Content, "DESIGNED BY");
-            item5.Margin = new Thickness(0, 4, 0, 0);
-            var item6 = UiFactory.MakeSectionDescription(Content, "SAM RIVERS");
+            var developedByHeading = UiFactory.MakeSectionHeading(Content, "DEVELOPED BY");
+            developedByHeading.Margin = new Thickness(0, 14, 0, 0);
+            var developedByText = UiFactory.MakeSectionDescription(Content, "ALEX MORGAN");
+            var designedByHeading = UiFactory.MakeSectionHeading(Content, "DESIGNED BY");
+            designedByHeading.Margin = new Thickness(0, 4, 0, 0);
+            var designedByText = UiFactory.MakeSectionDescription(Content, "SAM RIVERS");
 
-            var item7 = UiFactory.MakeSectionHeading(Content, "MUSIC");
-            item7.Margin = new Thickness(0, 4, 0, 0);
-            var item8 = UiFactory.MakeSectionDescription(Content, "WWW.BENSOUND.COM");
+            var musicHeading = UiFactory.MakeSectionHeading(Content, "MUSIC");
+            musicHeading.Margin = new Thickness(0, 4, 0, 0);
+            var musicText = UiFactory.MakeSectionDescription(Content, "WWW.BENSOUND.COM");
 
-            var item11 = UiFactory.MakeSectionHeading(Content, "SOUND EFFECTS");
-            item11.Margin = new Thickness(0, 4, 0, 0);
-            var item12 = UiFactory.MakeSectionDescription(Content, "WWW.ZAPSPLAT.COM");
+            var soundEffectsHeading = UiFactory.MakeSectionHeading(Content, "SOUND EFFECTS");
+            soundEffectsHeading.Margin = new Thickness(0, 4, 0, 0);
+            var soundEffectsText = UiFactory.MakeSectionDescription(Content, "WWW.ZAPSPLAT.COM");
 
-            var item9 = UiFactory.MakeSectionHeading(Content, "VERSION");
-            item9.Margin = new Thickness(0, 4, 0, 0);
+            var versionHeading = UiFactory.MakeSectionHeading(Content, "VERSION");
+            versionHeading.Margin = new Thickness(0, 4, 0, 0);
 
             IDeviceInfo deviceInfo = CrossDeviceInfo.Current;
 
-            var item10 = UiFactory.MakeSectionDescription(Content, deviceInfo.AppVersion);
+            var versionText = UiFactory.MakeSectionDescription(Content, deviceInfo.AppVersion);
 
-            var item13 = UiFactory.MakeSectionHeading(Content, "SPECIAL THANKS");
-            item13.Margin = new Thickness(0, 4, 0, 0);
-            var item14 = UiFactory.MakeSectionDescription(Content, "MONOGAME");
-            var item15 = UiFactory.MakeSectionDescription(Content, "BEPUPHYSICS");
+            var specialThanksHeading = UiFactory.MakeSectionHeading(Content, "SPECIAL THANKS");
+            specialThanksHeading.Margin = new Thickness(0, 4, 0, 0);
+            var monoGameText = UiFactory.MakeSectionDescription(Content, "MONOGAME");
+            var bepuPhysicsText = UiFactory.MakeSectionDescription(Content, "BEPUPHYSICS");
 
-            item15.TextOffset = new Vector2(0f, -8f);
+            bepuPhysicsText.TextOffset = new Vector2(0f, -8f);
             var endMargin = new Box() {Height = 48};
 
-            var text = new StackPanel();
-            text.Spacing = -1;
-            text.SetAttachedProperty(Grid.RowProperty, 1);
-            text.Margin = new Thickness(20, 0, 20, 0);
-            text.Items.Add(item1);
-            text.Items.Add(item2);
-            text.Items.Add(item3);
-            text.Items.Add(item4);
-            text.Items.Add(item5);
-            text.Items.Add(item6);
-            text.Items.Add(item7);
-            text.Items.Add(item8);
-            text.Items.Add(item11);
-            text.Items.Add(item12);
-            text.Items.Add(item9);
-            text.Items.Add(item10);
-            text.Items.Add(item13);
-            text.Items.Add(item14);
-            text.Items.Add(item15);
-            text.Items.Add(endMargin);
+            var creditsStack = new StackPanel();
+            creditsStack.Spacing = -1;
+            creditsStack.SetAttachedProperty(Grid.RowProperty, 1);
+            creditsStack.Margin = new Thickness(20, 0, 20, 0);
+            creditsStack.Items.Add(topSpacer);
+            creditsStack.Items.Add(pageTitle);
+            creditsStack.Items.Add(developedByHeading);
+            creditsStack.Items.Add(developedByText);
+            creditsStack.Items.Add(designedByHeading);
+            creditsStack.Items.Add(designedByText);
+            creditsStack.Items.Add(musicHeading);
+            creditsStack.Items.Add(musicText);
+            creditsStack.Items.Add(soundEffectsHeading);
+            creditsStack.Items.Add(soundEffectsText);
+            creditsStack.Items.Add(versionHeading);
+            creditsStack.Items.Add(versionText);
+            creditsStack.Items.Add(specialThanksHeading);
+            creditsStack.Items.Add(monoGameText);
+            creditsStack.Items.Add(bepuPhysicsText);
+            creditsStack.Items.Add(endMargin);
 
             ScrollView = new ScrollView(ScreenManager.GraphicsDevice, _resolutionAwareFonts, 
                 new Yaht3DViewportAdapter(ScreenManager.GraphicsDevice), new UI.Core.GuiRenderer (ScreenManager.SpriteBatch, _resolutionAwareFonts, _textureRegionService));
 
             SetContent(control, 400);
-            ScrollView.SetContent(text);
+            ScrollView.SetContent(creditsStack);
 
         }
 
@@ -110,9 +110,9 @@ namespace Yaht3D.SharedGame.Screens
             ScrollViewPlaceholder.SetAttachedProperty(Grid.RowProperty, 1);
 
             var grid = new Grid();
-            RowDefinition row0 = RowDefinition.CreateAutoRow();
-            RowDefinition row1 = new RowDefinition(GridUnitType.Star, 1);
-            grid.RowDefinitions.AddRange(new[] {row0, row1});
+            RowDefinition buttonBarRow = RowDefinition.CreateAutoRow();
+            RowDefinition scrollViewRow = new RowDefinition(GridUnitType.Star, 1);
+            grid.RowDefinitions.AddRange(new[] {buttonBarRow, scrollViewRow});
 
             grid.Items.Add(buttonBar);
             grid.Items.Add(bottomLine);

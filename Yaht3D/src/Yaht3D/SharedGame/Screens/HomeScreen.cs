@@ -107,11 +107,11 @@ namespace Yaht3D.SharedGame.Screens
             chooseChallengeButton.Height = 50;
             chooseChallengeButton.Clicked += OnChallengeButtonClick;
 
-            var stackPanel = new StackPanel();
-            stackPanel.SetAttachedProperty("Row", 1);
-            stackPanel.Spacing = 8;
-            stackPanel.Items.Add(playOfflineButton);
-            stackPanel.Items.Add(chooseChallengeButton);
+            var mainButtonsStackPanel = new StackPanel();
+            mainButtonsStackPanel.SetAttachedProperty("Row", 1);
+            mainButtonsStackPanel.Spacing = 8;
+            mainButtonsStackPanel.Items.Add(playOfflineButton);
+            mainButtonsStackPanel.Items.Add(chooseChallengeButton);
 
             var settingsButton = UiFactory.MakeHomeScreenLittleButton(Content, "Icons/settings");
             settingsButton.Clicked += OnSettingsButtonClicked;
@@ -125,16 +125,16 @@ namespace Yaht3D.SharedGame.Screens
             var storeButton = UiFactory.MakeHomeScreenLittleButton(Content, "Icons/store");
             storeButton.Clicked += OnShopButtonClicked;
 
-            var litteButtonsStackPanel = new StackPanel();
-            litteButtonsStackPanel.SetAttachedProperty("Row", 3);
-            litteButtonsStackPanel.Orientation = Orientation.Horizontal;
-            litteButtonsStackPanel.HorizontalAlignment = HorizontalAlignment.Centre;
-            litteButtonsStackPanel.VerticalAlignment = VerticalAlignment.Top;
-            litteButtonsStackPanel.Margin = new Thickness(0, 0, 0, 10);
-            litteButtonsStackPanel.Spacing = 14;
-            litteButtonsStackPanel.Items.Add(settingsButton);
-            litteButtonsStackPanel.Items.Add(highScoresButton);
-            litteButtonsStackPanel.Items.Add(storeButton);
+            var littleButtonsStackPanel = new StackPanel();
+            littleButtonsStackPanel.SetAttachedProperty("Row", 3);
+            littleButtonsStackPanel.Orientation = Orientation.Horizontal;
+            littleButtonsStackPanel.HorizontalAlignment = HorizontalAlignment.Centre;
+            littleButtonsStackPanel.VerticalAlignment = VerticalAlignment.Top;
+            littleButtonsStackPanel.Margin = new Thickness(0, 0, 0, 10);
+            littleButtonsStackPanel.Spacing = 14;
+            littleButtonsStackPanel.Items.Add(settingsButton);
+            littleButtonsStackPanel.Items.Add(highScoresButton);
+            littleButtonsStackPanel.Items.Add(storeButton);
 
 
 
@@ -142,17 +142,17 @@ namespace Yaht3D.SharedGame.Screens
 
 
             var rootLayoutPanel = new Grid();
-            var topSpacer = new RowDefinition(GridUnitType.Star, 9d);
-            var continueGameList = new RowDefinition(GridUnitType.Auto, 0);
-            var continueGameSpacer = new RowDefinition(GridUnitType.Pixel, 24);
-            var mainMenu = new RowDefinition(GridUnitType.Auto, 83);
+            var titleLogoRow = new RowDefinition(GridUnitType.Star, 9d);
+            var mainButtonsRow = new RowDefinition(GridUnitType.Auto, 0);
+            var buttonsSpacer = new RowDefinition(GridUnitType.Pixel, 24);
+            var littleButtonsRow = new RowDefinition(GridUnitType.Auto, 83);
             var bottomSpacer = new RowDefinition(GridUnitType.Star, 1d);
 
-            rootLayoutPanel.RowDefinitions.AddRange(new[] { topSpacer, continueGameList, continueGameSpacer, mainMenu, bottomSpacer });
+            rootLayoutPanel.RowDefinitions.AddRange(new[] { titleLogoRow, mainButtonsRow, buttonsSpacer, littleButtonsRow, bottomSpacer });
 
             rootLayoutPanel.Items.Add(titleLogo);
-            rootLayoutPanel.Items.Add(stackPanel);
-            rootLayoutPanel.Items.Add(litteButtonsStackPanel);
+            rootLayoutPanel.Items.Add(mainButtonsStackPanel);
+            rootLayoutPanel.Items.Add(littleButtonsStackPanel);
             _rootLayoutPanel = rootLayoutPanel;
 
 
@@ -187,9 +187,9 @@ namespace Yaht3D.SharedGame.Screens
                 try
                 {
                     var gameData = await _offlineGamePersistenceService.LoadGame(OfflineGameType.PassNPlay, firstOfflineGameId);
-                    var gameSetup = await _offlineGamePersistenceService.LoadGameSpec(OfflineGameType.PassNPlay, firstOfflineGameId);
+                    var gameSpec = await _offlineGamePersistenceService.LoadGameSpec(OfflineGameType.PassNPlay, firstOfflineGameId);
 
-                    if (gameData == null || gameSetup == null)
+                    if (gameData == null || gameSpec == null)
                     {
                         throw new Exception("Error loading a saved game");
                     }
@@ -495,8 +495,8 @@ namespace Yaht3D.SharedGame.Screens
 
         private async void OnContinueGameButtonClick(object sender, EventArgs e)
         {
-            var challenge = await _challengeManagerFactory.LoadOfflineChallenge(OfflineGameType.PassNPlay, ((ButtonControl)sender).Name);
-            var screen = new OfflineGameScreen(challenge);
+            var challengeManager = await _challengeManagerFactory.LoadOfflineChallenge(OfflineGameType.PassNPlay, ((ButtonControl)sender).Name);
+            var screen = new OfflineGameScreen(challengeManager);
             _navigationService.AddScreen(screen);
         }
 

@@ -34,7 +34,7 @@ namespace Yaht3D.SharedGame.Screens
             _x1TextureAtlas = null;
             _x2TextureAtlas = null;
             _x4TextureAtlas = null;
-            MakeX1RegionCache();
+            LoadX1TextureAtlas();
         }
 
         private void InitialiseNinePatchList()
@@ -77,14 +77,14 @@ namespace Yaht3D.SharedGame.Screens
                 case GameScalingFactor.x1:
                     return x1TextureRegion;
                 case GameScalingFactor.x2:
-                    return (_x2TextureAtlas ?? MakeX2RegionCache()).GetRegion(x1TextureRegion.Name) ?? x1TextureRegion;
+                    return (_x2TextureAtlas ?? LoadX2TextureAtlas()).GetRegion(x1TextureRegion.Name) ?? x1TextureRegion;
                 case GameScalingFactor.x4:
-                    return (_x4TextureAtlas ?? MakeX4RegionCache()).GetRegion(x1TextureRegion.Name) ?? x1TextureRegion;
+                    return (_x4TextureAtlas ?? LoadX4TextureAtlas()).GetRegion(x1TextureRegion.Name) ?? x1TextureRegion;
             }
             return x1TextureRegion;
         }
 
-        private TextureAtlas MakeX1RegionCache()
+        private TextureAtlas LoadX1TextureAtlas()
         {
             _x1TextureAtlas = _content.Load<TextureAtlas>(_x1TextureAtlasFilename);
             foreach (var ninePatchInfo in _ninePatchInfos)
@@ -94,7 +94,7 @@ namespace Yaht3D.SharedGame.Screens
             return _x1TextureAtlas;
         }
 
-        private TextureAtlas MakeX2RegionCache()
+        private TextureAtlas LoadX2TextureAtlas()
         {
             _x2TextureAtlas = _content.Load<TextureAtlas>(_x2TextureAtlasFilename);
             foreach (var ninePatchInfo in _ninePatchInfos)
@@ -104,7 +104,7 @@ namespace Yaht3D.SharedGame.Screens
             return _x2TextureAtlas;
         }
 
-        private TextureAtlas MakeX4RegionCache()
+        private TextureAtlas LoadX4TextureAtlas()
         {
             _x4TextureAtlas = _content.Load<TextureAtlas>(_x4TextureAtlasFilename);
             foreach (var ninePatchInfo in _ninePatchInfos)
@@ -115,12 +115,12 @@ namespace Yaht3D.SharedGame.Screens
         }
 
 
-        private void CreateNinePatchFromTextureRegion(TextureAtlas regionCache, NinePatchInfo ninePatchInfo, int scalingFactor)
+        private void CreateNinePatchFromTextureRegion(TextureAtlas textureAtlas, NinePatchInfo ninePatchInfo, int scalingFactor)
         {
-            if (!regionCache.ContainsRegion(ninePatchInfo.NinePatchRegionName))
+            if (!textureAtlas.ContainsRegion(ninePatchInfo.NinePatchRegionName))
             {
 
-                var textureRegion = regionCache.GetRegion(ninePatchInfo.SourceRegionName);
+                var textureRegion = textureAtlas.GetRegion(ninePatchInfo.SourceRegionName);
 
                 var scaledPadding = new Thickness(
                     ninePatchInfo.Padding.Left * scalingFactor,
@@ -129,7 +129,7 @@ namespace Yaht3D.SharedGame.Screens
                     ninePatchInfo.Padding.Bottom * scalingFactor
                     );
 
-                regionCache.CreateNinePatchRegion(ninePatchInfo.NinePatchRegionName, textureRegion.X, textureRegion.Y, textureRegion.Width, textureRegion.Height, scaledPadding);
+                textureAtlas.CreateNinePatchRegion(ninePatchInfo.NinePatchRegionName, textureRegion.X, textureRegion.Y, textureRegion.Width, textureRegion.Height, scaledPadding);
             }
         }
     }

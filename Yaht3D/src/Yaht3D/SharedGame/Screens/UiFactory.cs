@@ -253,9 +253,9 @@ namespace Yaht3D.SharedGame.Screens
 			return button;
 		}
 
-		public static ButtonControl MakeLittleButton2(ContentManager content, string icon)
+		public static ButtonControl MakeCirclePushButton(ContentManager content, string icon)
 		{
-			var button = MakeLittleButton2(content);
+			var button = MakeCirclePushButton(content);
 
 			var image = MakeIcon(content, icon);
 			
@@ -329,7 +329,7 @@ namespace Yaht3D.SharedGame.Screens
 			return button;
 		}
 
-		static ButtonControl MakeLittleButton2(ContentManager content)
+		static ButtonControl MakeCirclePushButton(ContentManager content)
 		{
 			var button = new ButtonControl();
 
@@ -346,11 +346,11 @@ namespace Yaht3D.SharedGame.Screens
 
 		public static Label MakePageTitle(ContentManager content, string title)
 		{
-			var topTopBarTitle = new Label(title);
-			topTopBarTitle.Font = _resolutionAwareFonts.LoadFont(StyleGuide.PageTitleFont);
-			_themeService.ApplyTheme(topTopBarTitle, StyleType.PageTitle);
+			var pageTitle = new Label(title);
+			pageTitle.Font = _resolutionAwareFonts.LoadFont(StyleGuide.PageTitleFont);
+			_themeService.ApplyTheme(pageTitle, StyleType.PageTitle);
 
-			return topTopBarTitle;
+			return pageTitle;
 		}
 
 		internal static RadioGroupControl2<Difficulty> MakeComputerStrengthRadioControl(ContentManager content, out ButtonControl easyButton, out ButtonControl medButton, out ButtonControl hardButton)
@@ -500,7 +500,7 @@ namespace Yaht3D.SharedGame.Screens
 		
 		public static ButtonControl MakeStoreItemButton(ContentManager content, string price, bool isPurchased)
 		{
-			var fontSize = StyleGuide.StoreButtonFont;
+			var fontName = StyleGuide.StoreButtonFont;
 
 			var button = new ButtonControl();
 			button.Width = 66;
@@ -510,7 +510,7 @@ namespace Yaht3D.SharedGame.Screens
 			button.BackgroundRegion = region;
 			button.HorizontalAlignment = HorizontalAlignment.Right;
 			button.Content = price;
-			button.Font = _resolutionAwareFonts.LoadFont(fontSize);
+			button.Font = _resolutionAwareFonts.LoadFont(fontName);
 			button.Font.LetterSpacing = 1;
 
 			_themeService.ApplyTheme(button, StyleType.StoreItemButton);
@@ -663,7 +663,7 @@ namespace Yaht3D.SharedGame.Screens
 			return control;
 		}
 
-		public static ScorecardHelpPopupControl MakeScorecardHelpPoup(string title, string description, int[] diceNumbers, int score, ContentManager content, int popupMaxLineWidth, DiceDefinition diceDefinition)
+		public static ScorecardHelpPopupControl MakeScorecardHelpPopup(string title, string description, int[] diceNumbers, int score, ContentManager content, int popupMaxLineWidth, DiceDefinition diceDefinition)
 		{
 			var control = new ScorecardHelpPopupControl(title, description, diceNumbers, score, _resolutionAwareFonts, _textureRegionService, content, popupMaxLineWidth, diceDefinition, _themeService);
 			_themeService.ApplyTheme(control, StyleType.ScorecardHelpPopup);
@@ -687,9 +687,9 @@ namespace Yaht3D.SharedGame.Screens
 			return control;
 		}
 
-		internal static OfflineGameUi MakeOfflineGameUi(IAdvertManagerService advertManagerService, IResolutionAwareFonts resolutionAwareFonts, ITextureRegionService textureRegionService, IScorecardUiFactory scorecardUiFactory, IDeferredParticleRenderer particleRenderer, ContentManager content, ScorecardSpec scorecardSpec, DiceDefinition diceDefinition, int count)
+		internal static OfflineGameUi MakeOfflineGameUi(IAdvertManagerService advertManagerService, IResolutionAwareFonts resolutionAwareFonts, ITextureRegionService textureRegionService, IScorecardUiFactory scorecardUiFactory, IDeferredParticleRenderer particleRenderer, ContentManager content, ScorecardSpec scorecardSpec, DiceDefinition diceDefinition, int numOfPlayers)
 		{
-			var control = new OfflineGameUi(advertManagerService, resolutionAwareFonts, textureRegionService, scorecardUiFactory, particleRenderer, content, scorecardSpec, diceDefinition, count);
+			var control = new OfflineGameUi(advertManagerService, resolutionAwareFonts, textureRegionService, scorecardUiFactory, particleRenderer, content, scorecardSpec, diceDefinition, numOfPlayers);
 			_themeService.ApplyTheme(control, StyleType.OfflineGameUi);
 
 			return control;

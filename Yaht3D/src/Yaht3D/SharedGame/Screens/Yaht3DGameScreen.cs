@@ -21,7 +21,7 @@ namespace Yaht3D.SharedGame.Screens
     public abstract class Yaht3DGameScreen : GameScreen
     {
         private BackButtonInputHandler _backButtonInputHandler;
-        private Texture2D _backgroundTexture;
+        private Texture2D _debugBackgroundTexture;
         private RenderTarget2D _renderTarget;
         private Rectangle _oldBackBufferRect;
 
@@ -97,12 +97,12 @@ namespace Yaht3D.SharedGame.Screens
 
             BlankTexture = Content.Load<Texture2D>("blank");
 
-            _backgroundTexture = new Texture2D(ScreenManager.GraphicsDevice, 1, 1);
+            _debugBackgroundTexture = new Texture2D(ScreenManager.GraphicsDevice, 1, 1);
             Color[] data =
             {
                 Color.FromNonPremultiplied(255, 0, 0, 195)
             };
-            _backgroundTexture.SetData(data);
+            _debugBackgroundTexture.SetData(data);
 
             _eventAggregator.GetEvent<ThemeChangedEvent>().Subscribe(OnThemeChanged);
         }
@@ -121,7 +121,7 @@ namespace Yaht3D.SharedGame.Screens
         public override void UnloadContent()
         {
             _eventAggregator.GetEvent<ThemeChangedEvent>().Unsubscribe(OnThemeChanged);
-            _backgroundTexture.Dispose();
+            _debugBackgroundTexture.Dispose();
             _renderTarget?.Dispose();
             _renderTarget = null;
             base.UnloadContent();
@@ -186,7 +186,7 @@ namespace Yaht3D.SharedGame.Screens
 
         protected void DrawDebugBackground(SpriteBatch spriteBatch)
         {
-            spriteBatch.Draw(_backgroundTexture, new Rectangle(0, 0, Resolution.VirtualWidth, Resolution.VirtualHeight), Color.FromNonPremultiplied(255, 255, 255, 55));
+            spriteBatch.Draw(_debugBackgroundTexture, new Rectangle(0, 0, Resolution.VirtualWidth, Resolution.VirtualHeight), Color.FromNonPremultiplied(255, 255, 255, 55));
         }
 
         protected void CreateUiManager(Control mainPanel)

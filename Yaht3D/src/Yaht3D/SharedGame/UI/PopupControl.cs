@@ -119,7 +119,7 @@ namespace Yaht3D.SharedGame.UI
 
 		public ButtonControl AddBottomButton(string iconName)
 		{
-			var button = UiFactory.MakeLittleButton2(_contentManager, iconName);
+			var button = UiFactory.MakeCirclePushButton(_contentManager, iconName);
 			var popupButton = UiFactory.MakeBottomPopupButton(_contentManager, button);
 
 			_bottomButtonsStackPanel.Items.Add(popupButton);

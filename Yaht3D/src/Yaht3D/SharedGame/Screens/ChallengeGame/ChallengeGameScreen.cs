@@ -101,7 +101,7 @@ namespace Yaht3D.SharedGame.Screens.ChallengeGame
 
 		private async void OnGameFinished(List<PlayerFinalScore> finalScores)
 		{
-			var service = ScreenManager.Game.Services.GetService<IOfflineChallengeResultsService>();
+			var offlineChallengeResultsService = ScreenManager.Game.Services.GetService<IOfflineChallengeResultsService>();
 
 			var score = finalScores[0].Score;
 
@@ -121,7 +121,7 @@ namespace Yaht3D.SharedGame.Screens.ChallengeGame
 				: score >= _offlineChallengeSpec.Star1Score ? ChallengeResult.Pass1Star
 				: ChallengeResult.PassNoStar);
 
-			await service.SaveOfflineChallengeResult(offlineChallengeResult);
+			await offlineChallengeResultsService.SaveOfflineChallengeResult(offlineChallengeResult);
 
 
 			// Needed to allow the last rolled dice to settle before we move on to new popup.
@@ -228,20 +228,20 @@ namespace Yaht3D.SharedGame.Screens.ChallengeGame
 			DiceRollerManager diceRollerManager = await InitialiseDiceRollerManager(storageService, eventAggregator, content, graphicsDevice);
 
 			var gameSystem = new GameSystem(entityManager, challengeManager, eventAggregator);
-			var ddSystem = new DiceRollSystem(challengeManager.GameSpec.DiceDefinition, entityManager, diceRollerManager, eventAggregator, settingsService)
+			var diceRollSystem = new DiceRollSystem(challengeManager.GameSpec.DiceDefinition, entityManager, diceRollerManager, eventAggregator, settingsService)
 			{
 				DiceArea = new ChallengeUiDiceAreaAdapter(challengeGameUi)
 			};
-			var playerHandSystem = new HumanPlayerSystem(entityManager, eventAggregator);
+			var humanPlayerSystem = new HumanPlayerSystem(entityManager, eventAggregator);
 			var scorecardHelpPopupService = new ScorecardHelpPopupService(challengeManager.GameSpec.DiceDefinition,
 				challengeManager.GameSpec.ScorecardDefinition, navigationService);
 			var challengeUiSystem = new OfflineChallengeUiSystem(entityManager, challengeGameUi, scoringService, eventAggregator, navigationService,
 				soundEffectsService, scorecardHelpPopupService);
 
 			var gameSystems = new GameSystems(entityManager);
-			gameSystems.AddSystems(gameSystem, ddSystem, playerHandSystem, challengeUiSystem);
-			gameSystems.AddInputHandlers(ddSystem);
-			gameSystems.AddRenderers(ddSystem);
+			gameSystems.AddSystems(gameSystem, diceRollSystem, humanPlayerSystem, challengeUiSystem);
+			gameSystems.AddInputHandlers(diceRollSystem);
+			gameSystems.AddRenderers(diceRollSystem);
 
 			return gameSystems;
 		}

@@ -177,8 +177,8 @@ namespace Yaht3D.SharedGame.Screens.ChallengeGame
                                        HorizontalAlignment = HorizontalAlignment.Stretch};
             _diceTrayArea.SetAttachedProperty("Row", 4);
 
-            _revealButton = UiFactory.MakeLittleButton2(_content,
-                                                        "Icons/reveal");
+            _revealButton = UiFactory.MakeCirclePushButton(_content,
+                                                           "Icons/reveal");
             _revealButton.Margin = new Thickness(17,
                                                  0,
                                                  -17,
@@ -214,20 +214,20 @@ namespace Yaht3D.SharedGame.Screens.ChallengeGame
                                                     0,
                                                     9);
             controlPanelGrid.SetAttachedProperty("Row", 5);
-            var column0 = new ColumnDefinition(GridUnitType.Pixel,
-                                               61);
-            var column1 = new ColumnDefinition(GridUnitType.Star,
-                                               1);
-            var column2 = new ColumnDefinition(GridUnitType.Pixel,
-                                               108);
+            var colDefRevealButton = new ColumnDefinition(GridUnitType.Pixel,
+                                                          61);
+            var colDefRollButton = new ColumnDefinition(GridUnitType.Star,
+                                                        1);
+            var colDefScoreButton = new ColumnDefinition(GridUnitType.Pixel,
+                                                         108);
 
             controlPanelGrid.RowDefinitions.Add(new RowDefinition(GridUnitType.Star,
                                                                   1));
             controlPanelGrid.ColumnDefinitions.AddRange(new ColumnDefinition[]
                                                         {
-                                                            column0,
-                                                            column1,
-                                                            column2
+                                                            colDefRevealButton,
+                                                            colDefRollButton,
+                                                            colDefScoreButton
                                                         });
             controlPanelGrid.Items.Add(_revealButton);
             controlPanelGrid.Items.Add(_rollButton);
@@ -243,8 +243,8 @@ namespace Yaht3D.SharedGame.Screens.ChallengeGame
                                                     43d);
             _mainContentRow = new RowDefinition(GridUnitType.Star,
                                                 1);
-            var scorecardRow = new RowDefinition(GridUnitType.Pixel,
-                                                 52d);
+            var diceTrayRow = new RowDefinition(GridUnitType.Pixel,
+                                                52d);
             var diceControlRow = new RowDefinition(GridUnitType.Pixel,
                                                    56d);
 
@@ -252,7 +252,7 @@ namespace Yaht3D.SharedGame.Screens.ChallengeGame
             _uiGrid.RowDefinitions.Add(buttonBarRow);
             _uiGrid.RowDefinitions.Add(challengeBarRow);
             _uiGrid.RowDefinitions.Add(_mainContentRow);
-            _uiGrid.RowDefinitions.Add(scorecardRow);
+            _uiGrid.RowDefinitions.Add(diceTrayRow);
             _uiGrid.RowDefinitions.Add(diceControlRow);
 
             _uiGrid.Items.Add(_advertBackground);
@@ -293,16 +293,16 @@ namespace Yaht3D.SharedGame.Screens.ChallengeGame
         }
         public void UpdateShowAds()
         {
-            var radarVectorReferenceResolution = Resolution.ToVirtual(new Vector2(0, _advertManagerService.GetBannerAdHeightInPixels()));
-            var radarVectorCurrentResolution = radarVectorReferenceResolution.Y / ResolutionHelper.GetScaledValue(1f) + 0.5f;
+            var virtualBannerAdSize = Resolution.ToVirtual(new Vector2(0, _advertManagerService.GetBannerAdHeightInPixels()));
+            var virtualBannerAdHeight = virtualBannerAdSize.Y / ResolutionHelper.GetScaledValue(1f) + 0.5f;
 
-            if (_mainContentRow.ActualHeight + _advertRow.ActualHeight - _scorecard.MinHeight > radarVectorCurrentResolution)
+            if (_mainContentRow.ActualHeight + _advertRow.ActualHeight - _scorecard.MinHeight > virtualBannerAdHeight)
             {
                 _advertManagerService.ShowBanner();
                 _advertRow.Height = new GridLength()
                 {
                     GridUnitType = GridUnitType.Pixel,
-                    Value = radarVectorCurrentResolution
+                    Value = virtualBannerAdHeight
                 };
             }
             else

@@ -116,9 +116,9 @@ public class ChallengeSelectorScreen : BannerAdScreen
             _shouldRefreshWhenNavigatingBackToThisScreen = true;
 
             var challengeSpec = await offlineChallengeSpecService.GetOfflineChallengeSpec(challengeNumber);
-            var gameStateJson = await ScreenManager.Game.Services.GetService<IOfflineChallengeFactory>().CreateGame(challengeSpec);
+            var challengeId = await ScreenManager.Game.Services.GetService<IOfflineChallengeFactory>().CreateGame(challengeSpec);
             var screen = new ChallengeGameScreen(
-                await ScreenManager.Game.Services.GetService<IChallengeManagerFactory>().LoadOfflineChallenge(OfflineGameType.Challenge, gameStateJson),
+                await ScreenManager.Game.Services.GetService<IChallengeManagerFactory>().LoadOfflineChallenge(OfflineGameType.Challenge, challengeId),
                 challengeSpec);
             ScreenManager.Game.Services.GetService<INavigationService>().AddScreen(screen);
         }

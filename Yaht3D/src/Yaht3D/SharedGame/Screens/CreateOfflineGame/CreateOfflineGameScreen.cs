@@ -8,7 +8,6 @@ using Yaht3D.SharedGame.Services;
 using Yaht3D.SharedGame.Services.Themes;
 using Yaht3D.SharedGame.Utilities;
 using Microsoft.Xna.Framework;
-using ChallengeFactory = Yaht3D.SharedGame.ChallengeManagers.GameSpecFactory;
 
 namespace Yaht3D.SharedGame.Screens.CreateOfflineGame
 {
@@ -90,12 +89,12 @@ namespace Yaht3D.SharedGame.Screens.CreateOfflineGame
             AddPlayerDetails(gameConfiguration.Player3, playersDefinition, "3", addPlayer: (int)gameConfiguration.NumOfPlayers > 2);
             AddPlayerDetails(gameConfiguration.Player4, playersDefinition, "4", addPlayer: (int)gameConfiguration.NumOfPlayers > 3);
 
-            GameSpec gameSpec = ChallengeFactory.MakeGameSpecForNamedGame(gameConfiguration.GameRules.ToString(), gameConfiguration.NumOfSidesOnDice, playersDefinition);
+            GameSpec gameSpec = GameSpecFactory.MakeGameSpecForNamedGame(gameConfiguration.GameRules.ToString(), gameConfiguration.NumOfSidesOnDice, playersDefinition);
 
             string challengeId = await _offlineGameFactory.CreateGame(gameSpec);
-            var challenge = await _challengeManagerFactory.LoadOfflineChallenge(OfflineGameType.PassNPlay, challengeId);
+            var challengeManager = await _challengeManagerFactory.LoadOfflineChallenge(OfflineGameType.PassNPlay, challengeId);
 
-            _navigationService.AddScreen(new OfflineGame.OfflineGameScreen(challenge));
+            _navigationService.AddScreen(new OfflineGame.OfflineGameScreen(challengeManager));
         }
 
         private static void AddPlayerDetails(PlayerInfo playerInfo, System.Collections.Generic.List<Yaht3D.SharedGame.Models.InGame.PlayerDetails> playerDetailsList, string playerId, bool addPlayer)

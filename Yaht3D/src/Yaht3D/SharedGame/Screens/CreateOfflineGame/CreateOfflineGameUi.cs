@@ -96,8 +96,8 @@ namespace Yaht3D.SharedGame.Screens.CreateOfflineGame
             gameRulesHeading.Margin = new Thickness(0, 14, 0, 0);
             _gameTypeRadioControl = UiFactory.MakeGameRulesRadioControl(_content);
 
-            var diceSidesHing = UiFactory.MakeSectionHeading(_content, "SIDES OF DICE");
-            diceSidesHing.Margin = new Thickness(0, 12, 0, 0);
+            var diceSidesHeading = UiFactory.MakeSectionHeading(_content, "SIDES OF DICE");
+            diceSidesHeading.Margin = new Thickness(0, 12, 0, 0);
             _numSidesOfDiceRadioControl = UiFactory.MakeNumSidesOnDiceRadioControl(_content);
 
             var numPlayersHeading = UiFactory.MakeSectionHeading(_content, "PLAYERS");
@@ -162,7 +162,7 @@ namespace Yaht3D.SharedGame.Screens.CreateOfflineGame
             rulesAndSettingsBlock.Items.Add(screenTitle);
             rulesAndSettingsBlock.Items.Add(gameRulesHeading);
             rulesAndSettingsBlock.Items.Add(_gameTypeRadioControl);
-            rulesAndSettingsBlock.Items.Add(diceSidesHing);
+            rulesAndSettingsBlock.Items.Add(diceSidesHeading);
             rulesAndSettingsBlock.Items.Add(_numSidesOfDiceRadioControl);
             rulesAndSettingsBlock.Items.Add(numPlayersHeading);
             rulesAndSettingsBlock.Items.Add(_numOfPlayersRadioControl);

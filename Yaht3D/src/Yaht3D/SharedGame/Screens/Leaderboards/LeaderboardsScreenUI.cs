@@ -69,12 +69,12 @@ namespace Yaht3D.SharedGame.Screens.Leaderboards
 
             var uiGrid = new Grid();
 
-            var firstRow = RowDefinition.CreateAutoRow();
-            var secondRow = RowDefinition.CreateAutoRow();
-            var thirdRow = RowDefinition.CreateAutoRow();
-            var fourthRow = new RowDefinition(GridUnitType.Star, 1);
+            var buttonBarRow = RowDefinition.CreateAutoRow();
+            var gameTypeRow = RowDefinition.CreateAutoRow();
+            var numSidesOfDiceRow = RowDefinition.CreateAutoRow();
+            var scrollViewRow = new RowDefinition(GridUnitType.Star, 1);
 
-            uiGrid.RowDefinitions.AddRange(new[] { firstRow, secondRow, thirdRow, fourthRow });
+            uiGrid.RowDefinitions.AddRange(new[] { buttonBarRow, gameTypeRow, numSidesOfDiceRow, scrollViewRow });
 
             uiGrid.Items.Add(buttonBar);
             uiGrid.Items.Add(bottomLine);
@@ -168,18 +168,18 @@ namespace Yaht3D.SharedGame.Screens.Leaderboards
             var entryControlBelowCut = UiFactory.MakeLeaderboardEntryControl(model.EntryBelowCut, true);
             leaderboardEntriesControl.Items.Add(entryControlBelowCut);
 
-            var eGrid = new Grid();
-            eGrid.Margin = new Thickness(0, 2, 0, 0);
+            var rootGrid = new Grid();
+            rootGrid.Margin = new Thickness(0, 2, 0, 0);
 
-            var firstRow = RowDefinition.CreateAutoRow();
-            var secondRow = RowDefinition.CreateAutoRow();
+            var titleRow = RowDefinition.CreateAutoRow();
+            var entriesRow = RowDefinition.CreateAutoRow();
 
-            eGrid.RowDefinitions.AddRange(new[] { firstRow, secondRow });
+            rootGrid.RowDefinitions.AddRange(new[] { titleRow, entriesRow });
 
-            eGrid.Items.Add(_titleLabel);
-            eGrid.Items.Add(leaderboardEntriesControl);
+            rootGrid.Items.Add(_titleLabel);
+            rootGrid.Items.Add(leaderboardEntriesControl);
 
-            Content = eGrid;
+            Content = rootGrid;
         }
 
         public Color TitleColor

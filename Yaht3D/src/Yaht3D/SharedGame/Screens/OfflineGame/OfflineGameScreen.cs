@@ -34,7 +34,7 @@ namespace Yaht3D.SharedGame.Screens.OfflineGame
     {
 
         private OfflineGameUi _ui;
-        private IEventAggregator mm;
+        private IEventAggregator _gameEventAggregator;
         
         public OfflineGameScreen(IChallengeManager challengeManager) : base(challengeManager)
         {
@@ -50,10 +50,10 @@ namespace Yaht3D.SharedGame.Screens.OfflineGame
 
             _particleRenderer = new DeferredParticleRenderer();
 
-            mm = new EventAggregator();
-            mm.GetEvent<ExpectLongFrameEvent>().Subscribe(OnExpectLongFrame);
-            mm.GetEvent<GameFinishedEvent>().Subscribe(OnGameFinished);
-            mm.GetEvent<GameStartedEvent>().Subscribe(OnGameStarted);
+            _gameEventAggregator = new EventAggregator();
+            _gameEventAggregator.GetEvent<ExpectLongFrameEvent>().Subscribe(OnExpectLongFrame);
+            _gameEventAggregator.GetEvent<GameFinishedEvent>().Subscribe(OnGameFinished);
+            _gameEventAggregator.GetEvent<GameStartedEvent>().Subscribe(OnGameStarted);
 
             var adService = ScreenManager.Game.Services.GetService<IAdvertManagerService>();
             adService.ShowOfflineGameInterstitialAd();
@@ -80,8 +80,8 @@ namespace Yaht3D.SharedGame.Screens.OfflineGame
             _ui.RefreshButtonClicked += (sender, args) => OnRefreshButtonClicked();
             _ui.SettingsButtonClicked += (sender, args) => OnSettingsButtonClicked();
             _ui.RulesButtonClicked += (sender, args) => OnRulesButtonClicked(_challengeManager.GameData.Game);
-            _ui.RevealButtonPressed += (sender, args) => mm.GetEvent<RevealButtonPressedEvent>().Publish(0);
-            _ui.RevealButtonReleased += (sender, args) => mm.GetEvent<RevealButtonReleasedEvent>().Publish(0);
+            _ui.RevealButtonPressed += (sender, args) => _gameEventAggregator.GetEvent<RevealButtonPressedEvent>().Publish(0);
+            _ui.RevealButtonReleased += (sender, args) => _gameEventAggregator.GetEvent<RevealButtonReleasedEvent>().Publish(0);
             
             CreateUiManager(_ui);
             UIManager.Update(new GameTime());
@@ -93,7 +93,7 @@ namespace Yaht3D.SharedGame.Screens.OfflineGame
                 _resolutionAwareFonts,
                 null,
                 _challengeManager,
-                mm,
+                _gameEventAggregator,
                 Content,
                 ScreenManager.GraphicsDevice,
                 _ui,
@@ -123,11 +123,11 @@ namespace Yaht3D.SharedGame.Screens.OfflineGame
 
         private async void OnGameFinished(List<PlayerFinalScore> finalScores)
         {
-            GameRules game = OfflineGameNameHelper.GetGameRules(_challengeManager.GameSpec.Name);
-            NumOfSidesOnDice numDice = OfflineGameNameHelper.GetNumOfDice(_challengeManager.GameSpec.Name);
+            GameRules gameRules = OfflineGameNameHelper.GetGameRules(_challengeManager.GameSpec.Name);
+            NumOfSidesOnDice numOfSidesOnDice = OfflineGameNameHelper.GetNumOfSidesOnDice(_challengeManager.GameSpec.Name);
 
-            var offlineService = ScreenManager.Game.Services.GetService<IOfflineHighScoreService>();
-            int bestHighScore = offlineService.GetHighScore(game, numDice);
+            var offlineHighScoreService = ScreenManager.Game.Services.GetService<IOfflineHighScoreService>();
+            int bestHighScore = offlineHighScoreService.GetHighScore(gameRules, numOfSidesOnDice);
 
             var popup = new FinishedOfflineGamePopup(finalScores, bestHighScore);
             popup.RefreshClicked += (sender, args) => OnGameFinishedPopupRefreshClicked(popup);
@@ -139,7 +139,7 @@ namespace Yaht3D.SharedGame.Screens.OfflineGame
             {
                 if (finalScore.PlayerType == "Human")
                 {
-                    offlineService.AddHighScores(game, numDice, playerScores);
+                    offlineHighScoreService.AddHighScores(gameRules, numOfSidesOnDice, playerScores);
                 }
             }
 

@@ -132,7 +132,7 @@ namespace Yaht3D.SharedGame.Screens.OfflineGame
             };
             _diceTrayArea.SetAttachedProperty(Grid.RowProperty, 4);
 
-            _revealButton = UiFactory.MakeLittleButton2(_content, "Icons/reveal");
+            _revealButton = UiFactory.MakeCirclePushButton(_content, "Icons/reveal");
             _revealButton.Margin = new MonoGame.Extended.Thickness(17, 0, -17, 0);
             _revealButton.HorizontalAlignment = UI.Core.HorizontalAlignment.Left;
             _revealButton.VerticalAlignment = UI.Core.VerticalAlignment.Centre;
@@ -186,18 +186,18 @@ namespace Yaht3D.SharedGame.Screens.OfflineGame
 
             _uiGrid = new Grid();
             _advertRow = new RowDefinition(GridUnitType.Pixel, 0);
-            var playerScoreRow = RowDefinition.CreateAutoRow();
-            var colsRow = RowDefinition.CreateAutoRow();
+            var buttonBarRow = RowDefinition.CreateAutoRow();
+            var playerScoresRow = RowDefinition.CreateAutoRow();
             _mainContentRow = new RowDefinition(GridUnitType.Star, 1);
-            var diceControlsRow = new RowDefinition(GridUnitType.Pixel, 52);
-            var advertCutRow = new RowDefinition(GridUnitType.Pixel, 56);
+            var diceTrayRow = new RowDefinition(GridUnitType.Pixel, 52);
+            var diceControlsRow = new RowDefinition(GridUnitType.Pixel, 56);
             
             _uiGrid.RowDefinitions.Add(_advertRow);
-            _uiGrid.RowDefinitions.Add(playerScoreRow);
-            _uiGrid.RowDefinitions.Add(colsRow);
+            _uiGrid.RowDefinitions.Add(buttonBarRow);
+            _uiGrid.RowDefinitions.Add(playerScoresRow);
             _uiGrid.RowDefinitions.Add(_mainContentRow);
+            _uiGrid.RowDefinitions.Add(diceTrayRow);
             _uiGrid.RowDefinitions.Add(diceControlsRow);
-            _uiGrid.RowDefinitions.Add(advertCutRow);
 
             _uiGrid.Items.Add(_advertBackground);
             _uiGrid.Items.Add(_buttonBar);
@@ -341,8 +341,8 @@ namespace Yaht3D.SharedGame.Screens.OfflineGame
 
         public void UpdateShowAds()
         {
-            var values = Resolution.ToVirtual(new Vector2(0, _advertManagerService.GetBannerAdHeightInPixels()));
-            var virtualBannerAdHeight = values.Y;
+            var virtualBannerAdSize = Resolution.ToVirtual(new Vector2(0, _advertManagerService.GetBannerAdHeightInPixels()));
+            var virtualBannerAdHeight = virtualBannerAdSize.Y;
             virtualBannerAdHeight = virtualBannerAdHeight / ResolutionHelper.GetScaledValue(1f) + 0.5f;
 
             if (_mainContentRow.ActualHeight + _advertRow.ActualHeight - _scorecard.MinHeight > virtualBannerAdHeight)

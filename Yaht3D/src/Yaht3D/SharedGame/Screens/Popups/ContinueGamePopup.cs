@@ -33,15 +33,15 @@ public class ContinueGamePopup : PopupScreen
         Popup.Title = "CONTINUE?";
         Popup.Icon = _textureRegionService.GetX1TextureRegion("Icons/star");
         
-        var wantToQuitMessage = new MultilineLabel(181, "DO YOU WANT TO CONTINUE YOUR SAVED GAME?")
+        var continueGameMessage = new MultilineLabel(181, "DO YOU WANT TO CONTINUE YOUR SAVED GAME?")
         {
             Font = _resolutionAwareFonts.LoadFont(StyleGuide.PopupDescriptionFont)
         };
         // The theme is applied after the font is set, using the popup description style.
-        _themeService.ApplyTheme(wantToQuitMessage, StyleType.PopupDescription);
+        _themeService.ApplyTheme(continueGameMessage, StyleType.PopupDescription);
         // The message sits in row 0 and spans both button columns.
-        wantToQuitMessage.SetAttachedProperty("Row", 0);
-        wantToQuitMessage.SetAttachedProperty("ColumnSpan", 2);
+        continueGameMessage.SetAttachedProperty("Row", 0);
+        continueGameMessage.SetAttachedProperty("ColumnSpan", 2);
 
         var yesButton = UiFactory.MakeMainButton(Content, "YES");
         yesButton.HorizontalAlignment = HorizontalAlignment.Stretch;
@@ -82,7 +82,7 @@ public class ContinueGamePopup : PopupScreen
             },
             Items =
             {
-                wantToQuitMessage,
+                continueGameMessage,
                 yesButton,
                 noButton
             }

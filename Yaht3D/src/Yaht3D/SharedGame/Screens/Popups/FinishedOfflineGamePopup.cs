@@ -46,9 +46,9 @@ namespace Yaht3D.SharedGame.Screens.Popups
 			var winningName = numOfWinners == 1 ? _finalScores.First(s => s.Score == maxScore).Name : string.Empty;
 
 			// Create title labels
-			var lbl1 = UiFactory.MakeWinnerNameLabel(winningName);
-			lbl1.SetAttachedProperty("Row", 0);
-			lbl1.SetAttachedProperty("ColumnSpan", 2);
+			var winnerNameLabel = UiFactory.MakeWinnerNameLabel(winningName);
+			winnerNameLabel.SetAttachedProperty("Row", 0);
+			winnerNameLabel.SetAttachedProperty("ColumnSpan", 2);
 
 			var resultLabel = UiFactory.MakeResultLabel(numOfWinners == 1 ? "WINS!" : "IT'S A TIE!");
 			resultLabel.TextOffset = new Vector2(0, -14);
@@ -102,7 +102,7 @@ namespace Yaht3D.SharedGame.Screens.Popups
 					},
 					Items =
 				{
-					lbl1,
+					winnerNameLabel,
 					resultLabel,
 					highScoreLabel,
 					_resultsGrid,

@@ -47,16 +47,16 @@ namespace Yaht3D.SharedGame.Screens.Popups
 			buttonStack.Items.Add(rateUsButton);
 			buttonStack.Margin = new Thickness(0, 18, 0, 0);
 
-			var notNowButton = UiFactory.MakeHyperlinkButton(Content, "NO THANKS");
-			notNowButton.HorizontalAlignment = HorizontalAlignment.Centre;
-			notNowButton.Margin = new Thickness(0, 15, 0, 0);
-			notNowButton.Clicked += (sender, args) => NoThanksButtonClicked();
+			var noThanksButton = UiFactory.MakeHyperlinkButton(Content, "NO THANKS");
+			noThanksButton.HorizontalAlignment = HorizontalAlignment.Centre;
+			noThanksButton.Margin = new Thickness(0, 15, 0, 0);
+			noThanksButton.Clicked += (sender, args) => NoThanksButtonClicked();
 
 			var stackPanel = new StackPanel();
 			stackPanel.Items.Add(label);
 			stackPanel.Items.Add(label2);
 			stackPanel.Items.Add(buttonStack);
-			stackPanel.Items.Add(notNowButton);
+			stackPanel.Items.Add(noThanksButton);
 			Popup.Content = stackPanel;
 
 			CreateUiManager(Popup);
@@ -65,8 +65,8 @@ namespace Yaht3D.SharedGame.Screens.Popups
 		private void OnRateUsButtonClicked()
 		{
 			AnalyticsHelper.TrackButtonClick(ScreenName, "Rate5Stars");
-			var myAppService = ScreenManager.Game.Services.GetService<IRateMyAppService>();
-			myAppService.RateAppInStore();
+			var rateMyAppService = ScreenManager.Game.Services.GetService<IRateMyAppService>();
+			rateMyAppService.RateAppInStore();
 			ExitScreen();
 		}
 

@@ -79,7 +79,7 @@ namespace Yaht3D.SharedGame.Screens.Popups
 
 		protected Control MakePopupContent(string title, string description, int[] diceNumbers, int score)
 		{
-			var control = UiFactory.MakeScorecardHelpPoup(title, description, diceNumbers, score, Content, 181, DiceDefinition);
+			var control = UiFactory.MakeScorecardHelpPopup(title, description, diceNumbers, score, Content, 181, DiceDefinition);
 
 			control.GotItButtonClicked += (sender, args) => _navigationService.ExitScreen(this);
 

@@ -32,7 +32,7 @@ namespace Yaht3D.SharedGame.Screens.TestDiceRoller
         private const string YachtDieSpecsFilename = "Assets/DiceRollerSpecs/YachtDieSpecs.json";
         private const string YachtSoundSpecFilename = "Assets/DiceRollerSpecs/YachtSoundSpec.json";
 
-        private readonly IEventAggregator _eventAggregator;
+        private readonly IEventAggregator _diceEventAggregator;
         private readonly DiceRollerManager _diceRollerManager;
         private readonly IStorageService _storageService;
 
@@ -42,7 +42,7 @@ namespace Yaht3D.SharedGame.Screens.TestDiceRoller
 
         private TextBoxControl _fixResultTextBox;
 
-        private double _timeSinceRollButtonClick;
+        private double _timeSinceSimulateClick;
         private bool _hasSetDiceOutcome;
 
         private LayoutPanel _rootPanel;
@@ -50,10 +50,10 @@ namespace Yaht3D.SharedGame.Screens.TestDiceRoller
 
         public TestDiceRollerGameScreen()
         {
-            _eventAggregator = new EventAggregator();
-            _diceRollerManager = new DiceRollerManager(_eventAggregator);
+            _diceEventAggregator = new EventAggregator();
+            _diceRollerManager = new DiceRollerManager(_diceEventAggregator);
             _storageService = new StorageService(new EncryptionService());
-            _eventAggregator.GetEvent<ExpectLongFrameEvent>().Subscribe(OnExpectLongFrame);
+            _diceEventAggregator.GetEvent<ExpectLongFrameEvent>().Subscribe(OnExpectLongFrame);
 
             EnabledGestures = GestureType.Tap;
         }
@@ -94,7 +94,7 @@ namespace Yaht3D.SharedGame.Screens.TestDiceRoller
             AddDie(dieName);
             AddDie(dieName);
 
-            var orientationSelectFont = _resolutionAwareFonts.LoadFont(StyleGuide.GameFont20);
+            var buttonFont = _resolutionAwareFonts.LoadFont(StyleGuide.GameFont20);
 
             
             var addDieButtonPanel = new StackPanel
@@ -107,11 +107,11 @@ namespace Yaht3D.SharedGame.Screens.TestDiceRoller
                     Bottom = 40
                 }
             };
-            var d6Button = CreateTextButton("D6", orientationSelectFont, AddDieButton_Click);
-            var d8Button = CreateTextButton("D8", orientationSelectFont, AddDieButton_Click);
-            var d10Button = CreateTextButton("D10", orientationSelectFont, AddDieButton_Click);
-            var d12Button = CreateTextButton("D12", orientationSelectFont, AddDieButton_Click);
-            var clearDiceButton = CreateTextButton("X", orientationSelectFont, ClearDiceButton_Click);
+            var d6Button = CreateTextButton("D6", buttonFont, AddDieButton_Click);
+            var d8Button = CreateTextButton("D8", buttonFont, AddDieButton_Click);
+            var d10Button = CreateTextButton("D10", buttonFont, AddDieButton_Click);
+            var d12Button = CreateTextButton("D12", buttonFont, AddDieButton_Click);
+            var clearDiceButton = CreateTextButton("X", buttonFont, ClearDiceButton_Click);
             addDieButtonPanel.Items.Add(d6Button);
             addDieButtonPanel.Items.Add(d8Button);
             addDieButtonPanel.Items.Add(d10Button);
@@ -135,11 +135,11 @@ namespace Yaht3D.SharedGame.Screens.TestDiceRoller
                 VerticalAlignment = VerticalAlignment.Stretch
             };
 
-            var simulateButton = CreateTextButton("SIM", orientationSelectFont, SimulateDiceButton_Click);
+            var simulateButton = CreateTextButton("SIM", buttonFont, SimulateDiceButton_Click);
             simulateButton.Width = 60;
             simulateButton.Margin = new Thickness { Left = 10 };
 
-            var rollButton = CreateTextButton("ROLL",orientationSelectFont, RollDiceButton_Click);
+            var rollButton = CreateTextButton("ROLL",buttonFont, RollDiceButton_Click);
             rollButton.Width = 60;
             rollButton.Margin = new Thickness { Left = 10 };
 
@@ -199,7 +199,7 @@ namespace Yaht3D.SharedGame.Screens.TestDiceRoller
 
             if (simulateResult)
             {
-                _timeSinceRollButtonClick = 0;
+                _timeSinceSimulateClick = 0;
                 _hasSetDiceOutcome = false;
             }
         }
@@ -244,8 +244,8 @@ namespace Yaht3D.SharedGame.Screens.TestDiceRoller
             {
                 if (!_hasSetDiceOutcome)
                 {
-                    _timeSinceRollButtonClick += dt;
-                    if (_timeSinceRollButtonClick > 0.5)
+                    _timeSinceSimulateClick += dt;
+                    if (_timeSinceSimulateClick > 0.5)
                     {
                         string fixedResult = _fixResultTextBox.Text;
                         var diceResults = _dice.Select(entity => fixedResult).ToList();

@@ -18,13 +18,13 @@ public class FullHouseHelpPopup : ScorecardHelpPopupBase
 
     protected override Control GetContent()
     {
-        // The same zeroScore value appears in the title and is passed on to MakePopupContent.
-        var zeroScore = GetSpecialScore();
+        // The same entryScore value appears in the title and is passed on to MakePopupContent.
+        var entryScore = GetSpecialScore();
 
         return MakePopupContent(
-            $"FULL HOUSE ({zeroScore} POINTS)",
+            $"FULL HOUSE ({entryScore} POINTS)",
             fullHouseHelpText,
             [ 2, 2, 2, 6, 6 ],
-            zeroScore);
+            entryScore);
     }
 }

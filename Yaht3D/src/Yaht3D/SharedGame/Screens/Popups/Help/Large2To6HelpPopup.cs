@@ -18,13 +18,13 @@ public class Large2To6HelpPopup : ScorecardHelpPopupBase
 
     protected override Control GetContent()
     {
-        // Reading zeroScore once keeps the title and the score passed to MakePopupContent in step.
-        var zeroScore = GetSpecialScore();
+        // Reading entryScore once keeps the title and the score passed to MakePopupContent in step.
+        var entryScore = GetSpecialScore();
         
         return MakePopupContent(
-            $"LARGE 2 TO 6 ({zeroScore} POINTS)",
+            $"LARGE 2 TO 6 ({entryScore} POINTS)",
             large2To6HelpText,
             [ 2, 3, 4, 5, 6 ],
-            zeroScore);
+            entryScore);
     }
 }

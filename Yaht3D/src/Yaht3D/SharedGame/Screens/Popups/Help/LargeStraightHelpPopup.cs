@@ -18,13 +18,13 @@ public class LargeStraightHelpPopup : ScorecardHelpPopupBase
 
     protected override Control GetContent()
     {
-        // Reading zeroScore once keeps the title and the value given to MakePopupContent in step.
-        var zeroScore = GetSpecialScore();
+        // Reading entryScore once keeps the title and the value given to MakePopupContent in step.
+        var entryScore = GetSpecialScore();
         
         return MakePopupContent(
-            $"LARGE STRAIGHT ({zeroScore} PTS)",
+            $"LARGE STRAIGHT ({entryScore} PTS)",
             largeStraightText,
             [ 2, 3, 4, 5, 6 ],
-            zeroScore);
+            entryScore);
     }
 }

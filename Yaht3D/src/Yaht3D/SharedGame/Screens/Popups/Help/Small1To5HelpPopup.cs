@@ -18,8 +18,8 @@ public class Small1To5HelpPopup : ScorecardHelpPopupBase
 
     protected override Control GetContent()
     {
-        var zeroScore = GetSpecialScore();
+        var entryScore = GetSpecialScore();
 
-        return MakePopupContent($"SMALL 1 TO 5 ({zeroScore} POINTS)", small1To5HelpText, [ 1, 2, 3, 4, 5 ], zeroScore);
+        return MakePopupContent($"SMALL 1 TO 5 ({entryScore} POINTS)", small1To5HelpText, [ 1, 2, 3, 4, 5 ], entryScore);
     }
 }

@@ -18,8 +18,8 @@ public class SmallStraightHelpPopup : ScorecardHelpPopupBase
 
     protected override Control GetContent()
     {
-        var zeroScore = GetSpecialScore();
+        var entryScore = GetSpecialScore();
 
-        return MakePopupContent($"SMALL STRAIGHT ({zeroScore} PTS)", smallStraightText, [ 1, 2, 3, 4, 6 ], zeroScore);
+        return MakePopupContent($"SMALL STRAIGHT ({entryScore} PTS)", smallStraightText, [ 1, 2, 3, 4, 6 ], entryScore);
     }
 }

@@ -17,8 +17,8 @@ public class YachtHelpPopup : ScorecardHelpPopupBase
 
     protected override Control GetContent()
     {
-        var zeroScore = GetSpecialScore();
+        var entryScore = GetSpecialScore();
 
-        return MakePopupContent($"YACHT ({zeroScore} POINTS)", fiveOfAKindHelpText, [ 4, 4, 4, 4, 4 ], zeroScore);
+        return MakePopupContent($"YACHT ({entryScore} POINTS)", fiveOfAKindHelpText, [ 4, 4, 4, 4, 4 ], entryScore);
     }
 }

@@ -17,8 +17,8 @@ public class YahtzeeHelpPopup : ScorecardHelpPopupBase
 
     protected override Control GetContent()
     {
-        var zeroScore = GetSpecialScore();
+        var entryScore = GetSpecialScore();
 
-        return MakePopupContent($"YAHTZ ({zeroScore} POINTS)", fiveOfAKindHelpText, [ 4, 4, 4, 4, 4 ], zeroScore);
+        return MakePopupContent($"YAHTZ ({entryScore} POINTS)", fiveOfAKindHelpText, [ 4, 4, 4, 4, 4 ], entryScore);
     }
 }
