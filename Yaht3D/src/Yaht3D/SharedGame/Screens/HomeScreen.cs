@@ -502,8 +502,7 @@ namespace Yaht3D.SharedGame.Screens
 
         private async Task<List<GameData>> GetOfflineGames()
         {
-            var offlineGames = await _offlineGamePersistenceService.GetAllGames(OfflineGameType.PassNPlay);
-            return offlineGames;
+            return await _offlineGamePersistenceService.GetAllGames(OfflineGameType.PassNPlay);
         }
 
         private async Task<List<string>> GetOnlineGames()

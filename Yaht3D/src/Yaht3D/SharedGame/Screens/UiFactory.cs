@@ -286,14 +286,12 @@ namespace Yaht3D.SharedGame.Screens
 
 		private static ImageControl MakeIcon(ContentManager content, string icon)
 		{
-			var image = new ImageControl()
+			return new ImageControl()
 			{
 				BackgroundRegion = _textureRegionService.GetX1TextureRegion(icon),
 				HorizontalAlignment = HorizontalAlignment.Centre,
 				VerticalAlignment = VerticalAlignment.Centre,
 			};
-
-			return image;
 		}
 
 		internal static ButtonControl MakePopupCloseButton(ContentManager content)
@@ -471,15 +469,13 @@ namespace Yaht3D.SharedGame.Screens
 
 		public static TextBox MakeTextBox(ContentManager content, ITextEntryPromptService textEntryPromptService)
 		{
-			var textBox = new TextBox(textEntryPromptService, null)
+			return new TextBox(textEntryPromptService, null)
 			{
 				TextOffset = new Vector2(13, -2),
 				HorizontalAlignment = HorizontalAlignment.Stretch,
 				VerticalAlignment = VerticalAlignment.Stretch,
 				BackgroundRegion = _textureRegionService.GetX1TextureRegion("UI/9patch-textbox-FIXED"),
 			};
-
-			return textBox;
 		}
 
 		public static LoadingScreenControl MakeLoadingScreenControl()

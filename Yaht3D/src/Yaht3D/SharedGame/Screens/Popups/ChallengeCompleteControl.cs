@@ -303,22 +303,20 @@ namespace Yaht3D.SharedGame.Screens.Popups
         /// </summary>
         private Label MakeLabel(string text, IResolutionAwareFonts resolutionAwareFonts)
         {
-            var label = new Label(text)
+            return new Label(text)
             {
                 VerticalAlignment = VerticalAlignment.Bottom,
                 Font = resolutionAwareFonts.LoadFont(LabelFont)
             };
-            return label;
         }
 
         private Label MakeResultLabel(string text, IResolutionAwareFonts resolutionAwareFonts)
         {
-            var label = new Label(text)
+            return new Label(text)
             {
                 VerticalAlignment = VerticalAlignment.Bottom,
                 Font = resolutionAwareFonts.LoadFont(ResultFont),
             };
-            return label;
         }
 
         /// <summary>

@@ -17,10 +17,7 @@ namespace Yaht3D.SharedGame.Screens.Popups
         {
             base.LoadContent();
 
-            var resolutionAwareFonts = _resolutionAwareFonts;
-            var textureRegionService = _textureRegionService;
-
-            Popup = new MultiTabPopupControl(resolutionAwareFonts, textureRegionService, Content, showCloseIcon: true, showTabs: true);
+            Popup = new MultiTabPopupControl(_resolutionAwareFonts, _textureRegionService, Content, showCloseIcon: true, showTabs: true);
             Popup.CloseButtonClicked += OnPopupCloseButtonClicked;
         }
 

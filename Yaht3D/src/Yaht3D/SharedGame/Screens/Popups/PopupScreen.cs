@@ -38,11 +38,7 @@ namespace Yaht3D.SharedGame.Screens.Popups
         {
             base.LoadContent();
 
-            var resolutionAwareFonts = _resolutionAwareFonts;
-            var textureRegionService = _textureRegionService;
-            var contentManager = Content;
-
-            Popup = new PopupControl(resolutionAwareFonts, textureRegionService, contentManager, _showCloseButton, _showTitle, _contentPadding);
+            Popup = new PopupControl(_resolutionAwareFonts, _textureRegionService, Content, _showCloseButton, _showTitle, _contentPadding);
             _themeService.ApplyTheme(Popup, StyleType.Popup);
 
             Popup.CloseButtonClicked += OnPopupCloseButtonClicked;
