@@ -13,7 +13,7 @@ namespace Yaht3D.SharedGame.Screens
         public override void LoadContent()
         {
             base.LoadContent();
-            Resolution.Init(ScreenManager.GraphicsDevice, 320, 480);
+            Resolution.Init(ScreenManager.GraphicsDevice, ResolutionHelper.PortraitVirtualWidth, ResolutionHelper.PortraitVirtualHeight);
             _fullScreenBackgroundRenderer = new FullScreenBackgroundRenderer(Content, _textureRegionService, "dirty_old_paper");
         }
 

@@ -104,7 +104,7 @@ namespace Yaht3D.SharedGame.Screens
             spriteBatch.Draw(renderTarget,
                 new Rectangle((int) TransitionOffset.X, (int) TransitionOffset.Y, ResolutionHelper.ScaledVirtualResolution.X,
                     ResolutionHelper.ScaledVirtualResolution.Y),
-                Color.FromNonPremultiplied(255, 255, 255, 255));
+                Color.White);
             spriteBatch.End();
         }
 

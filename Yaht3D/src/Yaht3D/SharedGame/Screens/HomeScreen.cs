@@ -79,7 +79,7 @@ namespace Yaht3D.SharedGame.Screens
 
             base.LoadContent();
 
-            Resolution.Init(ScreenManager.GraphicsDevice, 320, 480);
+            Resolution.Init(ScreenManager.GraphicsDevice, ResolutionHelper.PortraitVirtualWidth, ResolutionHelper.PortraitVirtualHeight);
             _fullScreenBackgroundRenderer = new FullScreenBackgroundRenderer(Content, _textureRegionService, "Landing Page Texture");
 
             var titleLogo = new ImageControl
@@ -350,7 +350,7 @@ namespace Yaht3D.SharedGame.Screens
 
 
             spriteBatch.Begin(SpriteSortMode.Deferred, null, null, null, null, null, Resolution.TransformationMatrix);
-            spriteBatch.Draw(target, new Rectangle((int)TransitionOffset.X, (int)TransitionOffset.Y, ResolutionHelper.ScaledVirtualResolution.X, ResolutionHelper.ScaledVirtualResolution.Y), Color.FromNonPremultiplied(255, 255, 255, 255));
+            spriteBatch.Draw(target, new Rectangle((int)TransitionOffset.X, (int)TransitionOffset.Y, ResolutionHelper.ScaledVirtualResolution.X, ResolutionHelper.ScaledVirtualResolution.Y), Color.White);
 
             spriteBatch.End();
         }

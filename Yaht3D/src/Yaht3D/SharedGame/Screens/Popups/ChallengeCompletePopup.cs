@@ -109,7 +109,7 @@ namespace Yaht3D.SharedGame.Screens.Popups
 
             spriteBatch.Begin(transformMatrix: ResolutionIndependence.Resolution.TransformationMatrix);
 
-            spriteBatch.Draw(renderTarget, new Rectangle((int)TransitionOffset.X, (int)TransitionOffset.Y, ResolutionIndependence.ResolutionHelper.ScaledVirtualResolution.X, ResolutionIndependence.ResolutionHelper.ScaledVirtualResolution.Y), Color.FromNonPremultiplied(255, 255, 255, 255));
+            spriteBatch.Draw(renderTarget, new Rectangle((int)TransitionOffset.X, (int)TransitionOffset.Y, ResolutionIndependence.ResolutionHelper.ScaledVirtualResolution.X, ResolutionIndependence.ResolutionHelper.ScaledVirtualResolution.Y), Color.White);
 
             spriteBatch.End();
         }

@@ -33,7 +33,7 @@ public class ContinueGamePopup : PopupScreen
         Popup.Title = "CONTINUE?";
         Popup.Icon = _textureRegionService.GetX1TextureRegion("Icons/star");
         
-        var continueGameMessage = new MultilineLabel(181, "DO YOU WANT TO CONTINUE YOUR SAVED GAME?")
+        var continueGameMessage = new MultilineLabel(PopupMaxLineWidth, "DO YOU WANT TO CONTINUE YOUR SAVED GAME?")
         {
             Font = _resolutionAwareFonts.LoadFont(StyleGuide.PopupDescriptionFont)
         };

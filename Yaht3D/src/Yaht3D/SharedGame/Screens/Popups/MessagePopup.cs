@@ -28,7 +28,7 @@ namespace Yaht3D.SharedGame.Screens.Popups
 			Popup.Title = Title;
 			Popup.Icon = _textureRegionService.GetX1TextureRegion(Icon);
 
-			var message = new MultilineLabel(181, Text)
+			var message = new MultilineLabel(PopupMaxLineWidth, Text)
 			{
 				Font = _resolutionAwareFonts.LoadFont(Resources.StyleGuide.PopupDescriptionFont),
 			};

@@ -25,14 +25,14 @@ namespace Yaht3D.SharedGame.Screens.Popups
 			base.LoadContent();
 			Popup.Title = "RATE US";
 			Popup.Icon = _textureRegionService.GetX1TextureRegion("Icons/star");
-			var label = new MultilineLabel(181, _textLine1)
+			var label = new MultilineLabel(PopupMaxLineWidth, _textLine1)
 			{
 				LineHeightModifier = -2,
 				Font = Content.Load<MonoGame.Extended.BitmapFonts.BitmapFont>(StyleGuide.PopupDescriptionFont)
 			};
 			_themeService.ApplyTheme(label, StyleType.PopupDescription);
 
-			var label2 = new MultilineLabel(181, _textLine2)
+			var label2 = new MultilineLabel(PopupMaxLineWidth, _textLine2)
 			{
 				LineHeightModifier = -2,
 				Font = Content.Load<MonoGame.Extended.BitmapFonts.BitmapFont>(StyleGuide.PopupDescriptionFont)

@@ -64,22 +64,22 @@ namespace Yaht3D.SharedGame.Screens.Popups
 
 		protected Control MakePopupContentForTwoOfAKind(int[] diceNumbers)
 		{
-			return MakePopupContent("TWO OF A KIND", "IT SCORES THE SUM OF ALL THE DICE. (EXAMPLE BELOW)", diceNumbers, diceNumbers.Length < 2 ? 0 : diceNumbers.Sum());
+			return MakePopupContent("TWO OF A KIND", twoOfAKindHelpText, diceNumbers, diceNumbers.Length < 2 ? 0 : diceNumbers.Sum());
 		}
 
 		protected Control MakePopupContentForThreeOfAKind(int[] diceNumbers)
 		{
-			return MakePopupContent("THREE OF A KIND", "IT SCORES THE SUM OF ALL THE DICE. (EXAMPLE BELOW)", diceNumbers, diceNumbers.Length < 3 ? 0 : diceNumbers.Sum());
+			return MakePopupContent("THREE OF A KIND", threeOfAKindHelpText, diceNumbers, diceNumbers.Length < 3 ? 0 : diceNumbers.Sum());
 		}
 
 		protected Control MakePopupContentForFourOfAKind(int[] diceNumbers)
 		{
-			return MakePopupContent("FOUR OF A KIND", "IT SCORES THE SUM OF ALL THE DICE. (EXAMPLE BELOW)", diceNumbers, diceNumbers.Length < 4 ? 0 : diceNumbers.Sum());
+			return MakePopupContent("FOUR OF A KIND", fourOfAKindHelpText, diceNumbers, diceNumbers.Length < 4 ? 0 : diceNumbers.Sum());
 		}
 
 		protected Control MakePopupContent(string title, string description, int[] diceNumbers, int score)
 		{
-			var control = UiFactory.MakeScorecardHelpPopup(title, description, diceNumbers, score, Content, 181, DiceDefinition);
+			var control = UiFactory.MakeScorecardHelpPopup(title, description, diceNumbers, score, Content, PopupMaxLineWidth, DiceDefinition);
 
 			control.GotItButtonClicked += (sender, args) => _navigationService.ExitScreen(this);
 

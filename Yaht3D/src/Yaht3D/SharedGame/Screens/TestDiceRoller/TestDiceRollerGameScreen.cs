@@ -69,7 +69,7 @@ namespace Yaht3D.SharedGame.Screens.TestDiceRoller
         {
             base.LoadContent();
             
-            Yaht3D.SharedGame.ResolutionIndependence.Resolution.Init(ScreenManager.GraphicsDevice, 320, 480);
+            Yaht3D.SharedGame.ResolutionIndependence.Resolution.Init(ScreenManager.GraphicsDevice, ResolutionHelper.PortraitVirtualWidth, ResolutionHelper.PortraitVirtualHeight);
 
             var textToTextureService = ScreenManager.Game.Services.GetService<Yaht3D.SharedGame.PlatformAbstractions.ITextToTextureService>();
             var textEntryPromptService = ScreenManager.Game.Services.GetService<Yaht3D.SharedGame.PlatformAbstractions.ITextEntryPromptService>();
