@@ -63,13 +63,13 @@ namespace Yaht3D.SharedGame.UI
 
             if (isNewHighScore)
             {
-                var topPanel = new ImageControl();
-                topPanel.BackgroundRegion = textureRegionService.GetX1TextureRegion("UI/high-score-tag");
+                var highScoreTag = new ImageControl();
+                highScoreTag.BackgroundRegion = textureRegionService.GetX1TextureRegion("UI/high-score-tag");
                 // The negative top margin pulls the tag 13 units upward relative to the grid's top
                 // edge.
-                topPanel.Margin = new Thickness(0, -13, 0, 0);
-                topPanel.HorizontalAlignment = HorizontalAlignment.Centre;
-                grid.Items.Add(topPanel);
+                highScoreTag.Margin = new Thickness(0, -13, 0, 0);
+                highScoreTag.HorizontalAlignment = HorizontalAlignment.Centre;
+                grid.Items.Add(highScoreTag);
             }
 
             Content = grid;

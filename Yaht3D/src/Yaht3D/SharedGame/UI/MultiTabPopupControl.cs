@@ -49,13 +49,13 @@ namespace Yaht3D.SharedGame.UI
             
             _contentControl.Padding = new Thickness(33, 41, 33, 41);
 
-            var buttonControl = UiFactory.MakePopupCloseButton(contentManager);
-            buttonControl.SetAttachedProperty("Row", 1);
-            buttonControl.HorizontalAlignment = HorizontalAlignment.Right;
+            var closeButton = UiFactory.MakePopupCloseButton(contentManager);
+            closeButton.SetAttachedProperty("Row", 1);
+            closeButton.HorizontalAlignment = HorizontalAlignment.Right;
 
-            int nudge = buttonControl.Height/2 - 1;
-            buttonControl.Margin = new Thickness(nudge, -nudge, -nudge, nudge);
-            buttonControl.Clicked += (sender, args) =>
+            int closeButtonBorderOffset = closeButton.Height/2 - 1;
+            closeButton.Margin = new Thickness(closeButtonBorderOffset, -closeButtonBorderOffset, -closeButtonBorderOffset, closeButtonBorderOffset);
+            closeButton.Clicked += (sender, args) =>
             {
                 CloseButtonClicked?.Invoke(this, EventArgs.Empty);
             };
@@ -74,7 +74,7 @@ namespace Yaht3D.SharedGame.UI
             rootGrid.Items.Add(_contentControl);
             if(showCloseIcon)
             {
-                rootGrid.Items.Add(buttonControl);
+                rootGrid.Items.Add(closeButton);
             }
             Template = rootGrid;
         }

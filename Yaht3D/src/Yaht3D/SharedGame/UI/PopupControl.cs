@@ -95,15 +95,15 @@ namespace Yaht3D.SharedGame.UI
 			_bottomButtonsStackPanel.Margin = new Thickness(0, halfButtonWidth, 0, -halfButtonWidth);
 			_bottomButtonsStackPanel.SetAttachedProperty(GridProperty.Row, 1);
 		
-			var row1 = new RowDefinition(GridUnitType.Auto, 1);
-			var row2 = new RowDefinition(GridUnitType.Auto, 1);
-			var popup = new ColumnDefinition(GridUnitType.Pixel, 247);
+			var tabRowDefinition = new RowDefinition(GridUnitType.Auto, 1);
+			var contentRowDefinition = new RowDefinition(GridUnitType.Auto, 1);
+			var columnDefinition = new ColumnDefinition(GridUnitType.Pixel, 247);
 			var root = new Grid();
 			root.HorizontalAlignment = HorizontalAlignment.Centre;
 			root.VerticalAlignment = VerticalAlignment.Centre;
 
-			root.RowDefinitions.AddRange(new[] { row1, row2 });
-			root.ColumnDefinitions.Add(popup);
+			root.RowDefinitions.AddRange(new[] { tabRowDefinition, contentRowDefinition });
+			root.ColumnDefinitions.Add(columnDefinition);
 			if (showTitle)
 			{
 				root.Items.Add(_tab);

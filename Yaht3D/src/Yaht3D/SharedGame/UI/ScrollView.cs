@@ -60,7 +60,7 @@ namespace Yaht3D.SharedGame.UI
         /// <summary>
         /// If true, it means that the input started inside the scroll view; otherwise, if it started outside of the scroll view,
         /// then all subsequent input needs to be ignored, even if it ends up moving into the scroll area.
-        /// This avoids things like the player deciding to do the scroll calculation when they are actually trying to press a castle button.
+        /// This avoids things like the player deciding to do the scroll calculation when they are actually trying to press a button.
         /// </summary>
         private bool _firstTouchInsideScrollView = true;
 
