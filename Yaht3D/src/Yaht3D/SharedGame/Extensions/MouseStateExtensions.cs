@@ -8,8 +8,7 @@ public static class MouseStateExtensions
 {
     public static Point GetScaledVirtualPosition(this MouseState mouseState)
     {
-        Point scaledVirtualPosition = Resolution.ToVirtual(mouseState.Position); 
-        return scaledVirtualPosition;
+        return Resolution.ToVirtual(mouseState.Position);
     }
 
     public static Point GetVirtualPosition(this MouseState mouseState)
@@ -17,7 +16,6 @@ public static class MouseStateExtensions
         Point scaledVirtualPosition = mouseState.GetScaledVirtualPosition();
         int x = scaledVirtualPosition.X / ResolutionHelper.ScalingFactor;
         int y = scaledVirtualPosition.Y / ResolutionHelper.ScalingFactor;
-        Point virtualPosition = new Point(x, y);
-        return virtualPosition;
+        return new Point(x, y);
     }
 }

@@ -8,8 +8,7 @@ public static class TouchLocationExtensions
 {
     public static Point GetScaledVirtualPosition(this TouchLocation touchLocation)
     {
-        Point scaledVirtualPosition = Resolution.ToVirtual(touchLocation.Position).ToPoint();
-        return scaledVirtualPosition;
+        return Resolution.ToVirtual(touchLocation.Position).ToPoint();
     }
 
     public static Point GetVirtualPosition(this TouchLocation touchLocation)
@@ -17,7 +16,6 @@ public static class TouchLocationExtensions
         Point scaledVirtualPosition = touchLocation.GetScaledVirtualPosition();
         int x = scaledVirtualPosition.X / ResolutionHelper.ScalingFactor;
         int y = scaledVirtualPosition.Y / ResolutionHelper.ScalingFactor;
-        Point virtualPosition = new Point(x, y);
-        return virtualPosition;
+        return new Point(x, y);
     }
 }
